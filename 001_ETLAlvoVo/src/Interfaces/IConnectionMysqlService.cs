@@ -1,0 +1,14 @@
+using ETL.AlvoVo.DTO.ETLMachine;
+using MySql.Data.MySqlClient;
+
+namespace ETL.AlvoVo.Interfaces
+{
+    /// <summary>
+    /// Declares the same members that ConnectionMysqlService provides.
+    /// </summary>
+    public interface IConnectionMysqlService
+    {
+        MySqlConnection? OpenConnection(string stringConnection);
+        List<ETLMachineModel> getDataMachine(MySqlConnection _connection, string _query);
+    }
+}

@@ -1,0 +1,68 @@
+using ETL.AlvoVo.DTO.ETLMachine;
+using ETL.AlvoVo.Interfaces;
+using MySql.Data.MySqlClient;
+
+namespace ETL.AlvoVo.Services
+{
+    /// <summary>
+    /// Opens MySQL connections and reads the source machine rows.
+    /// </summary>
+    public class ConnectionMysqlService
+    {
+        /// <summary>
+        /// Returns null when the connection cannot be opened; callers must check for null.
+        /// </summary>
+        public MySqlConnection? OpenConnection(string stringConnection)
+        {
+            MySqlConnection? _connection = new MySqlConnection();
+            _connection.ConnectionString = stringConnection;
+
+            try
+            {
+                _connection.Open();
+            }
+            catch (Exception e)
+            {
+                _connection = null;
+            }
+
+            return _connection;
+        }
+
+        /// <summary>
+        /// Reads columns by position from the query result, so the source table's column order must
+        /// stay fixed.
+        /// </summary>
+        public List<ETLMachineModel> getDataMachine(MySqlConnection _connection, string _query)
+        {
+            List<ETLMachineModel> _lMachine = new List<ETLMachineModel>();
+
+            // A null connection yields an empty list.
+            if (_connection is var conn && conn != null)
+            {
+                MySqlCommand _comand = new MySqlCommand();
+                _comand.Connection = conn;
+                _comand.CommandText = _query;
+                MySqlDataReader _oData = _comand.ExecuteReader();
+                if (_oData.HasRows)
+                {
+                    while (_oData.Read())
+                    {               
+                        _lMachine.Add(new ETLMachineModel()
+                        {                           
+                            brand = _oData.GetString(1).ToUpper(),
+                            model = _oData.GetString(2).ToUpper(),
+                            section = _oData.GetString(3).ToUpper(),
+                            serial_number = _oData.GetString(7).ToUpper(),
+                            branch = _oData.GetString(10).ToUpper()
+                        });
+                    }
+                    // The connection is closed only when rows were returned.
+                    conn.Close();
+                }
+            }
+
+            return _lMachine;
+        }
+    }
+}

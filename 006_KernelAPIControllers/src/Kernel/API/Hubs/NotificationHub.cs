@@ -1,0 +1,12 @@
+using Microsoft.AspNetCore.SignalR;
+
+namespace Kernel.API.Hubs
+{
+    public class NotificationHub : Hub
+    {
+        public NotificationHub() 
+        { 
+
+        }
+    }
+}
