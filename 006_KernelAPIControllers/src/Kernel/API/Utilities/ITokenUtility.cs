@@ -1,7 +1,7 @@
 using System.Security.Claims;
 using Kernel.Domain.Utilities;
 
-namespace Kernel.API.Utilities
+namespace Kernel.Domain.Utilities
 {
     public static class ITokenUtility
     {

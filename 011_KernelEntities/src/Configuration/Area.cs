@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Area
+{
+    public int id_area { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class BloodType
+{
+    public int id_blood_type { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class CancellationReazonSample
+{
+    public int id_cancellation_reazon_sample { get; set; }
+}

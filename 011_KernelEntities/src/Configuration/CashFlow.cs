@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class CashFlow
+{
+    public int id_cash_flow { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class CashFlowWorkOrders
+{
+    public int id_cash_flow_work_order { get; set; }
+}

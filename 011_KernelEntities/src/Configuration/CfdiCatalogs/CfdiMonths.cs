@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.CfdiCatalogs;
+
+public class CfdiMonths
+{
+    public int id_month { get; set; }
+}

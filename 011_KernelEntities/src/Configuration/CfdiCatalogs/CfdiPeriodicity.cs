@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.CfdiCatalogs;
+
+public class CfdiPeriodicity
+{
+    public int id_periodicity { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.CfdiCatalogs;
+
+public class CfdiProductsServices
+{
+    public int id_product_service { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.CfdiCatalogs;
+
+public class Groups
+{
+    public int id_group { get; set; }
+}

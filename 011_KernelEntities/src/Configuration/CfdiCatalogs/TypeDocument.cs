@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.CfdiCatalogs;
+
+public class TypeDocument
+{
+    public int id_type_document { get; set; }
+}

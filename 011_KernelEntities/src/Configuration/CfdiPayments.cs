@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class CfdiPayments
+{
+    public int id_cfdi_payment { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class CfdiRelated
+{
+    public int id_cfdi_related { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class CfdiRetentions
+{
+    public int id_cfdi_retention { get; set; }
+}

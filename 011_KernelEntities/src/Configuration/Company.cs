@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Company
+{
+    public int id_company { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class CompanyTurn
+{
+    public int id_company_turn { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class ComplexAnalyteCompute
+{
+    public int id_complex_analyte_compute { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Departament
+{
+    public int id_departament { get; set; }
+}

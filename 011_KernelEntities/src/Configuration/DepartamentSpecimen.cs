@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class DepartamentSpecimen
+{
+    public int id_departament_specimen { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Doctor
+{
+    public int id_doctor { get; set; }
+}

@@ -1,0 +1,7 @@
+namespace Kernel.Entities.Configuration;
+
+public class Exam
+{
+    public int id_exam { get; set; }
+    public bool is_simple { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class ExamIndication
+{
+    public int id_exam_indication { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class ExamProductionCost
+{
+    public int id_exam_production_cost { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class ExternalLaboratories
+{
+    public int id_external_laboratory { get; set; }
+}

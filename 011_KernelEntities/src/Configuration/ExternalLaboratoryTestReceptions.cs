@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class ExternalLaboratoryTestReceptions
+{
+    public int id_external_laboratory_test_reception { get; set; }
+}

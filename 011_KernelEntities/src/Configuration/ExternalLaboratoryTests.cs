@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class ExternalLaboratoryTests
+{
+    public int id_external_laboratory_test { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Gender
+{
+    public int id_gender { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class IncomeType
+{
+    public int id_income_type { get; set; }
+}

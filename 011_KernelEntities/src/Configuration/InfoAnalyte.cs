@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class InfoAnalyte
+{
+    public int id_info_analyte { get; set; }
+}

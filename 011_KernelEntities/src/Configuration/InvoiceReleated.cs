@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class InvoiceReleated
+{
+    public int id_invoice_releated { get; set; }
+}

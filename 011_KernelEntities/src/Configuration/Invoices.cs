@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Invoices
+{
+    public int id_invoice { get; set; }
+}

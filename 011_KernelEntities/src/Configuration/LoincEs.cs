@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class LoincEs
+{
+    public string loinc_num { get; set; }
+}

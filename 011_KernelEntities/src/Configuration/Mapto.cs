@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Mapto
+{
+    public string loinc { get; set; }
+}

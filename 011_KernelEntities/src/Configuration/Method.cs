@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Method
+{
+    public int id_method { get; set; }
+}

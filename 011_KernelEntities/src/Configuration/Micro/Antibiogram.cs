@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.Micro;
+
+public class Antibiogram
+{
+    public int id_mic_antibiogram { get; set; }
+}

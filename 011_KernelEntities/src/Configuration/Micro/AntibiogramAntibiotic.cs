@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.Micro;
+
+public class AntibiogramAntibiotic
+{
+    public int id_mic_antibiogram_antibiotic { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.Micro;
+
+public class Antibiotic
+{
+    public int id_mic_antibiotic { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.Micro;
+
+public class Bacterium
+{
+    public int id_mic_bacterium { get; set; }
+}

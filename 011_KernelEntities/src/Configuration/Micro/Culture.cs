@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.Micro;
+
+public class Culture
+{
+    public int id_mic_culture { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.Micro;
+
+public class CultureBacterium
+{
+    public int id_mic_culture_bacterium { get; set; }
+}

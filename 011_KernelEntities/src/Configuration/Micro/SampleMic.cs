@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.Micro;
+
+public class SampleMic
+{
+    public int id_mic_sample { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.Micro;
+
+public class Thermometer
+{
+    public int id_thermometer { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration.Micro;
+
+public class TypeSamples
+{
+    public int id_mic_type_sample { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Municipality
+{
+    public int id_municipality { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Notification
+{
+    public int id_notification { get; set; }
+}

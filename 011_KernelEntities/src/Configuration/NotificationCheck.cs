@@ -1,0 +1,7 @@
+namespace Kernel.Entities.Configuration;
+
+public class NotificationCheck
+{
+    public int id_notification { get; set; }
+    public int id_user { get; set; }
+}

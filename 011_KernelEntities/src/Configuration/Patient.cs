@@ -1,0 +1,8 @@
+namespace Kernel.Entities.Configuration;
+
+public class Patient
+{
+    public int id_patient { get; set; }
+    public DateTime birthday { get; set; }
+    public int id_gender { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class PbiReports
+{
+    public int id_pbi_report { get; set; }
+}

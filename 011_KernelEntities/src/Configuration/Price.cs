@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class Price
+{
+    public int id_price { get; set; }
+}

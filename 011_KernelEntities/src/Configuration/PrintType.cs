@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class PrintType
+{
+    public int id_print_type { get; set; }
+}

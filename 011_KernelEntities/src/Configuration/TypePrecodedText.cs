@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class TypePrecodedText
+{
+    public int id_type_precoded_text { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class TypeRates
+{
+    public int id_type_rate { get; set; }
+}

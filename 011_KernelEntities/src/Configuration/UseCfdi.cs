@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class UseCfdi
+{
+    public int id_use_cfdi { get; set; }
+}

@@ -1,0 +1,8 @@
+namespace Kernel.Entities.Configuration;
+
+public class WorkOrder
+{
+    public int id_work_order { get; set; }
+    public int id_patient { get; set; }
+    public string nim { get; set; }
+}

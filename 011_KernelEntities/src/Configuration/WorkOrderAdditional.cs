@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class WorkOrderAdditional
+{
+    public int id_work_order_additional { get; set; }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class WorkOrderDoctors
+{
+    public int id_work_order_doctor { get; set; }
+}

@@ -1,0 +1,12 @@
+using System.ComponentModel.DataAnnotations.Schema;
+namespace Kernel.Entities.Configuration;
+
+public class WorkOrderExam
+{
+    public int id_work_order_exam { get; set; }
+    public int id_work_order { get; set; }
+    public int id_exam { get; set; }
+    public int? id_estatus_exam { get; set; }
+    public int? id_exam_method { get; set; }
+    [ForeignKey("id_exam")] public Exam exam { get; set; }
+}

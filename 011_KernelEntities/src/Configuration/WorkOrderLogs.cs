@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class WorkOrderLogs
+{
+    public int id_wo_logs { get; set; }
+}

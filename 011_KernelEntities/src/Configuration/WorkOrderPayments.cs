@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class WorkOrderPayments
+{
+    public int id_work_order_pay { get; set; }
+}

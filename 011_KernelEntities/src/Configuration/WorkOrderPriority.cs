@@ -1,0 +1,6 @@
+namespace Kernel.Entities.Configuration;
+
+public class WorkOrderPriority
+{
+    public int id_work_order_priority { get; set; }
+}

@@ -1,0 +1,9 @@
+namespace Kernel.Domain.Exceptions
+{
+    public class KernelAuthenticationException : Exception
+    {
+        public KernelAuthenticationException() { }
+
+        public KernelAuthenticationException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Kernel.Domain.Exceptions
+{
+    public class KernelConflictException : Exception
+    {
+        public KernelConflictException() { }
+
+        public KernelConflictException(string message) : base(message) { }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Kernel.Domain.Exceptions
+{
+    public class KernelForbiddenException : Exception
+    {
+        public KernelForbiddenException() { }
+
+        public KernelForbiddenException(string message) : base(message) { }
+    }
+}

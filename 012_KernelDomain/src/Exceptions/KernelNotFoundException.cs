@@ -1,0 +1,9 @@
+namespace Kernel.Domain.Exceptions
+{
+    public class KernelNotFoundException : Exception
+    {
+        public KernelNotFoundException() { }
+
+        public KernelNotFoundException(string message) : base(message) { }
+    }
+}

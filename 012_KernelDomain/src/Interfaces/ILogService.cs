@@ -1,0 +1,9 @@
+using Microsoft.AspNetCore.Http;
+
+namespace Kernel.Domain.Interfaces
+{
+    public interface ILogService
+    {
+        Task Write(HttpContext httpContext, string body);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Kernel.Domain.Interfaces.Micro
+{
+    public interface ICultureService
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Kernel.Domain.Interfaces.Cfdi;
+
+namespace Kernel.Domain.Services.Cfdi
+{
+    public class SettingsSeriesFoliosService : ISettingsSeriesFoliosService
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Kernel.Domain.Interfaces.Micro;
+
+namespace Kernel.Domain.Services.Micro
+{
+    public class CatNomService : ICatNomService
+    {
+    }
+}

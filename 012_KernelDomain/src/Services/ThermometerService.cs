@@ -1,0 +1,8 @@
+using Kernel.Domain.Interfaces.Micro;
+
+namespace Kernel.Domain.Services
+{
+    public class ThermometerService : IThermometerService
+    {
+    }
+}
