@@ -222,6 +222,7 @@ namespace Kernel.API
             services.AddScoped<IImagenologyService, ImagenologyService>();
             services.AddScoped<ICashFlowService, CashFlowService>();
             services.AddScoped<IRolesService, RolesService>();
+            services.AddScoped<IAccessService, AccessService>();
             services.AddScoped<IProcessExamService, ProcessExamService>();
             services.AddScoped<IExamBranchesMaquilaService, ExamBranchesMaquilaService>();
             services.AddScoped<ISocialGenderService, SocialGenderService>();
