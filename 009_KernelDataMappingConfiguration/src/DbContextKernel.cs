@@ -13,6 +13,7 @@ namespace Kernel.Data
         {
         }
 
+        public DbSet<Additional> Additional { get; set; }
         public DbSet<Agreement> Agreements { get; set; }
         public DbSet<AgreementPeriod> AgreementPeriod { get; set; }
         public DbSet<AgreementTest> AgreementTests { get; set; }
@@ -22,6 +23,7 @@ namespace Kernel.Data
         public DbSet<AnalyteAgeGenderRange> AnalyteAgeGenderRanges { get; set; }
         public DbSet<AnalyteNumberAlert> AnalyteNumberAlerts { get; set; }
         public DbSet<AnalyteTextAlert> AnalyteTextAlerts { get; set; }
+        public DbSet<AnalytePrecodedText> AnalytePrecodedText { get; set; }
         public DbSet<Antibiogram> Antibiogram { get; set; }
         public DbSet<AntibiogramAntibiotic> AntibiogramAntibiotic { get; set; }
         public DbSet<Antibiotic> Antibiotic { get; set; }
@@ -129,15 +131,24 @@ namespace Kernel.Data
         public DbSet<PrinterPoint> PrinterPoint { get; set; }
         public DbSet<PrinterTask> PrinterTask { get; set; }
         public DbSet<Process> Process { get; set; }
+        public DbSet<Rack> Rack { get; set; }
         public DbSet<QuoterDeterDetails> QuoterDeterDetails { get; set; }
         public DbSet<QuoterDeterminations> QuoterDeterminations { get; set; }
         public DbSet<QuoterTypeSamples> QuoterTypeSamples { get; set; }
+        public DbSet<Room> Room { get; set; }
+        public DbSet<ReturnReason> ReturnReason { get; set; }
         public DbSet<SampleMic> SampleMic { get; set; }
         public DbSet<Sampling> Sampling { get; set; }
+        public DbSet<SatisfactionAnswer> SatisfactionAnswer { get; set; }
+        public DbSet<SatisfactionQuestion> SatisfactionQuestion { get; set; }
+        public DbSet<SamplingItem> SamplingItem { get; set; }
         public DbSet<Section> Sections { get; set; }
+        public DbSet<Seller> Seller { get; set; }
         public DbSet<Sites> Sites { get; set; }
+        public DbSet<SocialGender> SocialGender { get; set; }
         public DbSet<SitesAreas> SitesAreas { get; set; }
         public DbSet<TaxRegimeUseCfdi> TaxRegimeUseCfdi { get; set; }
+        public DbSet<Transport> Transport { get; set; }
         public DbSet<Thermometer> Thermometer { get; set; }
         public DbSet<TypeDocument> TypeDocument { get; set; }
         public DbSet<TypePrecodedText> TypePrecodedText { get; set; }
@@ -150,6 +161,11 @@ namespace Kernel.Data
         public DbSet<UnitConversion> UnitConversion { get; set; }
         public DbSet<UseCfdi> UseCfdi { get; set; }
         public DbSet<User> Users { get; set; }
+        public DbSet<Role> Roles { get; set; }
+        public DbSet<View> Views { get; set; }
+        public DbSet<Kernel.Entities.Models.Security.RoleView> RoleViews { get; set; }
+        public DbSet<Kernel.Entities.Models.Security.UserRole> UserRoles { get; set; }
+        public DbSet<Kernel.Entities.Models.Security.UserSection> UserSections { get; set; }
         public DbSet<WorkOrder> WorkOrder { get; set; }
         public DbSet<WorkOrderAdditional> WorkOrderAdditional { get; set; }
         public DbSet<WorkOrderDay> WorkOrderDay { get; set; }

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Runtime.CompilerServices;
 using Kernel.Data;
 using Microsoft.EntityFrameworkCore;
 
@@ -10,11 +11,11 @@ namespace Kernel.Tests;
 /// </summary>
 public class ConsoleProgram
 {
-    public static readonly string Root = FindRoot(AppContext.BaseDirectory);
+    public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(SourceFile()), "..", ".."));
     public readonly string WorkingFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), $"kernel-{Guid.NewGuid():N}", "run")).FullName;
     public string Database => $"Data Source={Path.Combine(WorkingFolder, "..", "kernel.db")}";
 
-    static string FindRoot(string dir) => File.Exists(Path.Combine(dir, "Backend.sln")) ? dir : FindRoot(Path.GetDirectoryName(dir));
+    static string SourceFile([CallerFilePath] string path = null) => path;
 
     public DbContextKernel Context() => new((DbContextOptions<DbContextKernel>)new DbContextOptionsBuilder<DbContextKernel>().UseSqlServer(Database).Options);
 

@@ -7,7 +7,7 @@ namespace ETL.AlvoVo.Services
     /// <summary>
     /// Opens MySQL connections and reads the source machine rows.
     /// </summary>
-    public class ConnectionMysqlService
+    public class ConnectionMysqlService : IConnectionMysqlService
     {
         /// <summary>
         /// Returns null when the connection cannot be opened; callers must check for null.

@@ -3,6 +3,7 @@ using ETL.AlvoVo.Services;
 using Kernel.Data;
 using Kernel.Entities.Configuration;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Configuration;
 
 namespace ETL.AlvoVo.UseCase
 {
@@ -13,7 +14,7 @@ namespace ETL.AlvoVo.UseCase
     public class MachineUseCase
     {
         private readonly DbContextKernel _context;
-        private static string DbConnection = "Server=mysql.example;Database=sample_maintenance;User=sample_user;Password=<password>; Port= 3306;";
+        private static string DbConnection = new ConfigurationBuilder().AddJsonFile("appsettings.json").Build().GetConnectionString("Maintenance");
         private ConnectionMysqlService _connectionMysqlService;
         public MachineUseCase(DbContextKernel context)
         {

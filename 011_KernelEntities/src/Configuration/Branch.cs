@@ -3,6 +3,7 @@ namespace Kernel.Entities.Configuration;
 public class Branch
 {
     public int id_branch { get; set; }
+    public int? id_helen_branch { get; set; }
     public int id_state { get; set; }
     public int id_municipality { get; set; }
     public int cp { get; set; }

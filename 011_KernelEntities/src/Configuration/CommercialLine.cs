@@ -3,4 +3,6 @@ namespace Kernel.Entities.Configuration;
 public class CommercialLine
 {
     public int id_commercial_line { get; set; }
+    public int? id_dalvetix_commercial_line { get; set; }
+    public string name { get; set; }
 }

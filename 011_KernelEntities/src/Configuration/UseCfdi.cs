@@ -3,4 +3,6 @@ namespace Kernel.Entities.Configuration;
 public class UseCfdi
 {
     public int id_use_cfdi { get; set; }
+    public string code { get; set; }
+    public string name { get; set; }
 }

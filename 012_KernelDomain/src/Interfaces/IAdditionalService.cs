@@ -1,6 +1,8 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.Additional;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IAdditionalService
 {
-    public interface IAdditionalService
-    {
-    }
+    Task<List<AdditionalViewModel>> List(int id_additional);
 }

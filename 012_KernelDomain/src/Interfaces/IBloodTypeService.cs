@@ -1,6 +1,8 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.BloodType;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IBloodTypeService
 {
-    public interface IBloodTypeService
-    {
-    }
+    Task<List<ListBloodTypeViewModel>> List();
 }

@@ -1,6 +1,12 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.CancellationReazonSample;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface ICancellationReazonSampleService
 {
-    public interface ICancellationReazonSampleService
-    {
-    }
+    Task Create(CreateViewModel model);
+    Task<List<ListCancellationReazonSample>> List();
+    Task Delete(int id_cancellation_reazon_sample);
+    Task Update(UpdateCancellationReazonModel model);
+    Task MassiveUploadCancellationReazon(FormMassive form);
 }

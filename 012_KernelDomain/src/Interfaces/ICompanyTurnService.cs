@@ -1,6 +1,8 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.CompanyTurn;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface ICompanyTurnService
 {
-    public interface ICompanyTurnService
-    {
-    }
+    Task<List<CompanyTurnViewModel>> List();
 }

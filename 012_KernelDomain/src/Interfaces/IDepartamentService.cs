@@ -1,6 +1,11 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.Departaments;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IDepartamentService
 {
-    public interface IDepartamentService
-    {
-    }
+    Task Create(DepartamentViewModel model);
+    Task Update(DepartamentViewModel model);
+    Task<List<DepartamentViewModel>> List();
+    Task Delete(int id_departament);
 }

@@ -2,5 +2,6 @@ namespace Kernel.Domain.Interfaces
 {
     public interface IEmailService
     {
+        Task Send(string to, string subject, string body);
     }
 }

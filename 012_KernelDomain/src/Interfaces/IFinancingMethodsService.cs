@@ -1,6 +1,8 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.FinancingMethods;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IFinancingMethodsService
 {
-    public interface IFinancingMethodsService
-    {
-    }
+    Task<List<FinancingMethodsViewModel>> List();
 }

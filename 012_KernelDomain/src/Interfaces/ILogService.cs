@@ -1,3 +1,5 @@
+using Kernel.Domain.DTO.Security.Logs;
+using Kernel.Domain.Utilities;
 using Microsoft.AspNetCore.Http;
 
 namespace Kernel.Domain.Interfaces
@@ -5,5 +7,6 @@ namespace Kernel.Domain.Interfaces
     public interface ILogService
     {
         Task Write(HttpContext httpContext, string body);
+        Task<object> List(IPaginationUtility paginator, LogFilter logFilter);
     }
 }

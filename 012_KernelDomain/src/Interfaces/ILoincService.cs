@@ -1,6 +1,9 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.Loincs;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface ILoincService
 {
-    public interface ILoincService
-    {
-    }
+    Task<List<LoincViewModel>> Search(string query);
+    string CodigoBarras();
 }

@@ -1,6 +1,9 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.Methods;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IMethodService
 {
-    public interface IMethodService
-    {
-    }
+    Task<List<MethodViewModel>> List();
+    Task Create(MethodViewModel model);
 }

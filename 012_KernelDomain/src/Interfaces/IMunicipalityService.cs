@@ -1,6 +1,8 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.Municipality;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IMunicipalityService
 {
-    public interface IMunicipalityService
-    {
-    }
+    Task<List<MunicipalityViewModel>> List(int id_state);
 }

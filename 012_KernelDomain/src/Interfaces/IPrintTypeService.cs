@@ -1,6 +1,8 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.PrintType;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IPrintTypeService
 {
-    public interface IPrintTypeService
-    {
-    }
+    Task<List<PrintTypeViewModel>> List();
 }

@@ -1,6 +1,9 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.SocialGender;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface ISocialGenderService
 {
-    public interface ISocialGenderService
-    {
-    }
+    Task Create(SocialGenderView model);
+    Task<List<SocialGenderList>> List();
 }

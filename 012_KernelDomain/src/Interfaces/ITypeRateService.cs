@@ -1,6 +1,8 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.TypeRates;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface ITypeRateService
 {
-    public interface ITypeRateService
-    {
-    }
+    Task<List<TypeRateViewModel>> List();
 }

@@ -1,6 +1,8 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.UseCfdi;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IUseCfdiService
 {
-    public interface IUseCfdiService
-    {
-    }
+    Task<List<UseCfdiViewModel>> List();
 }

@@ -1,6 +1,8 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.WorkOrderPriority;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IWorkOrderPriorityService
 {
-    public interface IWorkOrderPriorityService
-    {
-    }
+    Task<List<WorkOrderPriorityViewModel>> ListPriority();
 }

@@ -1,8 +1,25 @@
+using System.Net.Mail;
 using Kernel.Domain.Interfaces;
+using Microsoft.Extensions.Configuration;
 
 namespace Kernel.Domain.Services
 {
+    /// <summary>
+    /// Sends mail through the SMTP server named by Email:Host and Email:Port, from Email:From.
+    /// </summary>
     public class EmailService : IEmailService
     {
+        private readonly IConfiguration _config;
+
+        public EmailService(IConfiguration config)
+        {
+            _config = config;
+        }
+
+        public async Task Send(string to, string subject, string body)
+        {
+            using var client = new SmtpClient(_config["Email:Host"], int.Parse(_config["Email:Port"]));
+            await client.SendMailAsync(new MailMessage(_config["Email:From"], to, subject, body));
+        }
     }
 }

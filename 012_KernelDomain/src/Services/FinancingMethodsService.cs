@@ -1,8 +1,12 @@
+using Kernel.Data;
+using Kernel.Domain.DTO.Configuration.FinancingMethods;
 using Kernel.Domain.Interfaces;
+using Kernel.Domain.Utilities;
+using Microsoft.EntityFrameworkCore;
 
-namespace Kernel.Domain.Services
+namespace Kernel.Domain.Services;
+
+public class FinancingMethodsService(DbContextKernel context) : IFinancingMethodsService
 {
-    public class FinancingMethodsService : IFinancingMethodsService
-    {
-    }
+    public async Task<List<FinancingMethodsViewModel>> List() => (await context.FinancingMethods.ToListAsync()).Select(x => x.Copy<FinancingMethodsViewModel>()).ToList();
 }

@@ -1,8 +1,21 @@
+using Kernel.Data;
+using Kernel.Domain.DTO.Configuration.Methods;
+using Kernel.Domain.Exceptions;
 using Kernel.Domain.Interfaces;
+using Kernel.Domain.Utilities;
+using Kernel.Entities.Configuration;
+using Microsoft.EntityFrameworkCore;
 
-namespace Kernel.Domain.Services
+namespace Kernel.Domain.Services;
+
+public class MethodService(DbContextKernel context) : IMethodService
 {
-    public class MethodService : IMethodService
+    public async Task<List<MethodViewModel>> List() => (await context.Methods.ToListAsync()).Select(x => x.Copy<MethodViewModel>()).ToList();
+
+    public async Task Create(MethodViewModel model)
     {
+        if (await context.Methods.AnyAsync(x => x.name == model.name)) throw new KernelConflictException("The method already exists");
+        context.Methods.Add(new Method { name = model.name });
+        await context.SaveChangesAsync();
     }
 }

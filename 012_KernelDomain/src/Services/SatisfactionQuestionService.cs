@@ -1,8 +1,28 @@
+using Kernel.Data;
+using Kernel.Domain.DTO.Configuration.SatisfactionQuestion;
+using Kernel.Domain.Exceptions;
 using Kernel.Domain.Interfaces;
+using Kernel.Domain.Utilities;
+using Kernel.Entities.Configuration;
+using Microsoft.EntityFrameworkCore;
 
-namespace Kernel.Domain.Services
+namespace Kernel.Domain.Services;
+
+public class SatisfactionQuestionService(DbContextKernel context) : ISatisfactionQuestionService
 {
-    public class SatisfactionQuestionService : ISatisfactionQuestionService
+    public async Task Create(List<ListNewQuestionModel> model)
     {
+        context.SatisfactionQuestion.AddRange(model.Select(x => new SatisfactionQuestion { question = x.question }));
+        await context.SaveChangesAsync();
+    }
+
+    public async Task<List<ListPaintQuestion>> PaintQuiz() => (await context.SatisfactionQuestion.ToListAsync()).Select(x => x.Copy<ListPaintQuestion>()).ToList();
+
+    public async Task AnswerSurvey(SaveAnswersSurvey model)
+    {
+        var ids = model.answers.Select(x => x.id_satisfaction_question).Distinct().ToList();
+        if (await context.SatisfactionQuestion.CountAsync(x => ids.Contains(x.id_satisfaction_question)) != ids.Count) throw new KernelNotFoundException("Question not found");
+        context.SatisfactionAnswer.AddRange(model.answers.Select(x => new SatisfactionAnswer { id_satisfaction_question = x.id_satisfaction_question, id_work_order = model.id_work_order, answer = x.answer, created_at = DateTime.Now }));
+        await context.SaveChangesAsync();
     }
 }

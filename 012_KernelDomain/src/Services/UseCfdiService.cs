@@ -1,8 +1,12 @@
+using Kernel.Data;
+using Kernel.Domain.DTO.Configuration.UseCfdi;
 using Kernel.Domain.Interfaces;
+using Kernel.Domain.Utilities;
+using Microsoft.EntityFrameworkCore;
 
-namespace Kernel.Domain.Services
+namespace Kernel.Domain.Services;
+
+public class UseCfdiService(DbContextKernel context) : IUseCfdiService
 {
-    public class UseCfdiService : IUseCfdiService
-    {
-    }
+    public async Task<List<UseCfdiViewModel>> List() => (await context.UseCfdi.ToListAsync()).Select(x => x.Copy<UseCfdiViewModel>()).ToList();
 }

@@ -1,8 +1,12 @@
+using Kernel.Data;
+using Kernel.Domain.DTO.Configuration.WorkOrderPriority;
 using Kernel.Domain.Interfaces;
+using Kernel.Domain.Utilities;
+using Microsoft.EntityFrameworkCore;
 
-namespace Kernel.Domain.Services
+namespace Kernel.Domain.Services;
+
+public class WorkOrderPriorityService(DbContextKernel context) : IWorkOrderPriorityService
 {
-    public class WorkOrderPriorityService : IWorkOrderPriorityService
-    {
-    }
+    public async Task<List<WorkOrderPriorityViewModel>> ListPriority() => (await context.WorkOrderPriority.ToListAsync()).Select(x => x.Copy<WorkOrderPriorityViewModel>()).ToList();
 }

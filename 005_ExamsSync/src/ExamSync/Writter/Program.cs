@@ -334,16 +334,16 @@ class Program
                                 // is reused, so repeated analyzer results attach to the same row.
                                 WorkOrderExamResult work_order_exam_result =
                                 _context.WorkOrderExamResult.Where(x => x.id_exam == objeto.workOrderExam.id_exam)
-                               .Where(x => x.id_exam_method == id_exam_method)
+                               .Where(x => x.id_app_code_method == id_exam_method)
                                .Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam)
                                .OrderByDescending(x => x.id_work_order_exam_result).FirstOrDefault();
 
 
                                 if (work_order_exam_result == null)
                                 {
-                                    // The lookup above filters on id_exam_method, but the new row
-                                    // takes its id_exam_method from the work-order exam. It stores
-                                    // the chosen method in id_app_code_method instead.
+                                    // The new row takes its id_exam_method from the work-order exam
+                                    // and stores the chosen method in id_app_code_method, which the
+                                    // lookup above reads.
                                     _context.WorkOrderExamResult.Add(
                                          work_order_exam_result = new WorkOrderExamResult()
                                          {

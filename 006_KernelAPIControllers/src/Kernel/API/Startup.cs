@@ -223,6 +223,7 @@ namespace Kernel.API
             services.AddScoped<ICashFlowService, CashFlowService>();
             services.AddScoped<IRolesService, RolesService>();
             services.AddScoped<IAccessService, AccessService>();
+            services.AddHttpContextAccessor();
             services.AddScoped<IProcessExamService, ProcessExamService>();
             services.AddScoped<IExamBranchesMaquilaService, ExamBranchesMaquilaService>();
             services.AddScoped<ISocialGenderService, SocialGenderService>();

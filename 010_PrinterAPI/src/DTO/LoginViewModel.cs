@@ -1,0 +1,7 @@
+namespace PrinterAPI.DTO
+{
+    public class LoginViewModel
+    {
+        public string username { get; set; }
+    }
+}

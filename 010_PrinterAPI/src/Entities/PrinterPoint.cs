@@ -1,0 +1,12 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+
+namespace PrinterAPI.Entities
+{
+    [Table("cat_printer_points")]
+    public class PrinterPoint
+    {
+        [Key] public int id_printer_point { get; set; }
+        public string username { get; set; }
+    }
+}
