@@ -112,6 +112,7 @@ public class CataloguesBTests
             context.TypeRates.AddRange(new TypeRates { name = "public" }, new TypeRates { name = "company" });
             context.WorkOrderPriority.AddRange(new WorkOrderPriority { name = "normal" }, new WorkOrderPriority { name = "urgent" });
             context.PrintType.AddRange(new PrintType { name = "ticket" }, new PrintType { name = "result" });
+            context.CompanyTurn.AddRange(new CompanyTurn { name = "mining" }, new CompanyTurn { name = "health" });
             context.Additional.AddRange(new Additional { name = "home visit", price = 150 }, new Additional { name = "copy", price = 20 });
             context.SaveChanges();
         }
@@ -122,6 +123,7 @@ public class CataloguesBTests
         Assert.Equal("public,company", Column(await Send(client, "GET", "api/TypeRate/List")));
         Assert.Equal("normal,urgent", Column(await Send(client, "GET", "api/WorkOrderPriority/ListPriority")));
         Assert.Equal("ticket,result", Column(await Send(client, "GET", "api/PrintType/List")));
+        Assert.Equal("mining,health", Column(await Send(client, "GET", "api/CompanyTurn/List")));
         Assert.Equal("home visit,copy", Column(await Send(client, "POST", "api/Additional/List?id_additional=0")));
         Assert.Equal("copy", Column(await Send(client, "POST", "api/Additional/List?id_additional=2")));
 

@@ -109,6 +109,21 @@ public class UsersTests
     }
 
     [Fact]
+    public async Task Access_remembers_each_users_view_and_lists_the_views_they_lack()
+    {
+        using var api = new KernelApi();
+        var admin = await api.SignedIn(true);
+        var user = await api.SignedIn(false);
+        using (var context = api.Context()) { context.Views.Add(new View { name = "Areas", url = "areas", group = "Catalogs" }); context.SaveChanges(); }
+        await user.PostAsync("api/Access/SetCurrentView/areas", null);
+
+        Assert.Equal("areas", await user.GetStringAsync("api/Access/GetCurrentView"));
+        Assert.Equal("", await admin.GetStringAsync("api/Access/GetCurrentView"));
+        Assert.Equal("areas", (await Json(user.GetAsync("api/Access/GetMissingUrls")))[0].GetProperty("url").GetString());
+        Assert.Empty((await Json(admin.GetAsync("api/Access/GetMissingUrls"))).EnumerateArray());
+    }
+
+    [Fact]
     public async Task The_log_lists_the_calls_by_filter_and_page()
     {
         using var api = new KernelApi();
@@ -128,14 +143,14 @@ public class UsersTests
         listener.Start();
         var port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
-        using var sink = Process.Start(new ProcessStartInfo("python3", $"-u -m aiosmtpd -n -l 127.0.0.1:{port}") { RedirectStandardOutput = true });
+        using var sink = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-u -m aiosmtpd -n -l 127.0.0.1:{port}") { RedirectStandardOutput = true });
         try
         {
             using var api = new KernelApi().WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, c) => c.AddInMemoryCollection(new Dictionary<string, string> { ["Email:Port"] = $"{port}" })));
             var client = api.CreateClient();
             await client.PostAsJsonAsync("api/Users/CreateAPI?token=change-me", new { username = "tom", password = "secret123", email = "tom@lab.mx", two_factor = true });
             var login = await Json(client.PostAsJsonAsync("api/Users/Login", new { username = "tom", password = "secret123" }));
-            Console.WriteLine(login.GetRawText()); Assert.Equal(JsonValueKind.Null, login.GetProperty("token").ValueKind);
+            Assert.Equal(JsonValueKind.Null, login.GetProperty("token").ValueKind);
 
             string line;
             while (!(line = await sink.StandardOutput.ReadLineAsync()).Contains("code is")) { }

@@ -53,6 +53,7 @@ namespace Kernel.CLI.UseCase
             }
             while (!validUsername);
 
+            string password;
             var validPassword = false;
             do
             {
@@ -60,7 +61,7 @@ namespace Kernel.CLI.UseCase
                 Console.Write("Password: ");
                 // Only the length is checked. "abcdefgh" (8 characters) passes, and "abcdefg" (7)
                 // asks again.
-                if (Console.ReadLine().Length < 8)
+                if ((password = Console.ReadLine()).Length < 8)
                 {
                     Console.WriteLine("The Password must be have a least 8 Characters");
                     continue;
@@ -70,6 +71,8 @@ namespace Kernel.CLI.UseCase
             while (!validPassword);
 
             var user = await _context.Users.Where(u => u.username == username).FirstOrDefaultAsync();
+            _authService.SetPassword(user, password);
+            await _context.SaveChangesAsync();
             Console.WriteLine();
             Console.WriteLine("The Password has been changed successfully");
             // Waits for Enter so the message stays visible before Program clears the console.

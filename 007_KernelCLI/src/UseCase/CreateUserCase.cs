@@ -50,13 +50,14 @@ namespace Kernel.CLI.UseCase
             }
             while (!validUsername);
 
+            string password;
             var validPassword = false;
             do
             {
                 Console.WriteLine();
                 Console.Write("Password: ");
                 // The same length rule as the password change: at least 8 characters.
-                if (Console.ReadLine().Length < 8)
+                if ((password = Console.ReadLine()).Length < 8)
                 {
                     Console.WriteLine("The Password must be have a least 8 Characters");
                     continue;
@@ -84,6 +85,7 @@ namespace Kernel.CLI.UseCase
                 username = username,
                 email = email
             };
+            _authService.SetPassword(user, password);
 
             // The user is added and saved on the context shared with the other menu options.
             _context.Add(user);

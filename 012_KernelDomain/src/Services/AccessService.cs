@@ -1,6 +1,7 @@
 using System.Collections.Concurrent;
 using System.Security.Claims;
 using Kernel.Data;
+using Kernel.Domain.DTO.Configuration.Profile;
 using Kernel.Domain.Interfaces;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
@@ -43,12 +44,12 @@ namespace Kernel.Domain.Services
         private async Task<List<string>> GrantedUrls(int id_user) => (await _userService.GetAccess(id_user)).SelectMany(g => g.views).Select(v => v.url).ToList();
 
         /// <summary>
-        /// Urls of the views the signed-in user is not granted.
+        /// The views the signed-in user is not granted.
         /// </summary>
         public async Task<object> GetMissingUrls()
         {
             var granted = await GrantedUrls(IdUser(_accessor.HttpContext));
-            return await _context.Views.Where(v => !granted.Contains(v.url)).Select(v => v.url).ToListAsync();
+            return await _context.Views.Where(v => !granted.Contains(v.url)).Select(v => new UrlViewModel { name = v.name, url = v.url }).ToListAsync();
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Kernel.Domain.Services
 
         public Task Update(UpdateViewModel model) => Update(model, u => u.id_user == model.id_user);
 
-        public Task UpdateAPI(UpdateViewModel model) => Update(model, u => u.id_helen_users == model.id_helen_users);
+        public Task UpdateAPI(UpdateViewModel model) => Update(model, u => u.id_helen_users != null && u.id_helen_users == model.id_helen_users);
 
         private async Task Update(UpdateViewModel model, Expression<Func<User, bool>> where)
         {
