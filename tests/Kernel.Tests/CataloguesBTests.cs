@@ -3,24 +3,12 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using Kernel.Entities.Configuration;
 using PdfSharpCore.Pdf.IO;
+using static Kernel.Tests.ApiCalls;
 
 namespace Kernel.Tests;
 
 public class CataloguesBTests
 {
-    static async Task<JsonElement> Send(HttpClient client, string method, string url, object body = null)
-    {
-        var response = await client.SendAsync(new HttpRequestMessage(new HttpMethod(method), url) { Content = body == null ? null : JsonContent.Create(body) });
-        var text = await response.Content.ReadAsStringAsync();
-        Assert.True(response.IsSuccessStatusCode, text);
-        return text == "" ? default : JsonDocument.Parse(text).RootElement;
-    }
-
-    static async Task<HttpStatusCode> Status(HttpClient client, string method, string url, object body = null) =>
-        (await client.SendAsync(new HttpRequestMessage(new HttpMethod(method), url) { Content = JsonContent.Create(body) })).StatusCode;
-
-    static string Column(JsonElement rows, string name = "name") => string.Join(",", rows.EnumerateArray().Select(x => x.GetProperty(name).ToString()));
-
     static int Id(JsonElement rows, string name, string id) => rows.EnumerateArray().First(x => x.GetProperty("name").GetString() == name).GetProperty(id).GetInt32();
 
     [Fact]

@@ -8,7 +8,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class CancellationReazonSampleService(DbContextKernel context) : ICancellationReazonSampleService
+public class CancellationReazonSampleService(DbContextKernel context) : CatalogueService<CancellationReazonSample>(context), ICancellationReazonSampleService
 {
     public async Task Create(CreateViewModel model)
     {
@@ -17,13 +17,9 @@ public class CancellationReazonSampleService(DbContextKernel context) : ICancell
         await context.SaveChangesAsync();
     }
 
-    public async Task<List<ListCancellationReazonSample>> List() => (await context.CancellationReazonSample.ToListAsync()).Select(x => x.Copy<ListCancellationReazonSample>()).ToList();
+    public Task<List<ListCancellationReazonSample>> List() => All<ListCancellationReazonSample>();
 
-    public async Task Delete(int id_cancellation_reazon_sample)
-    {
-        (await Find(id_cancellation_reazon_sample)).deleted_at = DateTime.Now;
-        await context.SaveChangesAsync();
-    }
+    public Task Delete(int id_cancellation_reazon_sample) => Remove(id_cancellation_reazon_sample);
 
     public async Task Update(UpdateCancellationReazonModel model)
     {
@@ -40,6 +36,4 @@ public class CancellationReazonSampleService(DbContextKernel context) : ICancell
         context.CancellationReazonSample.AddRange(names.Except(known).Select(n => new CancellationReazonSample { name = n }));
         await context.SaveChangesAsync();
     }
-
-    private async Task<CancellationReazonSample> Find(int id) => await context.CancellationReazonSample.FirstOrDefaultAsync(x => x.id_cancellation_reazon_sample == id) ?? throw new KernelNotFoundException("Cancellation reason not found");
 }
