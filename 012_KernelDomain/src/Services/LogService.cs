@@ -44,12 +44,9 @@ namespace Kernel.Domain.Services
             var logs = _context.Logs.Where(l => (f.id_user == null || l.id_user == f.id_user) && (f.method == null || l.method == f.method)
                 && (f.path == null || l.path.Contains(f.path)) && (f.status_code == null || l.status_code == f.status_code)
                 && (f.from == null || l.created_at >= f.from) && (f.to == null || l.created_at <= f.to));
-            return new PageResult<LogViewModel>
-            {
-                page = paginator.page, page_size = paginator.page_size, total = await logs.CountAsync(),
-                data = await logs.OrderByDescending(l => l.id_log).Skip((paginator.page - 1) * paginator.page_size).Take(paginator.page_size)
-                    .Select(l => new LogViewModel { id_log = l.id_log, id_user = l.id_user, method = l.method, path = l.path, body = l.body, status_code = l.status_code, created_at = l.created_at }).ToListAsync()
-            };
+            return await logs.OrderByDescending(l => l.id_log)
+                .Select(l => new LogViewModel { id_log = l.id_log, id_user = l.id_user, method = l.method, path = l.path, body = l.body, status_code = l.status_code, created_at = l.created_at })
+                .ToPageResult(paginator);
         }
     }
 }

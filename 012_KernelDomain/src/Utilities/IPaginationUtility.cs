@@ -1,3 +1,5 @@
+using Microsoft.EntityFrameworkCore;
+
 namespace Kernel.Domain.Utilities
 {
     /// <summary>
@@ -19,12 +21,10 @@ namespace Kernel.Domain.Utilities
 
     public static class PaginationExtensions
     {
-        public static PageResult<T> ToPageResult<T>(this IEnumerable<T> query, IPaginationUtility pagination)
+        public static async Task<PageResult<T>> ToPageResult<T>(this IQueryable<T> query, IPaginationUtility pagination) => new PageResult<T>
         {
-            var size = Math.Max(pagination?.page_size ?? 10, 1);
-            var page = Math.Max(pagination?.page ?? 1, 1);
-            var rows = query.ToList();
-            return new PageResult<T> { page = page, page_size = size, total = rows.Count, data = rows.Skip((page - 1) * size).Take(size).ToList() };
-        }
+            page = pagination.page, page_size = pagination.page_size, total = await query.CountAsync(),
+            data = await query.Skip((pagination.page - 1) * pagination.page_size).Take(pagination.page_size).ToListAsync()
+        };
     }
 }
