@@ -1,4 +1,6 @@
 using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using Kernel.Data;
 using Microsoft.EntityFrameworkCore;
@@ -16,6 +18,16 @@ public class ConsoleProgram
     public string Database => $"Data Source={Path.Combine(WorkingFolder, "..", "kernel.db")}";
 
     static string SourceFile([CallerFilePath] string path = null) => path;
+
+    /// <summary>A loopback port free at the time of asking, for a server a test starts.</summary>
+    public static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
 
     public DbContextKernel Context() => new((DbContextOptions<DbContextKernel>)new DbContextOptionsBuilder<DbContextKernel>().UseSqlServer(Database).Options);
 

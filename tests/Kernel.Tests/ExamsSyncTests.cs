@@ -29,7 +29,7 @@ public class ExamsSyncTests : IDisposable
 
     public ExamsSyncTests()
     {
-        int redis = FreePort(), mongo = FreePort();
+        int redis = ConsoleProgram.FreePort(), mongo = ConsoleProgram.FreePort();
         Start(dir, "redis-server", "--port", $"{redis}", "--save", "", "--appendonly", "no");
         Start(dir, "dotnet", Path.Combine(Output("stubs/MongoDB", "MongoDB.StandIn"), "MongoDB.StandIn.dll"), $"{mongo}");
         Assert.True(Until(() => Listening(redis) && Listening(mongo)), $"{output}");
@@ -143,15 +143,6 @@ public class ExamsSyncTests : IDisposable
         p.BeginOutputReadLine();
         p.BeginErrorReadLine();
         processes.Add(p);
-    }
-
-    static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        var port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
     }
 
     static bool Listening(int port)

@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Net;
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
-using System.Net.Sockets;
 using System.Text.Json;
 using Kernel.Entities.Security;
 using Microsoft.Extensions.Configuration;
@@ -139,10 +138,7 @@ public class UsersTests
     [Fact]
     public async Task A_two_factor_user_gets_a_code_by_mail_and_trades_it_for_a_token()
     {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
+        var port = ConsoleProgram.FreePort();
         using var sink = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-u -m aiosmtpd -n -l 127.0.0.1:{port}") { RedirectStandardOutput = true });
         try
         {
