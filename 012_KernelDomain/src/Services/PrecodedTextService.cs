@@ -8,7 +8,7 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class PrecodedTextService(DbContextKernel context) : IPrecodedTextService
+public class PrecodedTextService(DbContextKernel context) : CatalogueService<PrecodedText>(context), IPrecodedTextService
 {
     public Task<List<PrecodedTextViewModel>> List() => View(context.PrecodedText);
 
@@ -23,17 +23,9 @@ public class PrecodedTextService(DbContextKernel context) : IPrecodedTextService
         return row.Copy<PrecodedTextViewModel>();
     }
 
-    public async Task Update(UpdateViewModel model)
-    {
-        model.Copy(await Find(model.id_precoded_text));
-        await context.SaveChangesAsync();
-    }
+    public Task Update(UpdateViewModel model) => Change(model.id_precoded_text, model);
 
-    public async Task Delete(int id_precoded_text)
-    {
-        (await Find(id_precoded_text)).deleted_at = DateTime.Now;
-        await context.SaveChangesAsync();
-    }
+    public Task Delete(int id_precoded_text) => Remove(id_precoded_text);
 
     public Task<List<ChangeOrderPrecodedText>> ListOrderPrecodedText(int id_type_precoded_text) => OfType(id_type_precoded_text).OrderBy(x => x.order)
         .Select(x => new ChangeOrderPrecodedText { id_precoded_text = x.id_precoded_text, text = x.text, order = x.order }).ToListAsync();
@@ -56,8 +48,6 @@ public class PrecodedTextService(DbContextKernel context) : IPrecodedTextService
 
     public Task<List<PrecodedTextViewModel>> ListPrecodedTextFromAnalyte(int id_analyte) =>
         View(context.PrecodedText.Where(x => context.AnalytePrecodedText.Any(a => a.id_analyte == id_analyte && a.id_precoded_text == x.id_precoded_text)));
-
-    private async Task<PrecodedText> Find(int id) => await context.PrecodedText.FirstOrDefaultAsync(x => x.id_precoded_text == id) ?? throw new KernelNotFoundException("PrecodedText not found");
 
     private IQueryable<PrecodedText> OfType(int id_type_precoded_text) => context.PrecodedText.Where(x => x.id_type_precoded_text == id_type_precoded_text);
 

@@ -8,15 +8,12 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class UnitConversionService(DbContextKernel context) : IUnitConversionService
+public class UnitConversionService(DbContextKernel context) : CatalogueService<UnitConversion>(context), IUnitConversionService
 {
     public async Task<UnitConversionViewModel> Create(CreateViewModel model)
     {
         await CheckPair(model, 0);
-        var row = model.Copy(new UnitConversion());
-        context.UnitConversion.Add(row);
-        await context.SaveChangesAsync();
-        return row.Copy<UnitConversionViewModel>();
+        return (await Add(model)).Copy<UnitConversionViewModel>();
     }
 
     public Task<List<UnitConversionViewModel>> List() =>
@@ -33,11 +30,7 @@ public class UnitConversionService(DbContextKernel context) : IUnitConversionSer
         await context.SaveChangesAsync();
     }
 
-    public async Task Delete(int id_unit_conversion)
-    {
-        (await Find(id_unit_conversion)).deleted_at = DateTime.Now;
-        await context.SaveChangesAsync();
-    }
+    public Task Delete(int id_unit_conversion) => Remove(id_unit_conversion);
 
     public Task<List<UnitToViewModel>> GetLinkedUnits(int id_unit_from) =>
         (from c in context.UnitConversion.Where(x => x.id_unit_from == id_unit_from)
@@ -57,6 +50,4 @@ public class UnitConversionService(DbContextKernel context) : IUnitConversionSer
         if (await context.UnitConversion.AnyAsync(x => x.id_unit_conversion != id && x.id_unit_from == model.id_unit_from && x.id_unit_to == model.id_unit_to))
             throw new KernelConflictException("This conversion already exists");
     }
-
-    private async Task<UnitConversion> Find(int id) => await context.UnitConversion.FirstOrDefaultAsync(x => x.id_unit_conversion == id) ?? throw new KernelNotFoundException("UnitConversion not found");
 }
