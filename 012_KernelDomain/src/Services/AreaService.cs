@@ -5,8 +5,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class AreaService(DbContextKernel context) : CatalogueService<Area>(context), IAreaService
+public class AreaService : CatalogueService<Area>, IAreaService
 {
+    public AreaService(DbContextKernel context) : base(context)
+    {
+    }
+
     public Task Create(AreaViewModel model) => Add(model);
 
     public Task Update(AreaViewModel model) => Change(model.id_area, model);

@@ -5,7 +5,14 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class BloodTypeService(DbContextKernel context) : IBloodTypeService
+public class BloodTypeService : IBloodTypeService
 {
-    public Task<List<ListBloodTypeViewModel>> List() => context.BloodType.Select(x => new ListBloodTypeViewModel { id_blood_type = x.id_blood_type, name = x.name }).ToListAsync();
+    private readonly DbContextKernel _context;
+
+    public BloodTypeService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
+    public Task<List<ListBloodTypeViewModel>> List() => _context.BloodType.Select(x => new ListBloodTypeViewModel { id_blood_type = x.id_blood_type, name = x.name }).ToListAsync();
 }

@@ -8,13 +8,17 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class CancellationReazonSampleService(DbContextKernel context) : CatalogueService<CancellationReazonSample>(context), ICancellationReazonSampleService
+public class CancellationReazonSampleService : CatalogueService<CancellationReazonSample>, ICancellationReazonSampleService
 {
+    public CancellationReazonSampleService(DbContextKernel context) : base(context)
+    {
+    }
+
     public async Task Create(CreateViewModel model)
     {
-        if (await context.CancellationReazonSample.AnyAsync(x => x.name == model.name)) throw new KernelConflictException("The cancellation reason already exists");
-        context.CancellationReazonSample.Add(new CancellationReazonSample { name = model.name });
-        await context.SaveChangesAsync();
+        if (await _context.CancellationReazonSample.AnyAsync(x => x.name == model.name)) throw new KernelConflictException("The cancellation reason already exists");
+        _context.CancellationReazonSample.Add(new CancellationReazonSample { name = model.name });
+        await _context.SaveChangesAsync();
     }
 
     public Task<List<ListCancellationReazonSample>> List() => All<ListCancellationReazonSample>();
@@ -24,7 +28,7 @@ public class CancellationReazonSampleService(DbContextKernel context) : Catalogu
     public async Task Update(UpdateCancellationReazonModel model)
     {
         (await Find(model.id_cancellation_reazon_sample)).name = model.name;
-        await context.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     // Names already in the catalogue are skipped.
@@ -32,8 +36,8 @@ public class CancellationReazonSampleService(DbContextKernel context) : Catalogu
     {
         using var reader = new StreamReader(form.file.OpenReadStream());
         var names = (await reader.ReadToEndAsync()).Split('\n').Skip(1).Select(l => l.Split(',')[0].Trim().Trim('"')).Where(n => n != "").Distinct().ToList();
-        var known = await context.CancellationReazonSample.Where(x => names.Contains(x.name)).Select(x => x.name).ToListAsync();
-        context.CancellationReazonSample.AddRange(names.Except(known).Select(n => new CancellationReazonSample { name = n }));
-        await context.SaveChangesAsync();
+        var known = await _context.CancellationReazonSample.Where(x => names.Contains(x.name)).Select(x => x.name).ToListAsync();
+        _context.CancellationReazonSample.AddRange(names.Except(known).Select(n => new CancellationReazonSample { name = n }));
+        await _context.SaveChangesAsync();
     }
 }

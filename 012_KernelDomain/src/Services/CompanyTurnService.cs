@@ -6,7 +6,14 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class CompanyTurnService(DbContextKernel context) : ICompanyTurnService
+public class CompanyTurnService : ICompanyTurnService
 {
-    public async Task<List<CompanyTurnViewModel>> List() => (await context.CompanyTurn.ToListAsync()).Select(x => x.Copy<CompanyTurnViewModel>()).ToList();
+    private readonly DbContextKernel _context;
+
+    public CompanyTurnService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
+    public async Task<List<CompanyTurnViewModel>> List() => (await _context.CompanyTurn.ToListAsync()).Select(x => x.Copy<CompanyTurnViewModel>()).ToList();
 }

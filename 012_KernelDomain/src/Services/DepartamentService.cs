@@ -5,8 +5,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class DepartamentService(DbContextKernel context) : CatalogueService<Departament>(context), IDepartamentService
+public class DepartamentService : CatalogueService<Departament>, IDepartamentService
 {
+    public DepartamentService(DbContextKernel context) : base(context)
+    {
+    }
+
     public Task Create(DepartamentViewModel model) => Add(model);
 
     public Task Update(DepartamentViewModel model) => Change(model.id_departament, model);

@@ -6,7 +6,14 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class FinancingMethodsService(DbContextKernel context) : IFinancingMethodsService
+public class FinancingMethodsService : IFinancingMethodsService
 {
-    public async Task<List<FinancingMethodsViewModel>> List() => (await context.FinancingMethods.ToListAsync()).Select(x => x.Copy<FinancingMethodsViewModel>()).ToList();
+    private readonly DbContextKernel _context;
+
+    public FinancingMethodsService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
+    public async Task<List<FinancingMethodsViewModel>> List() => (await _context.FinancingMethods.ToListAsync()).Select(x => x.Copy<FinancingMethodsViewModel>()).ToList();
 }

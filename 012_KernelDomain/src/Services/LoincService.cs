@@ -8,18 +8,25 @@ using PdfSharpCore.Pdf;
 
 namespace Kernel.Domain.Services;
 
-public class LoincService(DbContextKernel context) : ILoincService
+public class LoincService : ILoincService
 {
+    private readonly DbContextKernel _context;
+
+    public LoincService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
     // Code 39 bar and space widths (1 = wide) of the characters LOINC codes use, and of the start/stop mark *.
     private const string Code39Chars = "0123456789-*";
     private static readonly string[] Code39 = { "000110100", "100100001", "001100001", "101100000", "000110001", "100110000", "001110000", "000100101", "100100100", "001100100", "010000101", "010010100" };
 
     // Matches the code, the English or the Spanish name, ignoring case; first 50.
     public Task<List<LoincViewModel>> Search(string query) =>
-        (from l in context.Loinc
-         join e in context.LoincEs on l.loinc_num equals e.loinc_num into es
+        (from l in _context.Loinc
+         join e in _context.LoincEs on l.loinc_num equals e.loinc_num into es
          from e in es.DefaultIfEmpty()
-         join m in context.Mapto on l.loinc_num equals m.loinc into ms
+         join m in _context.Mapto on l.loinc_num equals m.loinc into ms
          from m in ms.DefaultIfEmpty()
          where EF.Functions.Like(l.loinc_num, $"%{query}%") || EF.Functions.Like(l.long_common_name, $"%{query}%") || EF.Functions.Like(e.long_common_name, $"%{query}%")
          orderby l.loinc_num
@@ -30,7 +37,7 @@ public class LoincService(DbContextKernel context) : ILoincService
     /// </summary>
     public string CodigoBarras()
     {
-        var codes = context.Loinc.OrderBy(x => x.loinc_num).Select(x => x.loinc_num).ToList();
+        var codes = _context.Loinc.OrderBy(x => x.loinc_num).Select(x => x.loinc_num).ToList();
         if (codes.Count == 0) throw new KernelNotFoundException("There are no LOINC codes");
         var document = new PdfDocument();
         var font = new XFont("DejaVu Sans", 8);

@@ -5,8 +5,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class MaterialService(DbContextKernel context) : CatalogueService<Material>(context), IMaterialService
+public class MaterialService : CatalogueService<Material>, IMaterialService
 {
+    public MaterialService(DbContextKernel context) : base(context)
+    {
+    }
+
     public Task Create(CreateMaterialViewModel model) => Add(model);
 
     public Task Update(MaterialViewModel model) => Change(model.id_material, model);

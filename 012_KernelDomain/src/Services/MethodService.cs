@@ -8,14 +8,21 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class MethodService(DbContextKernel context) : IMethodService
+public class MethodService : IMethodService
 {
-    public async Task<List<MethodViewModel>> List() => (await context.Methods.ToListAsync()).Select(x => x.Copy<MethodViewModel>()).ToList();
+    private readonly DbContextKernel _context;
+
+    public MethodService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
+    public async Task<List<MethodViewModel>> List() => (await _context.Methods.ToListAsync()).Select(x => x.Copy<MethodViewModel>()).ToList();
 
     public async Task Create(MethodViewModel model)
     {
-        if (await context.Methods.AnyAsync(x => x.name == model.name)) throw new KernelConflictException("The method already exists");
-        context.Methods.Add(new Method { name = model.name });
-        await context.SaveChangesAsync();
+        if (await _context.Methods.AnyAsync(x => x.name == model.name)) throw new KernelConflictException("The method already exists");
+        _context.Methods.Add(new Method { name = model.name });
+        await _context.SaveChangesAsync();
     }
 }

@@ -6,7 +6,14 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class MunicipalityService(DbContextKernel context) : IMunicipalityService
+public class MunicipalityService : IMunicipalityService
 {
-    public async Task<List<MunicipalityViewModel>> List(int id_state) => (await context.Municipality.Where(x => x.id_state == id_state).ToListAsync()).Select(x => x.Copy<MunicipalityViewModel>()).ToList();
+    private readonly DbContextKernel _context;
+
+    public MunicipalityService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
+    public async Task<List<MunicipalityViewModel>> List(int id_state) => (await _context.Municipality.Where(x => x.id_state == id_state).ToListAsync()).Select(x => x.Copy<MunicipalityViewModel>()).ToList();
 }

@@ -5,8 +5,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class PayMethodService(DbContextKernel context) : CatalogueService<PayMethod>(context), IPayMethodService
+public class PayMethodService : CatalogueService<PayMethod>, IPayMethodService
 {
+    public PayMethodService(DbContextKernel context) : base(context)
+    {
+    }
+
     public Task Create(CreateViewModel model) => Add(model);
 
     public Task Update(UpdateViewModel model) => Change(model.id_pay_method, model);

@@ -8,9 +8,13 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class PrecodedTextService(DbContextKernel context) : CatalogueService<PrecodedText>(context), IPrecodedTextService
+public class PrecodedTextService : CatalogueService<PrecodedText>, IPrecodedTextService
 {
-    public Task<List<PrecodedTextViewModel>> List() => View(context.PrecodedText);
+    public PrecodedTextService(DbContextKernel context) : base(context)
+    {
+    }
+
+    public Task<List<PrecodedTextViewModel>> List() => View(_context.PrecodedText);
 
     public Task<List<PrecodedTextViewModel>> GetFromTypePrecodedText(int id_type_precoded_text) => View(OfType(id_type_precoded_text));
 
@@ -18,8 +22,8 @@ public class PrecodedTextService(DbContextKernel context) : CatalogueService<Pre
     public async Task<PrecodedTextViewModel> Create(CreateViewModel model)
     {
         var row = model.Copy(new PrecodedText { order = (await OfType(model.id_type_precoded_text).MaxAsync(x => (int?)x.order) ?? 0) + 1 });
-        context.PrecodedText.Add(row);
-        await context.SaveChangesAsync();
+        _context.PrecodedText.Add(row);
+        await _context.SaveChangesAsync();
         return row.Copy<PrecodedTextViewModel>();
     }
 
@@ -35,21 +39,21 @@ public class PrecodedTextService(DbContextKernel context) : CatalogueService<Pre
         var rows = await OfType(id_type_precoded_text).ToListAsync();
         foreach (var m in model)
             (rows.FirstOrDefault(x => x.id_precoded_text == m.id_precoded_text) ?? throw new KernelNotFoundException("PrecodedText not found in this type")).order = m.order;
-        await context.SaveChangesAsync();
+        await _context.SaveChangesAsync();
     }
 
     // The texts given become the only ones the analyte may use.
     public async Task CreateOrUpdateAvailables(CreateOrUpdateAvailable model)
     {
-        context.AnalytePrecodedText.RemoveRange(context.AnalytePrecodedText.Where(x => x.id_analyte == model.id_analyte));
-        context.AnalytePrecodedText.AddRange(model.ids_precoded_text.Select(id => new AnalytePrecodedText { id_analyte = model.id_analyte, id_precoded_text = id }));
-        await context.SaveChangesAsync();
+        _context.AnalytePrecodedText.RemoveRange(_context.AnalytePrecodedText.Where(x => x.id_analyte == model.id_analyte));
+        _context.AnalytePrecodedText.AddRange(model.ids_precoded_text.Select(id => new AnalytePrecodedText { id_analyte = model.id_analyte, id_precoded_text = id }));
+        await _context.SaveChangesAsync();
     }
 
     public Task<List<PrecodedTextViewModel>> ListPrecodedTextFromAnalyte(int id_analyte) =>
-        View(context.PrecodedText.Where(x => context.AnalytePrecodedText.Any(a => a.id_analyte == id_analyte && a.id_precoded_text == x.id_precoded_text)));
+        View(_context.PrecodedText.Where(x => _context.AnalytePrecodedText.Any(a => a.id_analyte == id_analyte && a.id_precoded_text == x.id_precoded_text)));
 
-    private IQueryable<PrecodedText> OfType(int id_type_precoded_text) => context.PrecodedText.Where(x => x.id_type_precoded_text == id_type_precoded_text);
+    private IQueryable<PrecodedText> OfType(int id_type_precoded_text) => _context.PrecodedText.Where(x => x.id_type_precoded_text == id_type_precoded_text);
 
     private static Task<List<PrecodedTextViewModel>> View(IQueryable<PrecodedText> texts) => texts.OrderBy(x => x.order)
         .Select(x => new PrecodedTextViewModel { id_precoded_text = x.id_precoded_text, id_type_precoded_text = x.id_type_precoded_text, text = x.text, order = x.order }).ToListAsync();

@@ -6,8 +6,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class PreparationTypeTransportService(DbContextKernel context) : CatalogueService<PreparationTypeTransport>(context), IPreparationTypeTransportService
+public class PreparationTypeTransportService : CatalogueService<PreparationTypeTransport>, IPreparationTypeTransportService
 {
+    public PreparationTypeTransportService(DbContextKernel context) : base(context)
+    {
+    }
+
     public async Task<PreparationTypeTransportViewModel> Create(CreateViewModel model) => (await Add(model)).Copy<PreparationTypeTransportViewModel>();
 
     public Task Update(UpdateViewModel model) => Change(model.id_preparation_type_transport, model);

@@ -6,7 +6,14 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class PrintTypeService(DbContextKernel context) : IPrintTypeService
+public class PrintTypeService : IPrintTypeService
 {
-    public async Task<List<PrintTypeViewModel>> List() => (await context.PrintType.ToListAsync()).Select(x => x.Copy<PrintTypeViewModel>()).ToList();
+    private readonly DbContextKernel _context;
+
+    public PrintTypeService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
+    public async Task<List<PrintTypeViewModel>> List() => (await _context.PrintType.ToListAsync()).Select(x => x.Copy<PrintTypeViewModel>()).ToList();
 }

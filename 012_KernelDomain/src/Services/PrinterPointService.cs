@@ -8,8 +8,12 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class PrinterPointService(DbContextKernel context) : CatalogueService<PrinterPoint>(context), IPrinterPointService
+public class PrinterPointService : CatalogueService<PrinterPoint>, IPrinterPointService
 {
+    public PrinterPointService(DbContextKernel context) : base(context)
+    {
+    }
+
     public Task<List<PrinterPointViewModel>> List() => All<PrinterPointViewModel>();
 
     public async Task<object> Create(CreateViewModel model)
@@ -29,6 +33,6 @@ public class PrinterPointService(DbContextKernel context) : CatalogueService<Pri
     // Printer clients sign in by username, whatever its case.
     private async Task UsernameFree(string username, int id)
     {
-        if (await context.PrinterPoint.AnyAsync(x => x.username.ToLower() == username.ToLower() && x.id_printer_point != id)) throw new KernelConflictException("The username is in use");
+        if (await _context.PrinterPoint.AnyAsync(x => x.username.ToLower() == username.ToLower() && x.id_printer_point != id)) throw new KernelConflictException("The username is in use");
     }
 }

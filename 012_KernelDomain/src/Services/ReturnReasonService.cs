@@ -5,8 +5,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class ReturnReasonService(DbContextKernel context) : CatalogueService<ReturnReason>(context), IReturnReasonService
+public class ReturnReasonService : CatalogueService<ReturnReason>, IReturnReasonService
 {
+    public ReturnReasonService(DbContextKernel context) : base(context)
+    {
+    }
+
     public Task Create(CreateViewModel model) => Add(model);
 
     public Task Update(UpdateViewModel model) => Change(model.id_return_reason, model);

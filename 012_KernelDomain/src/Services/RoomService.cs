@@ -5,8 +5,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class RoomService(DbContextKernel context) : CatalogueService<Room>(context), IRoomService
+public class RoomService : CatalogueService<Room>, IRoomService
 {
+    public RoomService(DbContextKernel context) : base(context)
+    {
+    }
+
     public Task Create(RoomViewModel model) => Add(model);
 
     public Task Update(RoomViewModel model) => Change(model.id_room, model);

@@ -8,21 +8,28 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class SatisfactionQuestionService(DbContextKernel context) : ISatisfactionQuestionService
+public class SatisfactionQuestionService : ISatisfactionQuestionService
 {
-    public async Task Create(List<ListNewQuestionModel> model)
+    private readonly DbContextKernel _context;
+
+    public SatisfactionQuestionService(DbContextKernel context)
     {
-        context.SatisfactionQuestion.AddRange(model.Select(x => new SatisfactionQuestion { question = x.question }));
-        await context.SaveChangesAsync();
+        _context = context;
     }
 
-    public async Task<List<ListPaintQuestion>> PaintQuiz() => (await context.SatisfactionQuestion.ToListAsync()).Select(x => x.Copy<ListPaintQuestion>()).ToList();
+    public async Task Create(List<ListNewQuestionModel> model)
+    {
+        _context.SatisfactionQuestion.AddRange(model.Select(x => new SatisfactionQuestion { question = x.question }));
+        await _context.SaveChangesAsync();
+    }
+
+    public async Task<List<ListPaintQuestion>> PaintQuiz() => (await _context.SatisfactionQuestion.ToListAsync()).Select(x => x.Copy<ListPaintQuestion>()).ToList();
 
     public async Task AnswerSurvey(SaveAnswersSurvey model)
     {
         var ids = model.answers.Select(x => x.id_satisfaction_question).Distinct().ToList();
-        if (await context.SatisfactionQuestion.CountAsync(x => ids.Contains(x.id_satisfaction_question)) != ids.Count) throw new KernelNotFoundException("Question not found");
-        context.SatisfactionAnswer.AddRange(model.answers.Select(x => new SatisfactionAnswer { id_satisfaction_question = x.id_satisfaction_question, id_work_order = model.id_work_order, answer = x.answer, created_at = DateTime.Now }));
-        await context.SaveChangesAsync();
+        if (await _context.SatisfactionQuestion.CountAsync(x => ids.Contains(x.id_satisfaction_question)) != ids.Count) throw new KernelNotFoundException("Question not found");
+        _context.SatisfactionAnswer.AddRange(model.answers.Select(x => new SatisfactionAnswer { id_satisfaction_question = x.id_satisfaction_question, id_work_order = model.id_work_order, answer = x.answer, created_at = DateTime.Now }));
+        await _context.SaveChangesAsync();
     }
 }

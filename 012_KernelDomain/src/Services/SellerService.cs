@@ -5,8 +5,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class SellerService(DbContextKernel context) : CatalogueService<Seller>(context), ISellerService
+public class SellerService : CatalogueService<Seller>, ISellerService
 {
+    public SellerService(DbContextKernel context) : base(context)
+    {
+    }
+
     public Task Create(CreateViewModel model) => Add(model);
 
     public Task Update(UpdateViewModel model) => Change(model.id_seller, model);

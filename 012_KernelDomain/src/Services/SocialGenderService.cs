@@ -6,13 +6,20 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class SocialGenderService(DbContextKernel context) : ISocialGenderService
+public class SocialGenderService : ISocialGenderService
 {
-    public async Task Create(SocialGenderView model)
+    private readonly DbContextKernel _context;
+
+    public SocialGenderService(DbContextKernel context)
     {
-        context.SocialGender.Add(new SocialGender { name = model.name });
-        await context.SaveChangesAsync();
+        _context = context;
     }
 
-    public Task<List<SocialGenderList>> List() => context.SocialGender.Select(x => new SocialGenderList { id_social_gender = x.id_social_gender, name = x.name }).ToListAsync();
+    public async Task Create(SocialGenderView model)
+    {
+        _context.SocialGender.Add(new SocialGender { name = model.name });
+        await _context.SaveChangesAsync();
+    }
+
+    public Task<List<SocialGenderList>> List() => _context.SocialGender.Select(x => new SocialGenderList { id_social_gender = x.id_social_gender, name = x.name }).ToListAsync();
 }

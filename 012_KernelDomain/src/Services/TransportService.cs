@@ -5,8 +5,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class TransportService(DbContextKernel context) : CatalogueService<Transport>(context), ITransportService
+public class TransportService : CatalogueService<Transport>, ITransportService
 {
+    public TransportService(DbContextKernel context) : base(context)
+    {
+    }
+
     public Task Create(TransportView model) => Add(model);
 
     public Task Update(TransportView model) => Change(model.id_transport, model);

@@ -6,8 +6,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class TypePrecodedTextService(DbContextKernel context) : CatalogueService<TypePrecodedText>(context), ITypePrecodedTextService
+public class TypePrecodedTextService : CatalogueService<TypePrecodedText>, ITypePrecodedTextService
 {
+    public TypePrecodedTextService(DbContextKernel context) : base(context)
+    {
+    }
+
     public async Task<TypePrecodedTextViewModel> Create(CreateViewModel model) => (await Add(model)).Copy<TypePrecodedTextViewModel>();
 
     public Task Update(UpdateViewModel model) => Change(model.id_type_precoded_text, model);

@@ -6,7 +6,14 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class TypeRateService(DbContextKernel context) : ITypeRateService
+public class TypeRateService : ITypeRateService
 {
-    public async Task<List<TypeRateViewModel>> List() => (await context.TypeRates.ToListAsync()).Select(x => x.Copy<TypeRateViewModel>()).ToList();
+    private readonly DbContextKernel _context;
+
+    public TypeRateService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
+    public async Task<List<TypeRateViewModel>> List() => (await _context.TypeRates.ToListAsync()).Select(x => x.Copy<TypeRateViewModel>()).ToList();
 }

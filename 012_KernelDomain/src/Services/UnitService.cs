@@ -6,8 +6,12 @@ using Kernel.Entities.Configuration;
 
 namespace Kernel.Domain.Services;
 
-public class UnitService(DbContextKernel context) : CatalogueService<Unit>(context), IUnitService
+public class UnitService : CatalogueService<Unit>, IUnitService
 {
+    public UnitService(DbContextKernel context) : base(context)
+    {
+    }
+
     public async Task<UnitViewModel> Create(CreateViewModel model) => (await Add(model)).Copy<UnitViewModel>();
 
     public Task Update(UpdateViewModel model) => Change(model.id_unit, model);

@@ -6,7 +6,14 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class UseCfdiService(DbContextKernel context) : IUseCfdiService
+public class UseCfdiService : IUseCfdiService
 {
-    public async Task<List<UseCfdiViewModel>> List() => (await context.UseCfdi.ToListAsync()).Select(x => x.Copy<UseCfdiViewModel>()).ToList();
+    private readonly DbContextKernel _context;
+
+    public UseCfdiService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
+    public async Task<List<UseCfdiViewModel>> List() => (await _context.UseCfdi.ToListAsync()).Select(x => x.Copy<UseCfdiViewModel>()).ToList();
 }

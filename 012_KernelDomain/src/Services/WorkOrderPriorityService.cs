@@ -6,7 +6,14 @@ using Microsoft.EntityFrameworkCore;
 
 namespace Kernel.Domain.Services;
 
-public class WorkOrderPriorityService(DbContextKernel context) : IWorkOrderPriorityService
+public class WorkOrderPriorityService : IWorkOrderPriorityService
 {
-    public async Task<List<WorkOrderPriorityViewModel>> ListPriority() => (await context.WorkOrderPriority.ToListAsync()).Select(x => x.Copy<WorkOrderPriorityViewModel>()).ToList();
+    private readonly DbContextKernel _context;
+
+    public WorkOrderPriorityService(DbContextKernel context)
+    {
+        _context = context;
+    }
+
+    public async Task<List<WorkOrderPriorityViewModel>> ListPriority() => (await _context.WorkOrderPriority.ToListAsync()).Select(x => x.Copy<WorkOrderPriorityViewModel>()).ToList();
 }
