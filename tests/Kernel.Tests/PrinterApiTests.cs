@@ -17,11 +17,13 @@ public class PrinterApiTests
     {
         using var kernel = new KernelApi();
         var point = new PrinterPoint { username = "Caja2" };
+        var deleted = new PrinterPoint { username = "caja3" };
         using (var db = kernel.Context())
         {
-            db.PrinterPoint.AddRange(new PrinterPoint { username = "caja1" }, point);
+            db.PrinterPoint.AddRange(new PrinterPoint { username = "caja1" }, point, deleted);
             db.SaveChanges();
         }
+        await ApiCalls.Send(await kernel.SignedIn(admin: true), "DELETE", $"api/PrinterPoints/{deleted.id_printer_point}");
         using var printer = new WebApplicationFactory<PrinterAPI.Program>().WithWebHostBuilder(b =>
             b.ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string> { ["ConnectionStrings:KernelDataBase"] = kernel.Database })));
         var client = printer.CreateClient();

@@ -11,5 +11,8 @@ namespace PrinterAPI.Data
         public DBContextPrinter(DbContextOptions<DBContextPrinter> options) : base(options) { }
 
         public DbSet<PrinterPoint> PrinterPoints { get; set; }
+
+        // Deleted printer points are hidden, as in Kernel's own context.
+        protected override void OnModelCreating(ModelBuilder modelBuilder) => modelBuilder.Entity<PrinterPoint>().HasQueryFilter(x => x.deleted_at == null);
     }
 }
