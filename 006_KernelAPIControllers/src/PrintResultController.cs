@@ -63,7 +63,7 @@ public class PrintResultController : ControllerBase
     [HttpPost("[action]")]
     public async Task<IActionResult> SendResultForEmail([FromBody] NimAndPasswordView model)
     {
-        int userId = API.Utilities.ITokenUtility.ObtenerUsuario(User);
+        int userId = Domain.Utilities.ITokenUtility.ObtenerUsuario(User);
 
         await _printResultService.SendResultForEmail(model.nim, userId, model.doctor, null);
         return Ok();
@@ -72,7 +72,7 @@ public class PrintResultController : ControllerBase
     [HttpPost("[action]")]
     public async Task<IActionResult> SendResultForEmailByExam([FromBody] NimAndPasswordSendByExam model)
     {
-        int userId = API.Utilities.ITokenUtility.ObtenerUsuario(User);
+        int userId = Domain.Utilities.ITokenUtility.ObtenerUsuario(User);
 
         await _printResultService.SendResultForEmail(model.nim, userId, model.doctor, model.lista_exames);
         return Ok();

@@ -184,6 +184,8 @@ namespace Kernel.Data
         public DbSet<WorkOrderProfile> WorkOrderProfile { get; set; }
         public DbSet<WorkOrderSticker> WorkOrderSticker { get; set; }
         public DbSet<WorkOrderStickerExam> WorkOrderStickerExam { get; set; }
+        public DbSet<Quoter> Quoter { get; set; }
+        public DbSet<QuoterTest> QuoterTest { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {

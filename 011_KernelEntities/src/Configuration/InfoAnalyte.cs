@@ -3,4 +3,5 @@ namespace Kernel.Entities.Configuration;
 public class InfoAnalyte
 {
     public int id_info_analyte { get; set; }
+    public string name { get; set; }
 }

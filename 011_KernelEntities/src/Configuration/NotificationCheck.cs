@@ -4,4 +4,5 @@ public class NotificationCheck
 {
     public int id_notification { get; set; }
     public int id_user { get; set; }
+    public DateTime created_at { get; set; }
 }

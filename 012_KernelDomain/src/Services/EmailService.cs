@@ -21,5 +21,14 @@ namespace Kernel.Domain.Services
             using var client = new SmtpClient(_config["Email:Host"], int.Parse(_config["Email:Port"]));
             await client.SendMailAsync(new MailMessage(_config["Email:From"], to, subject, body));
         }
+
+        // The same with a file attached; to may hold several addresses separated by commas.
+        public async Task Send(string to, string subject, string body, string attachment)
+        {
+            using var client = new SmtpClient(_config["Email:Host"], int.Parse(_config["Email:Port"]));
+            using var message = new MailMessage(_config["Email:From"], to, subject, body);
+            message.Attachments.Add(new Attachment(attachment));
+            await client.SendMailAsync(message);
+        }
     }
 }
