@@ -184,6 +184,12 @@ namespace Kernel.Data
         public DbSet<WorkOrderProfile> WorkOrderProfile { get; set; }
         public DbSet<WorkOrderSticker> WorkOrderSticker { get; set; }
         public DbSet<WorkOrderStickerExam> WorkOrderStickerExam { get; set; }
+        public DbSet<Rate> Rates { get; set; }
+        public DbSet<Profile> Profiles { get; set; }
+        public DbSet<ProfileExam> ProfileExams { get; set; }
+        public DbSet<SectionProcess> SectionProcesses { get; set; }
+        public DbSet<ProfitPercentage> ProfitPercentages { get; set; }
+        public DbSet<ProfitTestPercentage> ProfitTestPercentages { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {

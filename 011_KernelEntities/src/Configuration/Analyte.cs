@@ -7,4 +7,5 @@ public class Analyte
     public int id_exam { get; set; }
     public int id_info_analyte { get; set; }
     public int id_type_analyte { get; set; }
+    public int decimals { get; set; }
 }

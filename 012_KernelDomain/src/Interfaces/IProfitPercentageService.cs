@@ -1,6 +1,9 @@
-namespace Kernel.Domain.Interfaces
+using Kernel.Domain.DTO.Configuration.ProfitPercentage;
+
+namespace Kernel.Domain.Interfaces;
+
+public interface IProfitPercentageService
 {
-    public interface IProfitPercentageService
-    {
-    }
+    Task<ProfitPercentageViewModel> Create(CreateViewModel model);
+    Task<ProfitPercentageViewModel> List();
 }
