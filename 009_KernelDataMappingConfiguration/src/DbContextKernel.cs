@@ -186,6 +186,12 @@ namespace Kernel.Data
         public DbSet<WorkOrderStickerExam> WorkOrderStickerExam { get; set; }
         public DbSet<Quoter> Quoter { get; set; }
         public DbSet<QuoterTest> QuoterTest { get; set; }
+        public DbSet<Rate> Rates { get; set; }
+        public DbSet<Profile> Profiles { get; set; }
+        public DbSet<ProfileExam> ProfileExams { get; set; }
+        public DbSet<SectionProcess> SectionProcesses { get; set; }
+        public DbSet<ProfitPercentage> ProfitPercentages { get; set; }
+        public DbSet<ProfitTestPercentage> ProfitTestPercentages { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
