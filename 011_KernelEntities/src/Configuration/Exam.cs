@@ -6,6 +6,5 @@ public class Exam
     public bool is_simple { get; set; }
     public string name { get; set; }
     public string code { get; set; }
-    public string name { get; set; }
     public int? id_section { get; set; }
 }
