@@ -11,4 +11,7 @@ public class AnalyteAgeGenderRange
     public int days_to { get; set; }
     public int? id_gender { get; set; }
     public bool is_active { get; set; }
+    public decimal? min { get; set; }
+    public decimal? max { get; set; }
+    public string text { get; set; }
 }

@@ -3,4 +3,8 @@ namespace Kernel.Entities.Configuration;
 public class Price
 {
     public int id_price { get; set; }
+    public int id_rate { get; set; }
+    public int id_exam { get; set; }
+    public decimal price { get; set; }
+    public decimal? membership_price { get; set; }
 }

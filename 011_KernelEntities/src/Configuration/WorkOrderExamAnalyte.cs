@@ -18,4 +18,5 @@ public class WorkOrderExamAnalyte
     public float? number { get; set; }
     public string text { get; set; }
     public string ids_analyte_text_alerts { get; set; }
+    public string comment { get; set; }
 }

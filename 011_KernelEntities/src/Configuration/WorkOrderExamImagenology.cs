@@ -3,4 +3,8 @@ namespace Kernel.Entities.Configuration;
 public class WorkOrderExamImagenology
 {
     public int id_work_order_exam_imagenology { get; set; }
+    public int id_work_order_exam { get; set; }
+    public string file_name { get; set; }
+    public string comments { get; set; }
+    public int id_user { get; set; }
 }
