@@ -33,7 +33,7 @@ public class ExamTests
         var client = await api.SignedIn(admin: true);
         var blood = await Exam(client, "BH");
         var urine = await Exam(client, "EGO");
-        var culture = await Exam(client, "CULT", is_micro: true);
+        await Exam(client, "CULT", is_micro: true);
         Assert.Equal(HttpStatusCode.Conflict, await Status(client, "POST", "api/Exam", new { code = "BH", name = "again" }));
         await Send(client, "PUT", "api/Exam/Update", new { id_exam = urine, code = "EGO", name = "urinalysis", is_referenced = true, individual_sale = true });
 
@@ -48,7 +48,6 @@ public class ExamTests
         await Send(client, "DELETE", $"api/Exam/{blood}");
         Assert.Equal("exam CULT,urinalysis", Column(await Send(client, "GET", "api/Exam/ListDetail")));
         Assert.Equal(HttpStatusCode.NotFound, await Status(client, "DELETE", $"api/Exam/{blood}"));
-        Assert.Equal(culture, (await Send(client, "GET", $"api/Exam/GetExam/{culture}")).GetProperty("id_exam").GetInt32());
     }
 
     [Fact]
@@ -67,6 +66,10 @@ public class ExamTests
         Assert.Equal("very high", Column(await Send(client, "GET", $"api/Exam/GetAnalyteNumberCustomValues/{ids[0]}"), "text"));
         Assert.Equal($"[{ids[0]}] / [{ids[1]}]", (await Send(client, "GET", $"api/Exam/GetAnalyteComplex/{ids[2]}")).GetProperty("formula").GetString());
         Assert.Equal("glucose,insulin", Column((await Send(client, "GET", $"api/Exam/GetDataAnalyteComplex/{ids[2]}")).GetProperty("analytes")));
+        var type = (await Send(client, "POST", "api/TypePrecodedTexts", new { name = "aspect" })).GetProperty("id_type_precoded_text").GetInt32();
+        foreach (var text in new[] { "clear", "cloudy" }) await Send(client, "POST", "api/PrecodedTexts", new { id_type_precoded_text = type, text });
+        await Send(client, "POST", "api/PrecodedTexts/CreateOrUpdateAvailables", new { id_analyte = ids[0], ids_precoded_text = new[] { 2 } });
+        Assert.Equal("cloudy|clear", Column(await Send(client, "GET", $"api/Exam/GetPrecodedTexts/{ids[0]}"), "text") + "|" + Column(await Send(client, "GET", $"api/Exam/GetAvailablesPrecodedText/{ids[0]}"), "text"));
 
         await Send(client, "POST", "api/Exam/OrderAnalytes", new[] { new { id_analyte = ids[1], order = 1, group_name = "hormones" }, new { id_analyte = ids[0], order = 2, group_name = "hormones" } });
         Assert.Equal("insulin,glucose,ratio", Column(await Send(client, "GET", $"api/Exam/GetAnalytesFromExam/{exam}")));

@@ -414,7 +414,7 @@ namespace Kernel.Domain.Services
         public async Task<DataReleaseWorkOrder> ReleaseAll(ReleaseWorkOrder releaseWorkOrder, int id_user)
         {
             var data = new DataReleaseWorkOrder();
-            foreach (var woe in await _context.WorkOrderExam.Where(x => x.id_work_order == (releaseWorkOrder.id_work_order)).ToListAsync())
+            foreach (var woe in await _context.WorkOrderExam.Where(x => x.id_work_order == releaseWorkOrder.id_work_order).ToListAsync())
                 if (woe.id_estatus_exam != Released) (await ReleaseExam(new ReleaseExam { id_work_order_exam = woe.id_work_order_exam }, id_user) ? data.released : data.pending).Add(woe.id_work_order_exam);
             return data;
         }
@@ -503,7 +503,7 @@ namespace Kernel.Domain.Services
         // Lines of code,name,abbreviation,id_section after a header; with indications a fifth cell names them, separated by |.
         private async Task Import(UploadCsv model, bool indications)
         {
-            using var reader = new StreamReader(model.file.OpenReadStream());
+            using var reader = new StreamReader(model.file?.OpenReadStream() ?? throw new KernelConflictException("No file was sent"));
             foreach (var cells in (await reader.ReadToEndAsync()).Split('\n').Skip(1).Where(l => l.Trim() != "").Select(l => l.Split(',').Select(c => c.Trim()).ToArray()))
             {
                 if (cells.Length < 2 || cells[0] == "" || cells[1] == "") throw new KernelConflictException($"The line {string.Join(",", cells)} lacks a code or a name");
