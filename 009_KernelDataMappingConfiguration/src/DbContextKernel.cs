@@ -192,6 +192,7 @@ namespace Kernel.Data
         public DbSet<SectionProcess> SectionProcesses { get; set; }
         public DbSet<ProfitPercentage> ProfitPercentages { get; set; }
         public DbSet<ProfitTestPercentage> ProfitTestPercentages { get; set; }
+        public DbSet<AnalyteNumberCustomValue> AnalyteNumberCustomValues { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {

@@ -7,4 +7,5 @@ public class Patient
     public int id_gender { get; set; }
     public string name { get; set; }
     public string email { get; set; }
+    public int? id_rate { get; set; }
 }

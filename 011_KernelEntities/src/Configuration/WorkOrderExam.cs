@@ -10,4 +10,5 @@ public class WorkOrderExam
     public int? id_exam_method { get; set; }
     [ForeignKey("id_exam")] public Exam exam { get; set; }
     public decimal price { get; set; }
+    public int? id_work_order_profile { get; set; }
 }
