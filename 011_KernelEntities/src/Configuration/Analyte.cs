@@ -10,7 +10,6 @@ public class Analyte
     public int decimals { get; set; }
     public string name { get; set; }
     public int? id_unit { get; set; }
-    public int decimals { get; set; }
     public string group_name { get; set; }
     public int order { get; set; }
     public int print_order { get; set; }

@@ -8,7 +8,6 @@ public class Exam
     public string code { get; set; }
     public int? id_section { get; set; }
     public string abbreviation { get; set; }
-    public int? id_section { get; set; }
     public int? id_external_laboratory { get; set; }
     public bool is_referenced { get; set; }
     public bool individual_sale { get; set; }
