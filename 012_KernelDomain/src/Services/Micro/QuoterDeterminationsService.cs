@@ -123,7 +123,7 @@ public class QuoterDeterminationsService : IQuoterDeterminationsService
         });
     }
 
-    // Writes the quote as a PDF to Storage/Temp and returns its file name; with send_email its text goes to the quote's address.
+    // Writes the quote as a PDF to Storage/Temp and returns its file name; with send_email its text and the PDF go to the quote's address.
     public async Task<string> CreatePdfQuoter(GetQuoterModel model)
     {
         var quoter = await FindQuoter((await Quote(x => x.id_quoter_determination == model.id_quoter)).code);
@@ -143,7 +143,7 @@ public class QuoterDeterminationsService : IQuoterDeterminationsService
         }
         var name = $"{quoter.code}-{Guid.NewGuid():N}.pdf";
         document.Save(KernelStorage.PathFor("Temp", name));
-        if (model.send_email) await _emailService.Send(quoter.email, $"Quote {quoter.code}", string.Join("\n", lines));
+        if (model.send_email) await _emailService.Send(quoter.email, $"Quote {quoter.code}", string.Join("\n", lines), KernelStorage.PathFor("Temp", name));
         return name;
     }
 
