@@ -21,4 +21,5 @@ public class Branch
     public string logo { get; set; }
     public bool toma { get; set; }
     public DateTime? deleted_at { get; set; }
+    public int? id_commercial_line { get; set; }
 }

@@ -10,4 +10,6 @@ public class Machine
     public string serial_number { get; set; }
     [ForeignKey("id_machine_model")] public MachineModel MachineModel { get; set; }
     [ForeignKey("id_branch")] public Branch Branch { get; set; }
+    public int? id_helen_machine { get; set; }
+    public DateTime? deleted_at { get; set; }
 }

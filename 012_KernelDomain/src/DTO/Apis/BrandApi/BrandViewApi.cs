@@ -1,0 +1,5 @@
+namespace Kernel.Domain.DTO.Apis.BrandApi;
+
+public class BrandViewApi : Configuration.Brands.BrandView
+{
+}
