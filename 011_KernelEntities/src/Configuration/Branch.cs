@@ -22,4 +22,5 @@ public class Branch
     public bool toma { get; set; }
     public DateTime? deleted_at { get; set; }
     public int? id_rate { get; set; }
+    public int? id_commercial_line { get; set; }
 }

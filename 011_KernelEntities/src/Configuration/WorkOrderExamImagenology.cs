@@ -7,4 +7,8 @@ public class WorkOrderExamImagenology
     public string file_name { get; set; }
     public string comments { get; set; }
     public int id_user { get; set; }
+    public string result { get; set; }
+    public int id_user { get; set; }
+    public int? id_user_release { get; set; }
+    public DateTime? released_at { get; set; }
 }
