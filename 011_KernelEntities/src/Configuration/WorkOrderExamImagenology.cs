@@ -8,7 +8,6 @@ public class WorkOrderExamImagenology
     public string comments { get; set; }
     public int id_user { get; set; }
     public string result { get; set; }
-    public int id_user { get; set; }
     public int? id_user_release { get; set; }
     public DateTime? released_at { get; set; }
 }
