@@ -645,5 +645,8 @@ namespace Kernel.Domain.Services
                 return item;
             }).ToList();
         }
+
+        // A work order exam takes a status and its log the entry, as capture, validation and release give them.
+        public Task Status(WorkOrderExam woe, int status, int id_user) => Log(woe, status, id_user);
     }
 }
