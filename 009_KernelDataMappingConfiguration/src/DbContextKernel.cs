@@ -184,6 +184,7 @@ namespace Kernel.Data
         public DbSet<WorkOrderProfile> WorkOrderProfile { get; set; }
         public DbSet<WorkOrderSticker> WorkOrderSticker { get; set; }
         public DbSet<WorkOrderStickerExam> WorkOrderStickerExam { get; set; }
+        public DbSet<TaxRegime> TaxRegime { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {

@@ -3,4 +3,6 @@ namespace Kernel.Entities.Configuration;
 public class Company
 {
     public int id_company { get; set; }
+    public string name { get; set; }
+    public string email { get; set; }
 }

@@ -9,4 +9,5 @@ public class WorkOrderExam
     public int? id_estatus_exam { get; set; }
     public int? id_exam_method { get; set; }
     [ForeignKey("id_exam")] public Exam exam { get; set; }
+    public decimal price { get; set; }
 }

@@ -3,4 +3,6 @@ namespace Kernel.Entities.Configuration;
 public class WorkOrderPayments
 {
     public int id_work_order_pay { get; set; }
+    public int id_work_order { get; set; }
+    public int id_pay_method { get; set; }
 }

@@ -234,6 +234,7 @@ namespace Kernel.API
             services.AddScoped<Kernel.Domain.Interfaces.Micro.IQuoterDeterminationsService, Kernel.Domain.Services.Micro.QuoterDeterminationsService>();
             services.AddScoped<Kernel.Domain.Interfaces.Micro.ICatNomService, Kernel.Domain.Services.Micro.CatNomService>();
             services.AddScoped<IOCRService, OCRService>();
+            services.AddScoped<IPbiReportsService, PbiReportsService>();
             services.AddScoped<IMineRioService, MineRioService>();
             services.AddScoped<IMaterialService, MaterialService>();
             // The interface comes from the Micro namespace, but the implementation comes from

@@ -1,0 +1,6 @@
+namespace Kernel.Domain.Interfaces
+{
+    public interface IPbiReportsService
+    {
+    }
+}

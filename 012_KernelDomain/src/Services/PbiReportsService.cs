@@ -1,0 +1,8 @@
+using Kernel.Domain.Interfaces;
+
+namespace Kernel.Domain.Services
+{
+    public class PbiReportsService : IPbiReportsService
+    {
+    }
+}
