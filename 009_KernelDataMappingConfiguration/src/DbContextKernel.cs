@@ -193,6 +193,7 @@ namespace Kernel.Data
         public DbSet<ProfitPercentage> ProfitPercentages { get; set; }
         public DbSet<ProfitTestPercentage> ProfitTestPercentages { get; set; }
         public DbSet<AnalyteNumberCustomValue> AnalyteNumberCustomValues { get; set; }
+        public DbSet<TaxRegime> TaxRegime { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
