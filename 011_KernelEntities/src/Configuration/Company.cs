@@ -6,6 +6,5 @@ public class Company
     public string code { get; set; }
     public string name { get; set; }
     public int? id_rate { get; set; }
-    public string name { get; set; }
     public string email { get; set; }
 }

@@ -8,8 +8,6 @@ public class WorkOrder
     public int id_branch { get; set; }
     public int? id_company { get; set; }
     public string password { get; set; }
-    public int? id_company { get; set; }
-    public int id_branch { get; set; }
     public int? id_agreement { get; set; }
     public DateTime created_at { get; set; }
 }

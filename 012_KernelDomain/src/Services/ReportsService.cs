@@ -100,7 +100,7 @@ namespace Kernel.Domain.Services
             return exams.Concat(profiles).OrderBy(x => x.created_at).ThenBy(x => x.id_work_order).ToList();
         }
 
-        // Writes the statement to Storage/Temp (and mails its text to the company when asked); returns the file name.
+        // Writes the statement to Storage/Temp (and mails it to the company when asked); returns the file name.
         public async Task<string> DetailStaments(GetInformationStamentTransactions model)
         {
             var company = await _context.Company.FindAsync(model.id_company) ?? throw new KernelNotFoundException("Company not found");
@@ -113,7 +113,7 @@ namespace Kernel.Domain.Services
             if (model.send_email)
             {
                 if (string.IsNullOrEmpty(company.email)) throw new KernelConflictException("The company has no e-mail address");
-                await _emailService.Send(company.email, title, string.Join("\n", lines));
+                await _emailService.Send(company.email, title, string.Join("\n", lines), KernelStorage.PathFor("Temp", name));
             }
             return name;
         }

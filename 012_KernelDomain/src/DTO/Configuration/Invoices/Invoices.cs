@@ -134,13 +134,4 @@ namespace Kernel.Domain.DTO
         public DateTime stamp_date { get; set; }
         public string xml { get; set; }
     }
-
-    /// <summary>
-    /// A file as base64, as the invoice downloads answer. PrintResultController.cs declares the same class in
-    /// Kernel.API.Controllers, which wins over this one once that file is compiled.
-    /// </summary>
-    public class retornos
-    {
-        public string cadena { get; set; }
-    }
 }
