@@ -15,4 +15,7 @@ public class AgreementTransaction
     public decimal amount { get; set; }
     [ForeignKey("id_work_order_exam")] public WorkOrderExam WorkOrderExam { get; set; }
     [ForeignKey("id_work_order_profiles")] public WorkOrderProfile WorkOrderProfile { get; set; }
+    public int? id_user { get; set; }
+    public string concept { get; set; }
+    public DateTime? created_at { get; set; }
 }

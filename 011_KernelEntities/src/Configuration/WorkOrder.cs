@@ -5,4 +5,6 @@ public class WorkOrder
     public int id_work_order { get; set; }
     public int id_patient { get; set; }
     public string nim { get; set; }
+    public int? id_company { get; set; }
+    public DateTime created_at { get; set; }
 }
