@@ -68,8 +68,8 @@ namespace Kernel.Domain.Services
 
         private IQueryable<CommonDiscount> Current()
         {
-            var now = DateTime.Now;
-            return _context.CommonDiscount.Where(d => d.is_authorized && d.date_from <= now && now <= d.date_to);
+            var (now, today) = (DateTime.Now, DateTime.Today);
+            return _context.CommonDiscount.Where(d => d.is_authorized && d.date_from <= now && today <= d.date_to);
         }
 
         public async Task<List<SearchCommonDiscountViewModel>> SearchCommonDiscount(string query) =>
