@@ -31,9 +31,9 @@ namespace Kernel.Domain.Services
             if (model.date_from > model.date_to) throw new KernelConflictException("The discount ends before it starts");
             if (model.code != null && await _context.CommonDiscount.AnyAsync(d => d.id_common_discount != discount.id_common_discount && d.code == model.code))
                 throw new KernelConflictException("Another discount has this code");
-            var id_user = discount.id_common_discount == 0 ? model.id_user_created : discount.id_user_created;
+            var (id_discount, id_user) = (discount.id_common_discount, discount.id_common_discount == 0 ? model.id_user_created : discount.id_user_created);
             model.Copy(discount);
-            (discount.is_authorized, discount.id_user_authorized, discount.id_user_created) = (false, null, id_user);
+            (discount.id_common_discount, discount.is_authorized, discount.id_user_authorized, discount.id_user_created) = (id_discount, false, null, id_user);
             if (discount.id_common_discount == 0) _context.Add(discount);
             await _context.SaveChangesAsync();
             var id = model.id_common_discount = discount.id_common_discount;

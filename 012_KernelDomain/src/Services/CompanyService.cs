@@ -42,7 +42,8 @@ namespace Kernel.Domain.Services
         {
             if (await _context.Company.AnyAsync(c => c.id_company != company.id_company && (model.code != null && c.code == model.code || model.username != null && c.username == model.username)))
                 throw new KernelConflictException("Another company has this code or username");
-            model.Copy(company).id_company = company.id_company;
+            var id = company.id_company;
+            model.Copy(company).id_company = id;
             if (!string.IsNullOrEmpty(model.password))
             {
                 company.password_salt = RandomNumberGenerator.GetBytes(128);
@@ -56,7 +57,7 @@ namespace Kernel.Domain.Services
         {
             await Find(model.id_company);
             var row = model.id_company_business_name == 0 ? _context.Add(new CompanyBusinessName()).Entity : await BusinessName(model.id_company_business_name);
-            model.Copy(row).id_company_business_name = row.id_company_business_name;
+            model.Copy(row);
             await _context.SaveChangesAsync();
         }
 
