@@ -46,14 +46,14 @@ public class CompaniesTests
         var (a, b, url) = (await Company(c, "A1"), await Company(c, "B2"), "api/Company/");
         await Conflicts(c, url + "Create", new { code = "A1" });
         await Put(c, url + "Update", new { id_company = b, code = "B2", name = "Beta", type_client = 2 });
-        await Put(c, url + "UpdateBusinessName", new { id_company = a, business_name = "Alpha SA" });
-        await Put(c, url + "UpdateBusinessName", new { id_company = a, business_name = "Alpha Labs" });
-        Assert.Equal("Alpha SA,Alpha Labs", await Names(c, $"{url}ListBusinessNames/{a}", "business_name"));
+        await Put(c, url + "UpdateBusinessName", new { id_company = a, business_name = "SA" });
+        await Put(c, url + "UpdateBusinessName", new { id_company = a, business_name = "Labs" });
+        Assert.Equal("SA,Labs", await Names(c, $"{url}ListBusinessNames/{a}", "business_name"));
         await Form(c, "POST", url + "CreateOrUpdateImages", ("id_company", $"{a}", null), ("logo", "png", "logo.png"));
         var detail = await Get(c, url + "GetInformationCompanyByRfc/RA1");
         Assert.Equal((2, "png"), (detail.GetProperty("business_names").GetArrayLength(), File.ReadAllText(Text(detail, "logo"))));
 
-        await Form(c, "POST", url + "LoadCsvClients", ("file", "header\nB2,Beta Two,R,b@x,1,2\nC3,Gamma,R,c@x,2,1\n", "c.csv"));
+        await Form(c, "POST", url + "LoadCsvClients", ("file", "h\nB2,Beta Two,R,b,1,2\nC3,Gamma,R,c,2,1", "c.csv"));
         await Send(c, "DELETE", url + a);
         Assert.Equal("Beta Two,Gamma", await Names(c, url + "List"));
         await Fails(NotFound, c, "GET", $"{url}GetInformationCompany/{a}");
@@ -69,7 +69,7 @@ public class CompaniesTests
         site.DefaultRequestHeaders.Authorization = new("Bearer", Text(await Post(site, "api/Company/LoginMicrosite", new { username = "alpha", password = "secret" }), "token"));
         Assert.Equal(a, Id(await Post(site, "api/Company/Refresh"), "id_company"));
 
-        var (ana, luis) = (new Patient { name = "Ana", paternal_surname = "Diaz" }, new Patient { name = "Luis", paternal_surname = "Paz" });
+        var (ana, luis) = (new Patient { name = "Ana" }, new Patient { name = "Luis" });
         Rows(api, ana, luis);
         Rows(api, Order(a, 1, ana, "N100"), Order(a, 2, luis, "N200"), Order(a, 3, ana, "N300"), Order(other, 2, luis, "N400"));
         var detail = await Get(site, $"api/Microsite/DetailMicrosite{a}");
@@ -82,9 +82,9 @@ public class CompaniesTests
     static async Task<(HttpClient, int, int)> Agreements(KernelApi api)
     {
         var c = await api.SignedIn(admin: true);
-        Rows(api, new Exam { id_exam = 7, name = "Glucose" }, new Exam { id_exam = 8, name = "Urea" });
+        Rows(api, new Exam { id_exam = 7, name = "Glucose" }, new Exam { id_exam = 8, name = "Urea" }, new FinancingMethods { id_financing_methods = 1 });
         var company = await Company(c, "A1");
-        await Post(c, "api/Agreement/Create", new { id_company = company, code = "AG1", credit_limit = 1000, tests = new[] { Test(7, 100, (1, 2, 10), (3, 9, 20)) } });
+        await Post(c, "api/Agreement/Create", new { id_company = company, code = "AG1", id_financing_methods = 1, credit_limit = 1000, tests = new[] { Test(7, 100, (1, 2, 10), (3, 9, 20)) } });
         await Post(c, "api/Agreement/Create", new { id_company = company, code = "AG2", id_commercial_line = 5, tests = new[] { Test(8, 50) } });
         return (c, company, Id((await Get(c, "api/Agreement/List"))[0], "id_agreement"));
     }
@@ -97,11 +97,12 @@ public class CompaniesTests
         var (url, price) = ("api/Agreement/", $"api/Agreement/GetInformationExam/7,1,1?id_company={company}");
         await Conflicts(c, url + "Create", new { id_company = company, tests = new[] { Test(7, 1, (5, 1, 1)) } });
         await Fails(NotFound, c, "GET", price);
+        await Fails(Conflict, c, "PUT", url + "UpdateStatus", new { id_agreement = id + 1, status = true });
         await Put(c, url + "UpdateStatus", new { id_agreement = id, status = true });
         Assert.Equal("90", Num(await Get(c, price), "price_agreement"));
 
         var range = Id((await Get(c, $"{url}GetAgreementId/{id}")).GetProperty("tests")[0].GetProperty("ranges")[0], "id_agreement_test_ranges");
-        await Put(c, url + "Update", new { id_agreement = id, id_company = company, credit_limit = 1000, tests = new[] { Test(7, 200, (1, 1, 25)), Test(8, 40) } });
+        await Put(c, url + "Update", new { id_agreement = id, id_company = company, id_financing_methods = 1, tests = new[] { Test(7, 200, (1, 1, 25)), Test(8, 40) } });
         await Send(c, "DELETE", $"{url}DeleteTestRange/{range}");
         var page = await Get(c, $"{url}GetAgreementTestId/{id}/1/1?page_size=1&search=e");
         var ranges = page.GetProperty("data")[0].GetProperty("ranges");
@@ -175,7 +176,7 @@ public class CompaniesTests
         var adults = Id(await Post(c, url + "Create", new { name = "Adults", percentage = 10, membership_percentage = 15, date_from = Today, date_to = Today,
             branches = new[] { 1 }, sections = new[] { 1 }, exams_exclude = new[] { 8 }, conditions = new[] { new { min_age = 18 } }, tests = new[] { new { id_exam = 9, percentage = 30 } } }), "id_common_discount");
         var all = Id(await Post(c, url + "Create", new { name = "All", percentage = 5, date_from = Today, date_to = Today }), "id_common_discount");
-        await Conflicts(c, url + "Create", new { name = "Late", date_from = Today, date_to = Today.AddDays(-1) });
+        await Conflicts(c, url + "Create", new { date_from = Today, date_to = Today.AddDays(-1) });
         foreach (var d in new[] { adults, all }) await Get(c, $"{url}AuthorizedCommonDiscount/{d}/false");
         Assert.Equal("Adults,All", await Names(c, url + "SearchCommonDiscount?query=A"));
         Assert.Equal(("Adults,All", "All", "All"), (await Names(c, $"{by}{adult}/1/1"), await Names(c, $"{by}{child}/1/1"), await Names(c, $"{by}{adult}/1/2")));
@@ -195,7 +196,7 @@ public class CompaniesTests
         Rows(api, new WorkOrder { id_work_order = 5 });
         var (url, apply) = ("api/SpecialDiscount/", "api/SpecialDiscount/ApplySpecialDiscountWorkOrder");
         var first = await Post(c, url + "Create", new { percentage = 10 });
-        var late = await Post(c, url + "Create", new { percentage = 20, valid_until = DateTime.Now.AddDays(-1) });
+        var late = await Post(c, url + "Create", new { percentage = 20, valid_until = Today.AddDays(-1) });
         var (id, code) = (Id(first, "id_special_discount"), Text(first, "code"));
         Assert.Equal("Not authorized", Text(await Get(c, url + "ValidateCode/" + code), "message"));
         foreach (var d in new[] { first, late }) await Get(c, $"{url}AuthorizedSpecialDiscount/{Id(d, "id_special_discount")}");

@@ -18,6 +18,8 @@ namespace Kernel.Domain.Services
     /// </summary>
     public class AgreementService : CatalogueService<Agreement>, IAgreementService
     {
+        private const string NoFinancing = "An active agreement needs a financing method, which settles its periods";
+
         public AgreementService(DbContextKernel context) : base(context)
         {
         }
@@ -37,6 +39,7 @@ namespace Kernel.Domain.Services
         {
             _ = await _context.Company.FindAsync(model.id_company) ?? throw new KernelNotFoundException("Company not found");
             if (model.tests.SelectMany(t => t.ranges).Any(r => r.min > r.max)) throw new KernelConflictException("A range starts above its end");
+            if (agreement.status && model.id_financing_methods == null) throw new KernelConflictException(NoFinancing);
             model.Copy(agreement);
             var tests = await _context.AgreementTests.Include(t => t.AgreementTestRanges).Where(t => t.id_agreement == agreement.id_agreement).ToListAsync();
             agreement.AgreementTests ??= new();
@@ -142,6 +145,7 @@ namespace Kernel.Domain.Services
         public async Task UpdateStatus(UpdateStatusViewModel model)
         {
             var agreement = await Find(model.id_agreement);
+            if (model.status && agreement.id_financing_methods == null) throw new KernelConflictException(NoFinancing);
             (agreement.status, agreement.id_user_authorize) = (model.status, model.id_user_authorize);
             await _context.SaveChangesAsync();
         }
