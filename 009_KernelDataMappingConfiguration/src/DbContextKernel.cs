@@ -194,6 +194,8 @@ namespace Kernel.Data
         public DbSet<ProfitTestPercentage> ProfitTestPercentages { get; set; }
         public DbSet<AnalyteNumberCustomValue> AnalyteNumberCustomValues { get; set; }
         public DbSet<TaxRegime> TaxRegime { get; set; }
+        public DbSet<SpecialDiscount> SpecialDiscount { get; set; }
+        public DbSet<AgreementPayment> AgreementPayment { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {
