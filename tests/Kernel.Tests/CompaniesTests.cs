@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Http.Json;
 using System.Text.Json;
 using Kernel.Entities.Configuration;
 using static System.Net.HttpStatusCode;
@@ -152,7 +153,6 @@ public class CompaniesTests
     [Fact] // once CompanyWebSiteController is in the build
     public async Task Company_web_site_shows_its_own_agreements()
     {
-        if (typeof(Kernel.API.Startup).Assembly.GetType("Kernel.API.Controllers.CompanyWebSiteController") == null) return;
         using var api = new KernelApi();
         var (c, company, id) = await Agreements(api);
         await Put(c, "api/Company/Update", new { id_company = company, code = "A1", name = "Alpha", username = "alpha", password = "secret" });
@@ -161,6 +161,8 @@ public class CompaniesTests
         Assert.Equal("Alpha", Text(await Get(site, url + "GetInformationCompany"), "name"));
         Assert.Equal("OPEN,OPEN", await Names(site, url + "GetReportAgreementStatus", "status"));
         Assert.Equal("AG1", Column((await Get(site, $"{url}UpdateFromPeriod/{id}/1")).GetProperty("agreements"), "code"));
+        using (var statement = PdfSharpCore.Pdf.IO.PdfReader.Open(await (await site.PostAsJsonAsync(url + "DetailStaments", new { date_from = "2020-01-01" })).Content.ReadAsStreamAsync(), PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.ReadOnly))
+            Assert.Equal(1, statement.PageCount);
         await Fails(Forbidden, c, "GET", url + "GetAgreementDetailReportTransaction");
     }
 

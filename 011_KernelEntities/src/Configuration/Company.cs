@@ -8,7 +8,6 @@ public class Company
     public int? id_rate { get; set; }
     public string email { get; set; }
     public string rfc { get; set; }
-    public string email { get; set; }
     public string phone { get; set; }
     public string address { get; set; }
     public int type_client { get; set; }

@@ -17,5 +17,4 @@ public class Exam
     public int id_reference_type { get; set; }
     public string global_reference_value { get; set; }
     public DateTime? deleted_at { get; set; }
-    public int? id_section { get; set; }
 }

@@ -12,7 +12,6 @@ public class Patient
     public string maternal_surname { get; set; }
     public string curp { get; set; }
     public string phone { get; set; }
-    public string email { get; set; }
     public string rfc { get; set; }
     public string business_name { get; set; }
     public string tax_regime { get; set; }

@@ -9,6 +9,5 @@ public class WorkOrder
     public int? id_company { get; set; }
     public string password { get; set; }
     public int? id_agreement { get; set; }
-    public int? id_company { get; set; }
     public DateTime created_at { get; set; }
 }
