@@ -1,25 +1,11 @@
-using PdfSharpCore.Drawing;
-using PdfSharpCore.Pdf;
 
 namespace Kernel.Domain.Utilities
 {
-    /// <summary>Writes a PDF of a title and lines of text, 50 lines a page, to Storage/ and returns its file name.</summary>
+    /// <summary>Writes a PDF of a title and lines of text to Storage/ and returns its file name.</summary>
     public static class PdfLines
     {
-        public static string Save(string folder, string prefix, string title, IEnumerable<string> lines)
-        {
-            var document = new PdfDocument();
-            XGraphics page = null;
-            var y = 0;
-            foreach (var (line, i) in new[] { title, "" }.Concat(lines).Select((l, i) => (l, i)))
-            {
-                if (i % 50 == 0) { page = XGraphics.FromPdfPage(document.AddPage()); y = 40; }
-                page.DrawString(line ?? "", new XFont("DejaVu Sans", i == 0 ? 14 : 9), XBrushes.Black, 40, y += 14);
-            }
-            var name = $"{prefix}-{Guid.NewGuid():N}.pdf";
-            document.Save(KernelStorage.PathFor(folder, name));
-            return name;
-        }
+        public static string Save(string folder, string prefix, string title, IEnumerable<string> lines) =>
+            lines.Aggregate(new PdfSheet().Line(title, true).Line(""), (sheet, line) => sheet.Line(line)).Save(folder, $"{prefix}-{Guid.NewGuid():N}.pdf");
     }
 
     public static class DatePeriod

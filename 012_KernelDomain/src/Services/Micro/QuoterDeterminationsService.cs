@@ -8,8 +8,6 @@ using Kernel.Domain.Interfaces.Micro;
 using Kernel.Domain.Utilities;
 using Kernel.Entities.Configuration.Micro;
 using Microsoft.EntityFrameworkCore;
-using PdfSharpCore.Drawing;
-using PdfSharpCore.Pdf;
 
 namespace Kernel.Domain.Services.Micro;
 
@@ -133,16 +131,7 @@ public class QuoterDeterminationsService : IQuoterDeterminationsService
             .Concat(quoter.determinations.Select(x => $"{x.quantity} x {x.name}   {x.price:N2}   {x.price * x.quantity:N2}"))
             .Concat(new[] { "", "Sample types:" }).Concat(quoter.type_samples.Select(x => $"{x.quantity} x {types.GetValueOrDefault(x.id_mic_type_sample)}"))
             .Concat(new[] { "", $"Total: {quoter.total:N2}" }).ToList();
-        var document = new PdfDocument();
-        var font = new XFont("DejaVu Sans", 10);
-        XGraphics page = null;
-        for (var i = 0; i < lines.Count; i++)
-        {
-            if (i % 50 == 0) page = XGraphics.FromPdfPage(document.AddPage());
-            page.DrawString(lines[i], font, XBrushes.Black, 40, 50 + i % 50 * 14);
-        }
-        var name = $"{quoter.code}-{Guid.NewGuid():N}.pdf";
-        document.Save(KernelStorage.PathFor("Temp", name));
+        var name = PdfLines.Save("Temp", quoter.code, lines[0], lines.Skip(1));
         if (model.send_email) await _emailService.Send(quoter.email, $"Quote {quoter.code}", string.Join("\n", lines), KernelStorage.PathFor("Temp", name));
         return name;
     }
