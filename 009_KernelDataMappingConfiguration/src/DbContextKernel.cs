@@ -184,6 +184,8 @@ namespace Kernel.Data
         public DbSet<WorkOrderProfile> WorkOrderProfile { get; set; }
         public DbSet<WorkOrderSticker> WorkOrderSticker { get; set; }
         public DbSet<WorkOrderStickerExam> WorkOrderStickerExam { get; set; }
+        public DbSet<SamplingPackage> SamplingPackage { get; set; }
+        public DbSet<SamplingExam> SamplingExam { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {

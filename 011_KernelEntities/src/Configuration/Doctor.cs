@@ -3,4 +3,5 @@ namespace Kernel.Entities.Configuration;
 public class Doctor
 {
     public int id_doctor { get; set; }
+    public string name { get; set; }
 }
