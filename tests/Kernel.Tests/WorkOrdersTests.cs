@@ -11,7 +11,8 @@ public class WorkOrdersTests
 {
     private static readonly string Today = $"{DateTime.Now:yyyy-MM-dd}";
 
-    /// <summary>Two patients, a section, exams 1 and 2 (priced 100 and 40), profile 7 (priced 250), exam 3 without a price, a doctor and a printer point.</summary>
+    /// <summary>Patients 1 and 2 of companies 1 (default rate: exams 1 and 2 at 100 and 40, profile 7 of exam 2 at 250) and 2 (rate 2: exam 2 at 60);
+    /// exam 3 without a price, a doctor and a printer point.</summary>
     private static async Task<(KernelApi api, HttpClient client)> Setup()
     {
         var api = new KernelApi();
@@ -19,8 +20,9 @@ public class WorkOrdersTests
         using var db = api.Context();
         db.AddRange(new Patient { name = "Ana", paternal_surname = "Diaz", birthday = new DateTime(1990, 1, 1) }, new Patient { name = "Luis", paternal_surname = "Mora", birthday = new DateTime(1980, 1, 1) },
             new Section { id_section = 5, name = "Chemistry" }, new Exam { id_exam = 1, name = "Glucose", id_section = 5 }, new Exam { id_exam = 2, name = "Urea" }, new Exam { id_exam = 3, name = "Lipids" },
-            new Price { id_exam = 1, id_commercial_line = 1, price = 100 }, new Price { id_exam = 2, id_commercial_line = 1, price = 40 }, new Price { id_exam = 2, id_commercial_line = 2, price = 60 },
-            new Price { id_profile = 7, id_commercial_line = 1, price = 250 }, new Doctor { id_doctor = 9, name = "Dr. Ruiz" }, new PrinterPoint { id_printer_point = 4, name = "reception", username = "p4" });
+            new Rate { id_rate = 1, is_default = true }, new Rate { id_rate = 2 }, new Company { id_company = 1 }, new Company { id_company = 2, id_rate = 2 },
+            new Price { id_rate = 1, id_exam = 1, price = 100 }, new Price { id_rate = 1, id_exam = 2, price = 40 }, new Price { id_rate = 2, id_exam = 2, price = 60 },
+            new Price { id_rate = 1, id_profile = 7, price = 250 }, new Profile { id_profile = 7, name = "Basic" }, new ProfileExam { id_profile = 7, id_exam = 2 }, new Doctor { id_doctor = 9, name = "Dr. Ruiz" }, new PrinterPoint { id_printer_point = 4, name = "reception", username = "p4" });
         await db.SaveChangesAsync();
         return (api, client);
     }
@@ -43,7 +45,7 @@ public class WorkOrdersTests
         var (api, client) = await Setup();
         using var _ = api;
         Assert.Equal(1, (await Send(client, "GET", "api/WorkOrderDay/MakeNumberWorkOrder/1")).GetInt32());
-        var a = await Send(client, "POST", "api/WorkOrder/Create", Order(1, new object[] { new { id_exam = 1, discount = 10 }, new { id_profile = 7 }, new { id_exam = 2, id_profile = 7 } }, 50));
+        var a = await Send(client, "POST", "api/WorkOrder/Create", Order(1, new object[] { new { id_exam = 1, discount = 10 }, new { id_profile = 7 } }, 50));
         var b = await Send(client, "POST", "api/WorkOrder/Create", Order(2, new object[] { new { id_exam = 2, is_urgent = true } }));
         Assert.Equal($"{DateTime.Now:yyMMdd}0010001", a.GetProperty("nim").GetString());
         Assert.EndsWith("0002", b.GetProperty("nim").GetString());
@@ -80,9 +82,9 @@ public class WorkOrdersTests
         var id = (await Send(client, "POST", "api/WorkOrder/Create", Order(1, new object[] { new { id_exam = 2 } }, 30))).GetProperty("id_work_order").GetInt32();
         var other = (await Send(client, "POST", "api/WorkOrder/CreteMicro", Order(2, new object[] { new { id_exam = 2 } }))).ToString();
 
-        Assert.Equal(60m, (await Send(client, "GET", $"api/WorkOrder/DetailWorkOrderById/{id}/2")).GetProperty("tests")[0].GetProperty("price").GetDecimal());
-        var edited = await Send(client, "PUT", "api/WorkOrder/UpdateWorkOrder", new { id_work_order = id, id_commercial_line = 2, tests = new[] { new { id_exam = 2 } } });
+        var edited = await Send(client, "PUT", "api/WorkOrder/UpdateWorkOrder", new { id_work_order = id, id_company = 2, id_commercial_line = 2, tests = new[] { new { id_exam = 2 } } });
         Assert.Equal(30m, edited.GetProperty("balance").GetDecimal());
+        Assert.Equal(60m, (await Send(client, "GET", $"api/WorkOrder/DetailWorkOrderById/{id}/2")).GetProperty("tests")[0].GetProperty("price").GetDecimal());
         Assert.Equal(HttpStatusCode.Conflict, await Status(client, "PUT", "api/WorkOrder/UpdateWorkOrder", new { id_work_order = id, id_commercial_line = 2, tests = new object[0] }));
 
         Assert.Equal(30m, (await Send(client, "GET", "api/WorkOrder/DetailCredit/1")).EnumerateArray().Single(x => x.GetProperty("id_work_order").GetInt32() == id).GetProperty("balance").GetDecimal());
@@ -92,11 +94,11 @@ public class WorkOrdersTests
         await Send(client, "PUT", "api/WorkOrder/SaveDevolution", new { id_work_order = id, amount = 10, reason = "late" });
 
         var cut = await Send(client, "GET", "api/WorkOrder/DetailAmount/1");
-        Assert.Equal((2, 60m, 10m, 50m), (cut.GetProperty("work_orders").GetInt32(), cut.GetProperty("paid").GetDecimal(), cut.GetProperty("devolutions").GetDecimal(), cut.GetProperty("pending").GetDecimal()));
+        Assert.Equal((2, 60m, 10m, 70m), (cut.GetProperty("work_orders").GetInt32(), cut.GetProperty("paid").GetDecimal(), cut.GetProperty("devolutions").GetDecimal(), cut.GetProperty("pending").GetDecimal()));
         Assert.Equal(60m, (await Send(client, "GET", "api/WorkOrder/DetailCashFlowGlobal")).GetProperty("paid").GetDecimal());
         Assert.Equal(10m, (await Send(client, "POST", "api/WorkOrder/DetailCash", new { date_from = Today, date_to = Today }))[0].GetProperty("devolutions").GetDecimal());
         var cash = await Send(client, "GET", $"api/WorkOrder/DetailCreditCash/1?date_from={Today}&date_to={Today}");
-        Assert.Equal((50m, 50m), (cash.GetProperty("cash").GetDecimal(), cash.GetProperty("credit").GetDecimal()));
+        Assert.Equal((50m, 70m), (cash.GetProperty("cash").GetDecimal(), cash.GetProperty("credit").GetDecimal()));
         Assert.Equal(2, (await Send(client, "GET", $"api/WorkOrder/ListGlobalCash/{Today}/{Today}"))[0].GetProperty("work_orders").GetInt32());
 
         await Send(client, "PUT", "api/WorkOrder/CancelWorkOrder", new { id_work_order = id, reason = "duplicate" });
@@ -135,8 +137,8 @@ public class WorkOrdersTests
     {
         var (api, client) = await Setup();
         using var _ = api;
-        var id = (await Send(client, "POST", "api/WorkOrder/Create", Order(1, new object[] { new { id_exam = 1 }, new { id_profile = 7 }, new { id_exam = 2, id_profile = 7 } }))).GetProperty("id_work_order").GetInt32();
-        await Send(client, "POST", "api/WorkOrder/Create", Order(2, new object[] { new { id_exam = 1 } }));
+        var id = (await Send(client, "POST", "api/WorkOrder/Create", Order(1, new object[] { new { id_exam = 1 }, new { id_profile = 7 } }))).GetProperty("id_work_order").GetInt32();
+        await Send(client, "POST", "api/WorkOrder/Create", Order(1, new object[] { new { id_exam = 1 } }));
         var day = new { date = Today, id_branch = 1, sections = new[] { new { id_section = 5 } } };
         var checks = await Send(client, "POST", "api/WorkOrder/GetExamsCheckSpecimen", day);
         Assert.Equal(2, checks.GetArrayLength());
@@ -189,7 +191,7 @@ public class WorkOrdersTests
         Assert.Equal($"{a}", Column(await Send(client, "GET", "api/WorkOrder/GetInfoWorkOrderInvoice/1"), "id_work_order"));
         Assert.Equal($"{a}", Column(await Send(client, "GET", $"api/WorkOrder/GetInfoWorkOrderInvoiceCompany/1?id_exam=2&date_ini={Today}&date_end={Today}"), "id_work_order"));
         var board = await Send(client, "GET", $"api/WorkOrder/DetailDashboard0?date_from={Today}&date_to={Today}&is_pending=1");
-        Assert.Equal((1, 40m), (board.GetProperty("work_orders").GetInt32(), board.GetProperty("pending").GetDecimal()));
+        Assert.Equal((1, 60m), (board.GetProperty("work_orders").GetInt32(), board.GetProperty("pending").GetDecimal()));
         Assert.Equal(2, (await Send(client, "GET", $"api/WorkOrder/DetailDashboardbyNim?nim={DateTime.Now:yyMMdd}")).GetProperty("work_orders").GetInt32());
         Assert.Equal("sales", Column(await Send(client, "GET", "api/WorkOrder/DetailPbi")));
         Assert.Equal(1, (await Send(client, "GET", "api/WorkOrder/ListUser")).GetArrayLength());

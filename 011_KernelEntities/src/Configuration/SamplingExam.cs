@@ -8,5 +8,4 @@ public class SamplingExam
     [Key] public int id_sampling_exam { get; set; }
     public int id_sampling { get; set; }
     public int? id_exam { get; set; }
-    public int? id_profile { get; set; }
 }

@@ -79,53 +79,61 @@ namespace Kernel.Domain.Services
         private void Log(int id_work_order, int id_user, string logs) =>
             _context.Add(new WorkOrderLogs { id_work_order = id_work_order, id_user = id_user, logs = logs, created_at = DateTime.Now });
 
-        /// <summary>The agreement's price of an exam or profile, else the latest price of the commercial line.</summary>
-        private async Task<decimal?> PriceOf(int? id_exam, int? id_profile, int id_commercial_line, int? id_agreement) =>
-            await _context.AgreementTests.Where(a => a.id_agreement == id_agreement && a.id_exam == id_exam && a.id_profile == id_profile).Select(a => a.price).FirstOrDefaultAsync()
-            ?? await _context.Price.Where(p => p.id_exam == id_exam && p.id_profile == id_profile && p.id_commercial_line == id_commercial_line).OrderByDescending(p => p.id_price).Select(p => (decimal?)p.price).FirstOrDefaultAsync();
+        /// <summary>The agreement's price of an exam or profile, else its price in the rate of the order's company (the default rate without one).</summary>
+        private async Task<decimal?> PriceOf(int? id_exam, int? id_profile, WorkOrder w)
+        {
+            var id_rate = await _context.Company.Where(c => c.id_company == w.id_company).Select(c => c.id_rate).FirstOrDefaultAsync()
+                ?? await _context.Rates.Where(r => r.is_default).Select(r => (int?)r.id_rate).FirstOrDefaultAsync();
+            return await _context.AgreementTests.Where(a => a.id_agreement == w.id_agreement && a.id_exam == id_exam && a.id_profile == id_profile).Select(a => a.price).FirstOrDefaultAsync()
+                ?? await _context.Price.Where(p => p.id_rate == id_rate && p.id_exam == id_exam && p.id_profile == id_profile).Select(p => (decimal?)p.price).FirstOrDefaultAsync();
+        }
 
         private async Task<decimal> Priced(int? id_exam, int? id_profile, WorkOrder w) =>
-            await PriceOf(id_exam, id_profile, w.id_commercial_line, w.id_agreement) ?? throw new KernelConflictException($"No price for {(id_exam != null ? $"exam {id_exam}" : $"profile {id_profile}")} in commercial line {w.id_commercial_line}");
+            await PriceOf(id_exam, id_profile, w) ?? throw new KernelConflictException($"No price for {(id_exam != null ? $"exam {id_exam}" : $"profile {id_profile}")}");
 
         /// <summary>
-        /// Makes the order's tests those given: keeps matching rows, removes the others (not those with results),
+        /// Makes the order's tests those given: keeps matching rows, removes the others (not exams with results),
         /// adds the new ones, prices them, records their discounts and sets the order's totals.
-        /// An exam given with id_profile belongs to that profile of the order and costs nothing of its own.
+        /// A profile brings its exams, which cost nothing of their own.
         /// </summary>
         private async Task SetTests(WorkOrder w, List<ExamProfileViewModel> tests)
         {
-            if (tests == null || tests.Count == 0) throw new KernelConflictException("A work order needs at least one exam or profile");
+            if (tests == null || tests.Count == 0 || tests.Any(t => (t.id_exam == null) == (t.id_profile == null))) throw new KernelConflictException("A work order needs exams or profiles, each test one of them");
             var profiles = await _context.WorkOrderProfile.Where(p => p.id_work_order == w.id_work_order).ToListAsync();
             var exams = await _context.WorkOrderExam.Where(e => e.id_work_order == w.id_work_order).ToListAsync();
-            var gone = exams.Where(e => !tests.Any(t => t.id_exam == e.id_exam)).ToList();
+            var ids = tests.Select(t => t.id_profile).ToList();
+            var wanted = tests.Where(t => t.id_exam != null).Select(t => (t.id_exam.Value, t, (int?)null))
+                .Concat((await _context.ProfileExams.Where(p => ids.Contains(p.id_profile)).ToListAsync()).Select(p => (p.id_exam, tests.First(t => t.id_profile == p.id_profile), (int?)p.id_profile)))
+                .DistinctBy(x => x.Item1).ToList();
+            var gone = exams.Where(e => !wanted.Any(x => x.Item1 == e.id_exam)).ToList();
             var goneIds = gone.Select(e => e.id_work_order_exam).ToList();
             if (await _context.WorkOrderExamResult.AnyAsync(r => goneIds.Contains(r.id_work_order_exam))) throw new KernelConflictException("An exam with results can't be removed");
             _context.RemoveRange(gone);
-            _context.RemoveRange(profiles.Where(p => !tests.Any(t => t.id_exam == null && t.id_profile == p.id_profile)));
+            _context.RemoveRange(profiles.Where(p => !ids.Contains(p.id_profile)));
             _context.RemoveRange(await _context.WorkOrderDiscount.Where(d => d.id_work_order == w.id_work_order).ToListAsync());
             w.subtotal = w.discount = 0;
             var discounts = new List<(object row, ExamProfileViewModel t, decimal price)>();
             foreach (var t in tests.Where(t => t.id_exam == null))
             {
                 var p = profiles.FirstOrDefault(x => x.id_profile == t.id_profile);
-                if (p == null) { profiles.Add(p = new WorkOrderProfile { id_work_order = w.id_work_order, id_profile = t.id_profile ?? throw new KernelConflictException("A test needs an exam or a profile") }); _context.Add(p); }
+                if (p == null) { profiles.Add(p = new WorkOrderProfile { id_work_order = w.id_work_order, id_profile = t.id_profile.Value }); _context.Add(p); }
                 discounts.Add((p, t, p.price = await Priced(null, t.id_profile, w)));
             }
             await _context.SaveChangesAsync();
-            foreach (var t in tests.Where(t => t.id_exam != null))
+            foreach (var (id_exam, t, id_profile) in wanted)
             {
-                var e = exams.FirstOrDefault(x => x.id_exam == t.id_exam);
-                if (e == null) _context.Add(e = new WorkOrderExam { id_work_order = w.id_work_order, id_exam = t.id_exam.Value, id_estatus_exam = Captured });
-                var owner = profiles.FirstOrDefault(x => t.id_profile != null && x.id_profile == t.id_profile);
-                e.id_work_order_profile = owner?.id_work_order_profile;
+                var e = exams.FirstOrDefault(x => x.id_exam == id_exam);
+                if (e == null) _context.Add(e = new WorkOrderExam { id_work_order = w.id_work_order, id_exam = id_exam, id_estatus_exam = Captured });
+                e.id_work_order_profile = profiles.FirstOrDefault(x => x.id_profile == id_profile)?.id_work_order_profile;
                 e.is_urgent = t.is_urgent;
-                discounts.Add((e, t, e.price = owner == null ? await Priced(t.id_exam, null, w) : 0));
+                e.price = id_profile == null ? await Priced(id_exam, null, w) : 0;
+                if (id_profile == null) discounts.Add((e, t, e.price));
             }
             await _context.SaveChangesAsync();
             foreach (var (row, t, price) in discounts)
             {
                 w.subtotal += price;
-                if (t.discount <= 0 || price == 0) continue;
+                if (t.discount <= 0) continue;
                 var amount = Math.Round(price * (decimal)t.discount / 100, 2);
                 w.discount += amount;
                 _context.Add(new WorkOrderDiscount { id_work_order = w.id_work_order, id_work_order_exam = (row as WorkOrderExam)?.id_work_order_exam, id_work_order_profile = (row as WorkOrderProfile)?.id_work_order_profile, amount = amount, percentage = t.discount });
@@ -223,8 +231,8 @@ namespace Kernel.Domain.Services
                                from s in ss.DefaultIfEmpty()
                                orderby e.id_work_order_exam
                                select new ListDetailWorkOrderTest { id_work_order_exam = e.id_work_order_exam, id_work_order_profile = e.id_work_order_profile, id_exam = e.id_exam, name = e.exam.name, price = e.price, is_urgent = e.is_urgent, id_estatus_exam = e.id_estatus_exam, validated = validated.Contains(e.id_work_order_exam), section = s.name, check_specimen = e.check_specimen, is_accepted = e.is_accepted, critic = critic.Contains(e.id_work_order_exam) }).ToListAsync();
-            var profiles = await _context.WorkOrderProfile.Where(p => p.id_work_order == id_work_order).OrderBy(p => p.id_work_order_profile)
-                .Select(p => new ListDetailWorkOrderTest { id_work_order_profile = p.id_work_order_profile, id_profile = p.id_profile, price = p.price }).ToListAsync();
+            var profiles = await (from p in _context.WorkOrderProfile where p.id_work_order == id_work_order join f in _context.Profiles on p.id_profile equals f.id_profile into fs from f in fs.DefaultIfEmpty() orderby p.id_work_order_profile
+                                  select new ListDetailWorkOrderTest { id_work_order_profile = p.id_work_order_profile, id_profile = p.id_profile, name = f.name, price = p.price }).ToListAsync();
             return profiles.Concat(exams).Select(x => x.Copy(new T())).ToList();
         }
 
@@ -381,16 +389,8 @@ namespace Kernel.Domain.Services
             var w = await Find(id_work_order);
             var model = w.Copy(new WorkOrderUpdateModel());
             model.id_commercial_line = id_commercial_line;
-            foreach (var t in await Tests<ListDetailWorkOrderTest>(id_work_order))
-            {
-                var profile = t.id_work_order_profile == null ? null : await _context.WorkOrderProfile.FindAsync(t.id_work_order_profile);
-                var id_profile = t.id_profile ?? profile?.id_profile;
-                model.tests.Add(new ExamProfileViewModel
-                {
-                    id_exam = t.id_exam, id_profile = id_profile, is_urgent = t.is_urgent,
-                    price = t.id_exam != null && id_profile != null ? 0 : await PriceOf(t.id_exam, t.id_exam == null ? id_profile : null, id_commercial_line, w.id_agreement) ?? t.price
-                });
-            }
+            foreach (var t in (await Tests<ListDetailWorkOrderTest>(id_work_order)).Where(t => t.id_profile != null || t.id_work_order_profile == null))
+                model.tests.Add(new ExamProfileViewModel { id_exam = t.id_exam, id_profile = t.id_profile, is_urgent = t.is_urgent, price = await PriceOf(t.id_exam, t.id_profile, w) ?? t.price });
             model.total = model.tests.Sum(t => t.price);
             return model;
         }

@@ -2,7 +2,7 @@ using Microsoft.AspNetCore.Http;
 
 namespace Kernel.Domain.DTO.Configuration.WorkOrder
 {
-    /// <summary>An exam (id_exam) or a profile (id_profile) of an order; an exam with id_profile too belongs to that profile and has no price of its own.</summary>
+    /// <summary>An exam (id_exam) or a profile (id_profile) of an order, with its discount (percent).</summary>
     public class ExamProfileViewModel
     {
         public int? id_exam { get; set; }
