@@ -37,6 +37,8 @@ public class WorkOrdersTests
         return await response.Content.ReadAsByteArrayAsync();
     }
 
+    private static async Task<string> Text(HttpClient client, string url, object body) => System.Text.Encoding.UTF8.GetString(await Bytes(client, "POST", url, body));
+
     private static int PdfPages(byte[] pdf) => PdfReader.Open(new MemoryStream(pdf), PdfDocumentOpenMode.ReadOnly).PageCount;
 
     [Fact]
@@ -147,9 +149,9 @@ public class WorkOrdersTests
         Assert.Single((await Send(client, "POST", $"api/WorkOrder/ListPending/{Today},{Today},1,1?specimen=true", new object[0])).EnumerateArray());
         Assert.Equal(1, PdfPages(await Bytes(client, "POST", "api/WorkOrder/DownloadSheetWorkDay", day)));
 
-        var file = System.Text.Encoding.UTF8.GetString(await Bytes(client, "POST", $"api/WorkOrder/RePrint/{id}/4", new[] { new { id_profile = 7 } }));
+        var file = await Text(client, $"api/WorkOrder/RePrint/{id}/4", new[] { new { id_profile = 7 } });
         Assert.Equal(1, PdfPages(await Bytes(client, "GET", $"api/WorkOrder/GetStickers/{file}")));
-        file = System.Text.Encoding.UTF8.GetString(await Bytes(client, "POST", $"api/WorkOrder/RePrint/{id}/4", new object[0]));
+        file = await Text(client, $"api/WorkOrder/RePrint/{id}/4", new object[0]);
         Assert.Equal(2, PdfPages(await Bytes(client, "GET", $"api/WorkOrder/GetStickers/{file}")));
         Assert.Equal(HttpStatusCode.NotFound, await Status(client, "POST", $"api/WorkOrder/RePrint/{id}/5", new object[0]));
         Assert.Equal(HttpStatusCode.NotFound, await Status(client, "GET", "api/WorkOrder/GetStickers/..%2Fx.pdf"));
@@ -195,5 +197,92 @@ public class WorkOrdersTests
         Assert.Equal(2, (await Send(client, "GET", $"api/WorkOrder/DetailDashboardbyNim?nim={DateTime.Now:yyMMdd}")).GetProperty("work_orders").GetInt32());
         Assert.Equal("sales", Column(await Send(client, "GET", "api/WorkOrder/DetailPbi")));
         Assert.Equal(1, (await Send(client, "GET", "api/WorkOrder/ListUser")).GetArrayLength());
+    }
+
+    [Fact]
+    public async Task Samples_go_through_consent_questionnaire_and_sign_off()
+    {
+        var (api, client) = await Setup();
+        using var _ = api;
+        var order = await Send(client, "POST", "api/WorkOrder/Create", Order(1, new object[] { new { id_exam = 1 }, new { id_profile = 7 } }));
+        var (id, nim) = (order.GetProperty("id_work_order").GetInt32(), order.GetProperty("nim").GetString());
+        var other = (await Send(client, "POST", "api/WorkOrder/Create", Order(1, new object[] { new { id_exam = 1 } }))).GetProperty("nim").GetString();
+        await Send(client, "POST", "api/Sample/Create", new { nim });
+        await Send(client, "POST", "api/Sample/Create", new { nim = other });
+        Assert.Equal(HttpStatusCode.Conflict, await Status(client, "POST", "api/Sample/Create", new { nim }));
+        Assert.Equal(HttpStatusCode.NotFound, await Status(client, "POST", "api/Sample/Create", new { nim = "x" }));
+        Assert.Equal(HttpStatusCode.Conflict, await Status(client, "POST", "api/Sample/UpdateESample", new { nim = other, id_work_order_exams = new int[0] }));
+
+        await Send(client, "POST", "api/Sample/UpdateCiSample", new { nim, answers = "Fasting: yes\nAllergies: none", consent = true });
+        await Send(client, "POST", "api/Sample/UpdateTmSample", new { nim, answers = "Medication: none" });
+        await Send(client, "POST", "api/Sample/SampleUpdateData", new { nim, comments = "left arm" });
+        var exams = await Send(client, "GET", $"api/Sample/DetailSample/{nim}");
+        await Send(client, "POST", "api/Sample/UpdateESample", new { nim, id_work_order_exams = new[] { exams[0].GetProperty("id_work_order_exam").GetInt32() } });
+        Assert.Equal("True,False", Column(await Send(client, "GET", $"api/Sample/DetailSample/{nim}"), "taken"));
+        Assert.Equal(1, PdfPages(await Bytes(client, "GET", $"api/Sample/DownloadCi/{nim}")));
+        var ci = (await Send(client, "GET", $"api/Sample/ListPatientCISample?nim={nim}&date_ini={Today}"))[0];
+        Assert.Equal((true, 4, "Ana Diaz", "left arm"), (ci.GetProperty("consent").GetBoolean(), ci.GetProperty("status").GetInt32(), ci.GetProperty("name_patient").GetString(), ci.GetProperty("comments").GetString()));
+        Assert.Equal("Urea", Column(await Send(client, "GET", $"api/Sample/DetailSendSample1/{id}")));
+        Assert.Equal("Glucose", Column(await Send(client, "GET", $"api/Sample/DetailSendSample2/{id}")));
+        await Send(client, "GET", $"api/Sample/CancelSample/{nim}");
+        Assert.Equal(HttpStatusCode.NotFound, await Status(client, "GET", $"api/Sample/DetailSample/{nim}"));
+    }
+
+    [Fact]
+    public async Task Samplings_group_items_and_are_given_to_exams_and_profiles()
+    {
+        var (api, client) = await Setup();
+        using var _ = api;
+        using (var db = api.Context())
+        {
+            db.AddRange(new SamplingItem { name = "red tube" }, new SamplingItem { name = "swab" });
+            await db.SaveChangesAsync();
+        }
+        Assert.Equal("red tube,swab", Column(await Send(client, "GET", "api/Sampling/ListSamplingItems")));
+        await Send(client, "POST", "api/Sampling/Create", new { name = "blood", items = new[] { new { id_sampling_items = 1 } } });
+        await Send(client, "POST", "api/Sampling/Create", new { name = "swab kit", items = new[] { new { id_sampling_items = 2 } } });
+        Assert.Equal(HttpStatusCode.Conflict, await Status(client, "POST", "api/Sampling/Create", new { name = "blood" }));
+        var list = await Send(client, "GET", "api/Sampling/ListSamplings");
+        Assert.Equal(("blood,swab kit", "swab"), (Column(list), Column(list[1].GetProperty("items"))));
+
+        await Send(client, "POST", "api/Sampling/SaveSamplingFromExam", new { id_exam = 2, id_sampling = list[0].GetProperty("id_sampling").GetInt32() });
+        Assert.Equal("red tube", Column((await Send(client, "GET", "api/Sampling/GetSamplingFromExam/2")).GetProperty("items")));
+        Assert.Equal("blood", Column(await Send(client, "GET", "api/Sampling/GetSamplingFromProfile/7")));
+        Assert.Equal(HttpStatusCode.NotFound, await Status(client, "GET", "api/Sampling/GetSamplingFromExam/1"));
+    }
+
+    [Fact]
+    public async Task Tracking_client_checks_accepts_and_refuses_specimens()
+    {
+        var (api, client) = await Setup();
+        using var _ = api;
+        using (var db = api.Context())
+        {
+            db.Add(new ReturnReason { id_return_reason = 1, name = "hemolyzed" });
+            await db.SaveChangesAsync();
+        }
+        var order = await Send(client, "POST", "api/WorkOrder/Create", Order(1, new object[] { new { id_exam = 1 }, new { id_profile = 7 } }));
+        var (id, nim) = (order.GetProperty("id_work_order").GetInt32(), order.GetProperty("nim").GetString());
+        var micro = (await Send(client, "POST", "api/WorkOrder/CreteMicro", Order(1, new object[] { new { id_exam = 1 } }))).ToString();
+        var data = await Send(client, "POST", "api/Sass/GetDataFromNim", new { nim });
+        Assert.Equal(("Glucose,Urea", ",Basic"), (Column(data.GetProperty("exams")), Column(data.GetProperty("exams"), "profile")));
+        var (glucose, urea) = (data.GetProperty("exams")[0].GetProperty("id_work_order_exam").GetInt32(), data.GetProperty("exams")[1].GetProperty("id_work_order_exam").GetInt32());
+
+        Assert.Equal("1 checked, 0 unchecked", await Text(client, "api/Sass/CheckSpecimenFlebotomia", new[] { new { id_work_order_exam = glucose, check_specimen = true } }));
+        Assert.Equal(HttpStatusCode.Conflict, await Status(client, "POST", "api/Sass/AcceptTracking", new[] { new { id_work_order_exam = urea, is_accepted = true } }));
+        Assert.Equal(HttpStatusCode.Conflict, await Status(client, "POST", "api/Sass/RefusedSample", new[] { new { id_work_order_exam = glucose, is_accepted = false } }));
+        Assert.Equal("1 accepted, 0 refused", await Text(client, "api/Sass/AcceptTracking", new[] { new { id_work_order_exam = glucose, is_accepted = true } }));
+        Assert.Equal("Urea", Column((await Send(client, "POST", "api/Sass/GetDataNim", new { nim })).GetProperty("exams")));
+        Assert.Equal("True,True", Column((await Send(client, "POST", "api/Sass/PatientSendSample", new { nim })).GetProperty("exams"), "check_specimen"));
+        Assert.Equal("1 refused", await Text(client, "api/Sass/RefusedSample2", new[] { new { nim, id_exam = 2, id_return_reason = 1 } }));
+        Assert.Equal(",hemolyzed", Column(await Send(client, "GET", $"api/Sample/DetailtrackingReception/{id}"), "return_reason"));
+
+        await Send(client, "POST", "api/Sass/CreateRefusedGlobal", new[] { new { id_work_order = id, id_return_reason = 1, comments = "broken box" } });
+        Assert.Equal("False,False", Column(await Send(client, "GET", $"api/Sass/ListProfileAndExamsSample/{id}"), "is_accepted"));
+        Assert.Equal(HttpStatusCode.Conflict, await Status(client, "POST", "api/Sass/MicSample", new[] { new { nim, id_exam = 1 } }));
+        Assert.Equal("1 received", await Text(client, "api/Sass/MicSample", new[] { new { nim = micro, id_exam = 1 } }));
+        Assert.False((await Send(client, "POST", "api/Sass/GetDataFromPatient", new { nim })).GetProperty("consent").GetBoolean());
+        using var check = api.Context();
+        Assert.Equal("broken box", check.CancellationsGlobales.Single().comments);
     }
 }

@@ -10,5 +10,4 @@ public class AgreementTest
     public int? id_exam { get; set; }
     public int? id_profile { get; set; }
     [ForeignKey("id_agreement_test")] public List<AgreementTestRange> AgreementTestRanges { get; set; }
-    public decimal? price { get; set; }
 }

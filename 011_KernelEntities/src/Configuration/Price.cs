@@ -9,4 +9,5 @@ public class Price
     public decimal price { get; set; }
     public int? delivery_time { get; set; }
     public DateTime? deleted_at { get; set; }
+    public decimal? membership_price { get; set; }
 }

@@ -27,7 +27,7 @@ namespace Kernel.Domain.Services
         private IQueryable<int> Critic => from r in _context.WorkOrderExamResult join a in _context.WorkOrderExamAnalyte on r.id_work_order_exam_result equals a.id_work_order_exam_result where a.id_analyte_number_alert > 0 select r.id_work_order_exam;
 
         private static DateTime Day(string date) => DateTime.Parse(date, CultureInfo.InvariantCulture).Date;
-        private static string Name(Patient p) => p == null ? null : string.Join(" ", new[] { p.name, p.paternal_surname, p.maternal_surname }.Where(s => !string.IsNullOrEmpty(s)));
+        internal static string Name(Patient p) => p == null ? null : string.Join(" ", new[] { p.name, p.paternal_surname, p.maternal_surname }.Where(s => !string.IsNullOrEmpty(s)));
 
         private IQueryable<WorkOrder> Period(string date_from, string date_to, int? id_branch = null, string nim = null)
         {
@@ -79,13 +79,12 @@ namespace Kernel.Domain.Services
         private void Log(int id_work_order, int id_user, string logs) =>
             _context.Add(new WorkOrderLogs { id_work_order = id_work_order, id_user = id_user, logs = logs, created_at = DateTime.Now });
 
-        /// <summary>The agreement's price of an exam or profile, else its price in the rate of the order's company (the default rate without one).</summary>
+        /// <summary>The price of an exam or profile in the rate of the order's company (the default rate without one).</summary>
         private async Task<decimal?> PriceOf(int? id_exam, int? id_profile, WorkOrder w)
         {
             var id_rate = await _context.Company.Where(c => c.id_company == w.id_company).Select(c => c.id_rate).FirstOrDefaultAsync()
                 ?? await _context.Rates.Where(r => r.is_default).Select(r => (int?)r.id_rate).FirstOrDefaultAsync();
-            return await _context.AgreementTests.Where(a => a.id_agreement == w.id_agreement && a.id_exam == id_exam && a.id_profile == id_profile).Select(a => a.price).FirstOrDefaultAsync()
-                ?? await _context.Price.Where(p => p.id_rate == id_rate && p.id_exam == id_exam && p.id_profile == id_profile).Select(p => (decimal?)p.price).FirstOrDefaultAsync();
+            return await _context.Price.Where(p => p.id_rate == id_rate && p.id_exam == id_exam && p.id_profile == id_profile).Select(p => (decimal?)p.price).FirstOrDefaultAsync();
         }
 
         private async Task<decimal> Priced(int? id_exam, int? id_profile, WorkOrder w) =>
