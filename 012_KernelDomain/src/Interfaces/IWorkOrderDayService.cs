@@ -1,7 +1,6 @@
-namespace Kernel.Domain.Interfaces
+namespace Kernel.Domain.Interfaces;
+
+public interface IWorkOrderDayService
 {
-    public interface IWorkOrderDayService
-    {
-        int MakeNumberWorkOrder(int id_branch, DateTime date);
-    }
+    int MakeNumberWorkOrder(int id_branch, DateTime date);
 }
