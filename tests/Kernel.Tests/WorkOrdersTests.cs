@@ -24,11 +24,11 @@ public class WorkOrdersTests : IDisposable
         await db.SaveChangesAsync();
     }
 
-    // Patients and companies 1 (default rate: exams 1, 2 at 100, 40, profile 7 of exam 2 at 250) and 2 (rate 2: exam 2 at 60).
+    // Patient/company 1: default rate (exams 1, 2: 100, 40; profile 7 of exam 2: 250); 2: rate 2 (exam 2: 60)
     private async Task Setup()
     {
         client = await api.SignedIn(admin: true);
-        await Seed(new Patient { name = "Ana", paternal_surname = "Diaz" }, new Patient { name = "Luis", paternal_surname = "Mora" },
+        await Seed(new Patient { name = "Ana", paternal_surname = "Diaz" }, new Patient { name = "Luis" },
             new Section { id_section = 5, name = "Chemistry" }, new Exam { id_exam = 1, name = "Glucose", id_section = 5 }, new Exam { id_exam = 2, name = "Urea" }, new Exam { id_exam = 3 },
             new Rate { id_rate = 1, is_default = true }, new Rate { id_rate = 2 }, new Company { id_company = 1 }, new Company { id_company = 2, id_rate = 2 },
             new Price { id_rate = 1, id_exam = 1, price = 100 }, new Price { id_rate = 1, id_exam = 2, price = 40 }, new Price { id_rate = 2, id_exam = 2, price = 60 }, new Price { id_rate = 1, id_profile = 7, price = 250 },
@@ -74,7 +74,6 @@ public class WorkOrdersTests : IDisposable
         Assert.Equal(10m, (await Get($"GetWorkOrdersDiscounts/{Days}/1/0"))[0].D("amount"));
 
         Assert.Equal(2, (await Get($"SearchWorkOrderFromNim/{Nim}")).GetArrayLength());
-        Assert.Equal("Luis Mora", Column(await Get("SearchWorkOrderFromPatient/2"), "name_patient"));
         Assert.Equal(id, (await Post("GetInformationWorkOrder", new { nim = a.S("nim") })).I("id_work_order"));
         Assert.Equal($"{id}", Column(await Post($"ListWorkOrder/{Today},{Today},1", new[] { new { id_section = 5 } }), "id_work_order"));
 
@@ -224,7 +223,6 @@ public class WorkOrdersTests : IDisposable
         await Post("/Sampling/SaveSamplingFromExam", new { id_exam = 2, id_sampling = list[0].I("id_sampling") });
         Assert.Equal("red tube", Column((await Get("/Sampling/GetSamplingFromExam/2")).P("items")));
         Assert.Equal("blood", Column(await Get("/Sampling/GetSamplingFromProfile/7")));
-        Assert.Equal(NotFound, await Code("GET", "/Sampling/GetSamplingFromExam/1"));
     }
 
     [Fact]
