@@ -73,11 +73,11 @@ public class WorkOrdersTests : IDisposable
         Assert.Equal(",Chemistry,", Column(await Get($"LisDetailWorkOrderTest/{id}"), "section"));
         Assert.Equal(10m, (await Get($"GetWorkOrdersDiscounts/{Days}/1/0"))[0].D("amount"));
 
+        Assert.Equal(Conflict, await Code("POST", "Create", Order(1, 0, new { id_exam = 3 })));
         Assert.Equal(2, (await Get($"SearchWorkOrderFromNim/{Nim}")).GetArrayLength());
         Assert.Equal(id, (await Post("GetInformationWorkOrder", new { nim = a.S("nim") })).I("id_work_order"));
         Assert.Equal($"{id}", Column(await Post($"ListWorkOrder/{Today},{Today},1", new[] { new { id_section = 5 } }), "id_work_order"));
 
-        Assert.Equal(Conflict, await Code("POST", "Create", Order(1, 0, new { id_exam = 3 })));
         Assert.Equal(NotFound, await Code("POST", "Create", Order(99, 0, new { id_exam = 1 })));
         Assert.Equal(Forbidden, await Status(await api.SignedIn(admin: false), "POST", "api/WorkOrder/Create", Order(1, 0)));
     }

@@ -13,9 +13,9 @@ using Microsoft.EntityFrameworkCore;
 namespace Kernel.Domain.Services;
 
 /// <summary>
-/// Work orders: an order (NIM = yyMMdd, branch, number of the day) of exams and profiles priced for its
-/// commercial line (or its agreement), with discounts, doctors, payments and refunds. Status 1 = captured,
-/// 20 = cancelled; an exam is validated when one of its result analytes is, critical when one has a number alert.
+/// Work orders: an order (NIM = yyMMdd, branch, number of the day) of exams and profiles priced in its company's
+/// rate, with discounts, doctors, payments and refunds. Status 1 = captured, 20 = cancelled; an exam is validated
+/// when one of its result analytes is, critical when one has a number alert.
 /// </summary>
 public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
 {
@@ -146,7 +146,7 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
     private async Task<ResultViewModel> Make(CreateViewModel model, int id_user, bool is_micro)
     {
         if (await _context.Patients.FindAsync(model.id_patient) == null) throw new KernelNotFoundException("Patient not found");
-        if (model.tests == null || model.tests.Count == 0) throw new KernelConflictException("A work order needs at least one exam or profile");
+        await using var transaction = await _context.Database.BeginTransactionAsync();
         var now = DateTime.Now;
         var day = await _context.WorkOrderDay.FirstOrDefaultAsync(d => d.id_branch == model.id_branch && d.date == now.Date);
         if (day == null) _context.Add(day = new WorkOrderDay { id_branch = model.id_branch, date = now.Date });
@@ -160,6 +160,7 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
         _context.AddRange((model.payments ?? new()).Where(p => p.amount > 0).Select(p => new WorkOrderPayments { id_work_order = w.id_work_order, id_pay_method = p.id_pay_method, amount = p.amount, id_user = id_user, created_at = now }));
         Log(w.id_work_order, id_user, "Created");
         await _context.SaveChangesAsync();
+        await transaction.CommitAsync();
         var result = await Result(w.id_work_order);
         result.password = w.password;
         return result;
@@ -402,6 +403,7 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
     public async Task<ResultViewModel> UpdateWorkOrder(WorkOrderUpdateViewModel model)
     {
         var w = await Open(model.id_work_order);
+        await using var transaction = await _context.Database.BeginTransactionAsync();
         w.id_company = model.id_company;
         w.id_agreement = model.id_agreement;
         w.id_commercial_line = model.id_commercial_line;
@@ -409,6 +411,7 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
         await SetTests(w, model.tests);
         Log(w.id_work_order, model.id_user, "Updated");
         await _context.SaveChangesAsync();
+        await transaction.CommitAsync();
         return await Result(w.id_work_order);
     }
 
