@@ -79,8 +79,8 @@ public class SampleService : ISampleService
     public async Task<List<ListConsentInformedSample>> ListPatientCISample(string nim, string date_ini, string date_end)
     {
         var q = _context.PatientSampleCollection.Where(s => nim == null || s.nim == nim);
-        if (date_ini != null) { var from = DateTime.Parse(date_ini).Date; q = q.Where(s => s.created_at >= from); }
-        if (date_end != null) { var to = DateTime.Parse(date_end).Date.AddDays(1); q = q.Where(s => s.created_at < to); }
+        if (date_ini != null) { var from = WorkOrderService.Day(date_ini); q = q.Where(s => s.created_at >= from); }
+        if (date_end != null) { var to = WorkOrderService.Day(date_end).AddDays(1); q = q.Where(s => s.created_at < to); }
         var list = (await q.OrderBy(s => s.id_patient_sample_collection).ToListAsync()).Select(s => s.Copy<ListConsentInformedSample>()).ToList();
         foreach (var s in list) s.name_patient = await PatientName(s.id_work_order);
         return list;

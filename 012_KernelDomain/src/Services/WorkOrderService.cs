@@ -26,7 +26,8 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
     private IQueryable<int> Validated => from r in _context.WorkOrderExamResult join a in _context.WorkOrderExamAnalyte on r.id_work_order_exam_result equals a.id_work_order_exam_result where a.date_validation != null select r.id_work_order_exam;
     private IQueryable<int> Critic => from r in _context.WorkOrderExamResult join a in _context.WorkOrderExamAnalyte on r.id_work_order_exam_result equals a.id_work_order_exam_result where a.id_analyte_number_alert > 0 select r.id_work_order_exam;
 
-    private static DateTime Day(string date) => DateTime.Parse(date, CultureInfo.InvariantCulture).Date;
+    internal static DateTime Day(string date) => date == null ? DateTime.Today
+        : DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.None, out var day) ? day.Date : throw new KernelConflictException($"{date} is not a date");
     internal static string Name(Patient p) => p == null ? null : string.Join(" ", new[] { p.name, p.paternal_surname, p.maternal_surname }.Where(s => !string.IsNullOrEmpty(s)));
 
     private IQueryable<WorkOrder> Period(string date_from, string date_to, int? id_branch = null, string nim = null)
