@@ -569,15 +569,12 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
     }
 
     /// <summary>Orders, not cancelled, with an exam still not validated; a page of them, oldest first.</summary>
-    public Task<PageResult<ListPendingWorkOrder>> GetListPending(IPaginationUtility pagination, int? id_branch)
+    public async Task<PageResult<ListPendingWorkOrder>> GetListPending(IPaginationUtility pagination, int? id_branch)
     {
         var validated = Validated;
-        return (from w in _context.WorkOrder
-                where w.id_estatus_order != Cancelled && (id_branch == null || w.id_branch == id_branch) && _context.WorkOrderExam.Any(e => e.id_work_order == w.id_work_order && !validated.Contains(e.id_work_order_exam))
-                join p in _context.Patients on w.id_patient equals p.id_patient
-                orderby w.id_work_order
-                select new ListPendingWorkOrder { id_work_order = w.id_work_order, nim = w.nim, id_patient = w.id_patient, name_patient = p.name + " " + p.paternal_surname, id_branch = w.id_branch, id_company = w.id_company, id_commercial_line = w.id_commercial_line, id_user = w.id_user, id_estatus_order = w.id_estatus_order, is_micro = w.is_micro, created_at = w.created_at, total = w.total })
-            .ToPageResult(pagination);
+        var page = await _context.WorkOrder.Where(w => w.id_estatus_order != Cancelled && (id_branch == null || w.id_branch == id_branch) && _context.WorkOrderExam.Any(e => e.id_work_order == w.id_work_order && !validated.Contains(e.id_work_order_exam)))
+            .OrderBy(w => w.id_work_order).Select(w => w.id_work_order).ToPageResult(pagination);
+        return new PageResult<ListPendingWorkOrder> { page = page.page, page_size = page.page_size, total = page.total, data = await Rows<ListPendingWorkOrder>(_context.WorkOrder.Where(w => page.data.Contains(w.id_work_order))) };
     }
 
     public async Task<List<ListExamProfileStatusView>> GetExambyWorkOrder(int id_work_order)
