@@ -11,4 +11,10 @@ public class WorkOrderExam
     [ForeignKey("id_exam")] public Exam exam { get; set; }
     public decimal price { get; set; }
     public int? id_work_order_profile { get; set; }
+    public bool is_urgent { get; set; }
+    public bool check_specimen { get; set; }
+    public DateTime? date_check_specimen { get; set; }
+    public bool? is_accepted { get; set; }
+    public DateTime? date_tracking { get; set; }
+    public int? id_return_reason { get; set; }
 }

@@ -7,4 +7,5 @@ public class WorkOrderPayments
     public int id_pay_method { get; set; }
     public decimal amount { get; set; }
     public DateTime created_at { get; set; }
+    public int id_user { get; set; }
 }
