@@ -198,9 +198,6 @@ namespace Kernel.Data
         public DbSet<AgreementPayment> AgreementPayment { get; set; }
         public DbSet<SamplingPackage> SamplingPackage { get; set; }
         public DbSet<SamplingExam> SamplingExam { get; set; }
-        public DbSet<Rate> Rates { get; set; }
-        public DbSet<Profile> Profiles { get; set; }
-        public DbSet<ProfileExam> ProfileExams { get; set; }
 
         protected override void OnModelCreating(ModelBuilder modelBuilder)
         {

@@ -10,8 +10,6 @@ public class WorkOrder
     public string password { get; set; }
     public int? id_agreement { get; set; }
     public DateTime created_at { get; set; }
-    public DateTime created_at { get; set; }
-    public int? id_agreement { get; set; }
     public int id_commercial_line { get; set; }
     public int? id_work_order_priority { get; set; }
     public int id_user { get; set; }
