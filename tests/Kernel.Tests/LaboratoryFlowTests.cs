@@ -46,4 +46,28 @@ public class LaboratoryFlowTests
         var invoice = await Send(client, "POST", "api/Invoice/Create?is_preview=true", new { id_branch = 1, type_invoice = "P", id_type_document = 1, id_coin = 1, id_pay_method = 1, id_use_cfdi = 1, work_orders = new[] { Id(order, "id_work_order") } });
         Assert.Equal(116m, invoice.GetProperty("total").GetDecimal());
     }
+
+    [Fact]
+    public async Task An_agreement_order_takes_the_agreed_price_less_its_volume_range_and_charges_the_period()
+    {
+        using var api = new KernelApi();
+        var client = await api.SignedIn(admin: true);
+        using (var db = api.Context())
+        {
+            db.AddRange(new FinancingMethods { id_financing_methods = 1 }, new Patient { id_patient = 1, name = "Ana" });
+            await db.SaveChangesAsync();
+        }
+        int Id(JsonElement x, string name) => x.GetProperty(name).GetInt32();
+        var exam = Id(await Send(client, "POST", "api/Exam", new { code = "GLU", name = "Glucose", individual_sale = true, is_simple = true }), "id_exam");
+        var company = Id(await Send(client, "POST", "api/Company/Create", new { code = "A1", name = "Alpha", rfc = "RA1", type_client = 1 }), "id_company");
+        await Send(client, "POST", "api/Agreement/Create", new { id_company = company, code = "AG1", id_financing_methods = 1, tests = new[] { new { id_exam = exam, price = 100, ranges = new[] { new { min = 1, max = 1, percentage = 10 }, new { min = 2, max = 9, percentage = 20 } } } } });
+        var agreement = Id((await Send(client, "GET", "api/Agreement/List"))[0], "id_agreement");
+        await Send(client, "PUT", "api/Agreement/UpdateStatus", new { id_agreement = agreement, status = true });
+
+        Task<JsonElement> Order() => Send(client, "POST", "api/WorkOrder/Create", new { id_patient = 1, id_company = company, id_agreement = agreement, id_branch = 1, id_commercial_line = 1, tests = new[] { new { id_exam = exam } } });
+        Assert.Equal((90m, 80m), ((await Order()).GetProperty("total").GetDecimal(), (await Order()).GetProperty("total").GetDecimal()));
+        using var check = api.Context();
+        Assert.Equal((4, 170m), (check.AgreementTransaction.Count(t => t.id_agreement == agreement), check.AgreementTransaction.Where(t => t.id_agreement == agreement).Sum(t => t.amount)));
+        Assert.Equal(2, check.AgreementTransaction.Count(t => t.id_work_order_discount != null && check.WorkOrderDiscount.Any(d => d.id_work_order_discount == t.id_work_order_discount)));
+    }
 }

@@ -123,6 +123,12 @@ namespace Kernel.Domain.Services
                               where a.status && (id_company != null && a.id_company == id_company || id_doctor != null && a.id_doctor == id_doctor)
                                   && (id_branch == null || a.id_branch == null || a.id_branch == id_branch) && (id_commercial_line == null || a.id_commercial_line == null || a.id_commercial_line == id_commercial_line)
                               select t).FirstOrDefaultAsync() ?? throw new KernelNotFoundException("No active agreement covers the test");
+            return await PriceOf(test);
+        }
+
+        /// <summary>A test's agreed price less the percentage of the range that holds its count of orders in the agreement's current period, this one included.</summary>
+        public async Task<ExamAgreementPriceViewModel> PriceOf(AgreementTest test)
+        {
             var period = await _context.AgreementPeriod.Where(p => p.id_agreement == test.id_agreement).OrderByDescending(p => p.id_agreement_period).FirstOrDefaultAsync();
             var id_period = period?.id_agreement_period ?? 0;
             var orders = 1 + await _context.AgreementTransaction.Where(x => x.id_agreement_period == id_period && x.id_work_order_discount == null)
@@ -130,7 +136,7 @@ namespace Kernel.Domain.Services
             var percentage = (await _context.AgreementTestRange.Where(r => r.id_agreement_test == test.id_agreement_test).ToListAsync()).FirstOrDefault(r => r.min <= orders && orders <= r.max)?.percentage ?? 0;
             return new ExamAgreementPriceViewModel
             {
-                id_agreement = test.id_agreement, id_agreement_test = test.id_agreement_test, id_exam = test.id_exam, id_profile = test.id_profile,
+                id_agreement = test.id_agreement, id_agreement_period = id_period, id_agreement_test = test.id_agreement_test, id_exam = test.id_exam, id_profile = test.id_profile,
                 price = test.price, percentage = percentage, price_agreement = Math.Round(test.price * (100 - percentage) / 100, 2)
             };
         }

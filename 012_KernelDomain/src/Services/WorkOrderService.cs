@@ -13,8 +13,8 @@ using Microsoft.EntityFrameworkCore;
 namespace Kernel.Domain.Services;
 
 /// <summary>
-/// Work orders: an order (NIM = yyMMdd, branch, number of the day) of exams and profiles priced in its company's
-/// rate, with discounts, doctors, payments and refunds. Status 1 = captured, 20 = cancelled; an exam is validated
+/// Work orders: an order (NIM = yyMMdd, branch, number of the day) of exams and profiles priced in its active
+/// agreement (charged to the agreement's period) or else its company's rate, with discounts, doctors, payments and refunds. Status 1 = captured, 20 = cancelled; an exam is validated
 /// when one of its result analytes is, critical when one has a number alert.
 /// </summary>
 public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
@@ -88,8 +88,13 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
         return await _context.Price.Where(p => p.id_rate == id_rate && p.id_exam == id_exam && p.id_profile == id_profile).Select(p => (decimal?)p.price).FirstOrDefaultAsync();
     }
 
+    /// <summary>A test of the order's active agreement: the agreed price and the volume percentage of the agreement's period.</summary>
+    private async Task<DTO.Configuration.Agreement.ExamAgreementPriceViewModel> Agreed(int? id_exam, int? id_profile, WorkOrder w) =>
+        await _context.AgreementTests.FirstOrDefaultAsync(t => t.id_agreement == w.id_agreement && t.id_exam == id_exam && t.id_profile == id_profile
+            && _context.Agreements.Any(a => a.id_agreement == t.id_agreement && a.status)) is { } test ? await new AgreementService(_context).PriceOf(test) : null;
+
     private async Task<decimal> Priced(int? id_exam, int? id_profile, WorkOrder w) =>
-        await PriceOf(id_exam, id_profile, w) ?? throw new KernelConflictException($"No price for {(id_exam != null ? $"exam {id_exam}" : $"profile {id_profile}")}");
+        (await Agreed(id_exam, id_profile, w))?.price ?? await PriceOf(id_exam, id_profile, w) ?? throw new KernelConflictException($"No price for {(id_exam != null ? $"exam {id_exam}" : $"profile {id_profile}")}");
 
     /// <summary>
     /// Makes the order's tests those given: keeps matching rows, removes the others (not exams with results),
@@ -111,6 +116,7 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
         _context.RemoveRange(gone);
         _context.RemoveRange(profiles.Where(p => !ids.Contains(p.id_profile)));
         _context.RemoveRange(await _context.WorkOrderDiscount.Where(d => d.id_work_order == w.id_work_order).ToListAsync());
+        _context.RemoveRange(await _context.AgreementTransaction.Where(x => x.id_work_order == w.id_work_order && (x.id_work_order_exam != null || x.id_work_order_profiles != null)).ToListAsync());
         w.subtotal = w.discount = 0;
         var discounts = new List<(object row, ExamProfileViewModel t, decimal price)>();
         foreach (var t in tests.Where(t => t.id_exam == null))
@@ -133,10 +139,19 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
         foreach (var (row, t, price) in discounts)
         {
             w.subtotal += price;
-            if (t.discount <= 0) continue;
-            var amount = Math.Round(price * (decimal)t.discount / 100, 2);
-            w.discount += amount;
-            _context.Add(new WorkOrderDiscount { id_work_order = w.id_work_order, id_work_order_exam = (row as WorkOrderExam)?.id_work_order_exam, id_work_order_profile = (row as WorkOrderProfile)?.id_work_order_profile, amount = amount, percentage = t.discount });
+            var (exam, profile) = (row as WorkOrderExam, row as WorkOrderProfile);
+            var agreed = await Agreed(exam?.id_exam, profile?.id_profile, w);
+            var percentage = agreed != null ? (float)agreed.percentage : t.discount;
+            if (percentage <= 0 && agreed == null) continue;
+            var discount = new WorkOrderDiscount { id_work_order = w.id_work_order, id_work_order_exam = exam?.id_work_order_exam, id_work_order_profile = profile?.id_work_order_profile, amount = Math.Round(price * (decimal)percentage / 100, 2), percentage = percentage };
+            w.discount += discount.amount;
+            _context.Add(discount);
+            if (agreed == null) continue;
+            // The agreement's period is charged the price, and the volume discount (settled when the period closes) is its own transaction.
+            await _context.SaveChangesAsync();
+            AgreementTransaction Charge(decimal amount, int? id_discount) => new() { id_agreement = agreed.id_agreement, id_agreement_period = agreed.id_agreement_period, id_work_order = w.id_work_order,
+                id_work_order_exam = exam?.id_work_order_exam, id_work_order_profiles = profile?.id_work_order_profile, id_work_order_discount = id_discount, is_period_transaction = true, amount = amount, id_user = w.id_user, created_at = DateTime.Now };
+            _context.AddRange(Charge(price, null), Charge(-discount.amount, discount.id_work_order_discount));
         }
         w.total = w.subtotal - w.discount;
         await _context.SaveChangesAsync();

@@ -49,6 +49,7 @@ public class InformationAgreementViewModel : AgreementViewModel
 public class ExamAgreementPriceViewModel
 {
     public int id_agreement { get; set; }
+    public int id_agreement_period { get; set; }
     public int id_agreement_test { get; set; }
     public int? id_exam { get; set; }
     public int? id_profile { get; set; }
