@@ -30,6 +30,7 @@ public class LaboratoryFlowTests
         var rate = Id((await Send(client, "GET", "api/Rate/List"))[0], "id_rate");
         await Send(client, "POST", "api/Price/Create", new { id_rate = rate, id_exam = exam, price = 100, delivery_time = 24 });
         var patient = Id(await Send(client, "POST", "api/Patient", new { name = "Ana", birthday = DateTime.Today.AddYears(-30) }), "id_patient");
+        Assert.Equal(100m, (await Send(client, "GET", $"api/Exam/GetPriceFromExam/{exam},1,1,{patient},0,0,true")).GetProperty("price").GetDecimal());
 
         var order = await Send(client, "POST", "api/WorkOrder/Create", new { id_patient = patient, id_branch = 1, id_commercial_line = 1, tests = new[] { new { id_exam = exam } }, payments = new[] { new { id_pay_method = 1, amount = 100 } } });
         Assert.Equal(100m, order.GetProperty("total").GetDecimal());

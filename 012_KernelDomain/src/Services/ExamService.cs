@@ -550,22 +550,13 @@ namespace Kernel.Domain.Services
             }
         }
 
-        // The price comes from the first rate found among the company's, the client's, the doctor's, the commercial line's
-        // and the branch's that prices the exam; a strict validation wants one, otherwise the exam is returned unpriced.
+        // The price comes from the first rate found among the company's, the client's, the doctor's, the commercial line's,
+        // the branch's and the default one that prices the exam; a strict validation wants one, otherwise the exam is returned unpriced.
         private async Task<ExamWhitPrice> Priced(IQueryable<Exam> exams, int id_exam, int id_branch, int id_commercial_line, int id_client, int id_company, int id_doctor, bool stric_validation, bool individual_sale, bool? is_membership)
         {
             var exam = await exams.FirstOrDefaultAsync(x => x.id_exam == id_exam) ?? throw new KernelNotFoundException("Exam not found");
             if (individual_sale && !exam.individual_sale) throw new KernelConflictException("The exam is not sold on its own");
-            var rates = new[]
-            {
-                await _context.Company.Where(x => x.id_company == id_company).Select(x => x.id_rate).FirstOrDefaultAsync(),
-                await _context.Patients.Where(x => x.id_patient == id_client).Select(x => x.id_rate).FirstOrDefaultAsync(),
-                await _context.Doctor.Where(x => x.id_doctor == id_doctor).Select(x => x.id_rate).FirstOrDefaultAsync(),
-                await _context.CommercialLine.Where(x => x.id_commercial_line == id_commercial_line).Select(x => x.id_rate).FirstOrDefaultAsync(),
-                await _context.Branch.Where(x => x.id_branch == id_branch).Select(x => x.id_rate).FirstOrDefaultAsync()
-            }.Where(r => r != null).Select(r => r.Value).ToList();
-            var prices = await _context.Price.Where(p => p.id_exam == id_exam && rates.Contains(p.id_rate)).ToListAsync();
-            var price = rates.Select(r => prices.FirstOrDefault(p => p.id_rate == r)).FirstOrDefault(p => p != null);
+            var price = await _context.PriceIn(await _context.RatesOf(id_company, id_client, id_doctor, id_commercial_line, id_branch), id_exam, null);
             if (price == null && stric_validation) throw new KernelNotFoundException("No rate of this sale prices the exam");
             var view = (await Views<ExamWhitPrice>(new[] { exam }))[0];
             view.has_price = price != null;

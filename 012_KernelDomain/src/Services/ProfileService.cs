@@ -62,14 +62,12 @@ public class ProfileService : CatalogueService<Profile>, IProfileService
 
     public async Task<ProfileViewModelById> ListProfileById(int id_profile) => (await Find(id_profile)).Copy(new ProfileViewModelById { exams = await ExamsOf(id_profile) });
 
-    // The price is the profile's in the company's rate, else in the default rate; without one the answer is empty,
+    // The price is the profile's in the first rate of the sale that prices it, as for exams; without one the answer is empty,
     // or not found when validation is strict.
     public async Task<FindProfileViewModel> FindProfileId(int id_profile, int id_branch, int id_commercial_line, int id_patient, int id_company, int id_doctor, bool is_membership, bool validation_strict, bool with_exams)
     {
         var profile = await Find(id_profile);
-        var id_rate = await _context.Company.Where(x => x.id_company == id_company).Select(x => x.id_rate).FirstOrDefaultAsync()
-            ?? await _context.Rates.Where(x => x.is_default).Select(x => (int?)x.id_rate).FirstOrDefaultAsync();
-        var price = await _context.Price.FirstOrDefaultAsync(x => x.id_rate == id_rate && x.id_profile == id_profile);
+        var price = await _context.PriceIn(await _context.RatesOf(id_company, id_patient, id_doctor, id_commercial_line, id_branch), null, id_profile);
         if (price == null) return validation_strict ? throw new KernelNotFoundException("The profile has no price") : null;
         return profile.Copy(new FindProfileViewModel { id_rate = price.id_rate, price = price.price, exams = with_exams ? await ExamsOf(id_profile) : null });
     }

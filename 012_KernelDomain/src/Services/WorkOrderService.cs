@@ -14,7 +14,7 @@ namespace Kernel.Domain.Services;
 
 /// <summary>
 /// Work orders: an order (NIM = yyMMdd, branch, number of the day) of exams and profiles priced in its active
-/// agreement (charged to the agreement's period) or else its company's rate, with discounts, doctors, payments and refunds. Status 1 = captured, 20 = cancelled; an exam is validated
+/// agreement (charged to the agreement's period) or else in the rates of the sale, with discounts, doctors, payments and refunds. Status 1 = captured, 20 = cancelled; an exam is validated
 /// when one of its result analytes is, critical when one has a number alert.
 /// </summary>
 public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
@@ -80,13 +80,9 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
     private void Log(int id_work_order, int id_user, string logs) =>
         _context.Add(new WorkOrderLogs { id_work_order = id_work_order, id_user = id_user, logs = logs, created_at = DateTime.Now });
 
-    /// <summary>The price of an exam or profile in the rate of the order's company (the default rate without one).</summary>
-    private async Task<decimal?> PriceOf(int? id_exam, int? id_profile, WorkOrder w)
-    {
-        var id_rate = await _context.Company.Where(c => c.id_company == w.id_company).Select(c => c.id_rate).FirstOrDefaultAsync()
-            ?? await _context.Rates.Where(r => r.is_default).Select(r => (int?)r.id_rate).FirstOrDefaultAsync();
-        return await _context.Price.Where(p => p.id_rate == id_rate && p.id_exam == id_exam && p.id_profile == id_profile).Select(p => (decimal?)p.price).FirstOrDefaultAsync();
-    }
+    /// <summary>The price of an exam or profile in the first rate of the order's company, patient, commercial line and branch that prices it, else in the default rate.</summary>
+    private async Task<decimal?> PriceOf(int? id_exam, int? id_profile, WorkOrder w) =>
+        (await _context.PriceIn(await _context.RatesOf(w.id_company, w.id_patient, null, w.id_commercial_line, w.id_branch), id_exam, id_profile))?.price;
 
     /// <summary>A test of the order's active agreement: the agreed price and the volume percentage of the agreement's period.</summary>
     private async Task<DTO.Configuration.Agreement.ExamAgreementPriceViewModel> Agreed(int? id_exam, int? id_profile, WorkOrder w) =>
