@@ -72,7 +72,7 @@ public class InvoicesReportsTests
                 new Company { id_company = 1, email = "co@lab.test" }, new Patient { id_patient = 1, name = "Ana" }, new Patient { id_patient = 2, name = "Luis" },
                 Order(1, 1, null, 5), Order(2, 2, 1, 6), Order(3, 2, 1, 7),
                 Test(1, 1, 100), Test(1, 2, 50), Test(2, 1, 100), Test(3, 2, 50),
-                new WorkOrderProfile { id_work_order = 3, id_profile = 7, price = 200 }, new PayMethod { id_pay_method = 1, name = "Cash" }, new WorkOrderPayments { id_work_order = 1, id_pay_method = 1 },
+                new WorkOrderProfile { id_work_order = 3, id_profile = 7, price = 200 }, new Profile { id_profile = 7, name = "Lipids" }, new PayMethod { id_pay_method = 1, name = "Cash" }, new WorkOrderPayments { id_work_order = 1, id_pay_method = 1 },
                 new TypeDocument { id_type_document = 1, code = "I", name = "Ingreso" }, new Coins { id_coin = 1, code = "MXN" }, new UseCfdi { id_use_cfdi = 1, code = "G03" },
                 new CfdiPeriodicity { code = "04" }, new CfdiMonths { code = "01" });
             await c.SaveChangesAsync();
@@ -100,7 +100,7 @@ public class InvoicesReportsTests
         Assert.Equal("116.00,290.00", Column(await Read("GetFilterWorkOrdersInvoice?id_company=1"), "total"));
         Assert.Equal("N3,N2", Column(await Read("GetFilterWorkOrders?query=Luis"), "nim"));
         var lines = await Read("GetDetailWorkOrderInvoice/0/C/1/false?dateFrom=2026-01-01&dateTo=2026-01-31&id_company=1");
-        Assert.Equal("Glucose,Cholesterol,Profile 7|16.00,8.00,32.00", Column(lines, "description") + "|" + Column(lines, "tax"));
+        Assert.Equal("Glucose,Cholesterol,Lipids|16.00,8.00,32.00", Column(lines, "description") + "|" + Column(lines, "tax"));
         Assert.Equal("N1", Column(await Read("GetDetailWorkOrderGeneralPub/04/01/2026-01-01/2026-01-31?branch=1&id_pay_method=1"), "nim"));
         Assert.Equal(NotFound, await Status(client, "GET", url + "GetDetailWorkOrderGeneralPub/99/01/2026-01-01/2026-01-31"));
 
@@ -200,13 +200,14 @@ public class InvoicesReportsTests
         Task<JsonElement> Read(string path) => Send(client, "GET", url + path);
         var exam = (await Read("GetExamPricesChart?IdExam=1&from=2026-01-01&to=2026-01-10"))[0];
         Assert.Equal("Glucose|2026-01-02|90.0", Get(exam, "name") + "|" + Column(exam.GetProperty("data"), "x") + "|" + Column(exam.GetProperty("data"), "y"));
-        Assert.Equal("200.0", Column((await Read("GetProfilePricesChart?idProfile=7"))[0].GetProperty("data"), "y"));
+        var profile = (await Read("GetProfilePricesChart?idProfile=7"))[0];
+        Assert.Equal("Lipids|200.0", Get(profile, "name") + "|" + Column(profile.GetProperty("data"), "y"));
         Assert.Equal("Lab A,Lab B", Column(await Read("GetPricesReferenceTest/1")));
         Assert.Equal("Lab B", Column(await Read("GetPricesReferenceTest/1?id_external_laboratory=2")));
         Assert.Equal(NotFound, await Status(client, "GET", url + "GetExamPricesChart?IdExam=9"));
         var exams = await Read("GetExamsPopularExams/2026-01-01,2026-01-31");
         Assert.Equal("Cholesterol,Glucose|2,2", Items(exams, "labels") + "|" + Items(exams, "series"));
-        Assert.Equal("Profile 7", Items(await Read("GetProfilesPopularProfiles/2026-01-01,2026-01-31"), "labels"));
+        Assert.Equal("Lipids", Items(await Read("GetProfilesPopularProfiles/2026-01-01,2026-01-31"), "labels"));
 
         var share = await Read("GetTestPercentageInvoice/1?from=2026-01-01&to=2026-01-31");
         Assert.Equal("3|1|33.33|350.0|100.0", Get(share, "total_tests", "invoiced_tests", "percentage", "total_amount", "invoiced_amount"));

@@ -48,7 +48,7 @@ namespace Kernel.Domain.Services
             var exams = await (from w in orders join e in _context.WorkOrderExam on w.id_work_order equals e.id_work_order join x in _context.Exams on e.id_exam equals x.id_exam
                                select new ListDetailWorkOrder { id_work_order = w.id_work_order, nim = w.nim, id_exam = e.id_exam, description = x.name, price = e.price }).ToListAsync();
             var profiles = await (from w in orders join p in _context.WorkOrderProfile on w.id_work_order equals p.id_work_order
-                                  select new ListDetailWorkOrder { id_work_order = w.id_work_order, nim = w.nim, id_profile = p.id_profile, description = "Profile " + p.id_profile, price = p.price }).ToListAsync();
+                                  select new ListDetailWorkOrder { id_work_order = w.id_work_order, nim = w.nim, id_profile = p.id_profile, description = _context.Profiles.IgnoreQueryFilters().Where(x => x.id_profile == p.id_profile).Select(x => x.name).FirstOrDefault(), price = p.price }).ToListAsync();
             var lines = exams.Concat(profiles).Where(l => l.price > 0).OrderBy(l => l.id_work_order).ToList();
             lines.ForEach(l => (l.tax, l.coin) = (Math.Round(l.price * rate, 2), coin));
             return lines;

@@ -46,7 +46,8 @@ namespace Kernel.Domain.Services
         public async Task<Chart> GetExamPricesChart(int IdExam, string from, string to) =>
             await Prices((await _context.Exams.FindAsync(IdExam) ?? throw new KernelNotFoundException("Exam not found")).name, q => q.Where(p => p.id_exam == IdExam), from, to);
 
-        public Task<Chart> GetProfilePricesChart(int idProfile, string from, string to) => Prices($"Profile {idProfile}", q => q.Where(p => p.id_profile == idProfile), from, to);
+        public async Task<Chart> GetProfilePricesChart(int idProfile, string from, string to) =>
+            await Prices((await _context.Profiles.FindAsync(idProfile) ?? throw new KernelNotFoundException("Profile not found")).name, q => q.Where(p => p.id_profile == idProfile), from, to);
 
         // A serie for each outside laboratory (or the one asked for) that prices the exam.
         public async Task<Chart> GetPricesExternalTest(int idExam, string from, string to, int id_external_laboratory)
@@ -77,10 +78,10 @@ namespace Kernel.Domain.Services
         public async Task<ChartPopularExamsViewModel> GetPopularProfile(string since, string to)
         {
             var (f, t) = DatePeriod.Of(since, to);
-            var top = await (from p in _context.WorkOrderProfile join w in _context.WorkOrder on p.id_work_order equals w.id_work_order
-                             where w.created_at >= f && w.created_at < t group p by p.id_profile into g orderby g.Count() descending, g.Key
-                             select new { g.Key, n = g.Count() }).Take(10).ToListAsync();
-            return Popular(top.Select(x => ($"Profile {x.Key}", x.n)));
+            var top = await (from p in _context.WorkOrderProfile join w in _context.WorkOrder on p.id_work_order equals w.id_work_order join x in _context.Profiles on p.id_profile equals x.id_profile
+                             where w.created_at >= f && w.created_at < t group p by new { x.id_profile, x.name } into g orderby g.Count() descending, g.Key.name
+                             select new { g.Key.name, n = g.Count() }).Take(10).ToListAsync();
+            return Popular(top.Select(x => (x.name, x.n)));
         }
 
         // Exams (unless a profile is asked for) and profiles (unless an exam is) of the company's work orders.
