@@ -70,5 +70,7 @@ public class LaboratoryFlowTests
         using var check = api.Context();
         Assert.Equal((4, 170m), (check.AgreementTransaction.Count(t => t.id_agreement == agreement), check.AgreementTransaction.Where(t => t.id_agreement == agreement).Sum(t => t.amount)));
         Assert.Equal(2, check.AgreementTransaction.Count(t => t.id_work_order_discount != null && check.WorkOrderDiscount.Any(d => d.id_work_order_discount == t.id_work_order_discount)));
+        await Send(client, "PUT", "api/WorkOrder/CancelWorkOrder", new { id_work_order = 2, reason = "duplicate" });
+        Assert.Equal(90m, check.AgreementTransaction.Where(t => t.id_agreement == agreement).Sum(t => t.amount));
     }
 }

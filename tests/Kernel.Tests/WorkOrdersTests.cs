@@ -72,6 +72,10 @@ public class WorkOrdersTests : IDisposable
         Assert.Equal(("Ana Diaz", "Basic,Glucose,Urea", "Dr. Ruiz"), (detail.S("name_patient"), Column(detail.P("tests")), Column(detail.P("doctors"))));
         Assert.Equal(",Chemistry,", Column(await Get($"LisDetailWorkOrderTest/{id}"), "section"));
         Assert.Equal(10m, (await Get($"GetWorkOrdersDiscounts/{Days}/1/0"))[0].D("amount"));
+        await Seed(new CommercialLine { id_commercial_line = 2, id_rate = 2 }, new Price { id_rate = 2, id_exam = 1, price = 95 });
+        var edit = await Get($"DetailWorkOrderById/{id}/2");
+        Assert.Equal((95m, 10m, 335.5m), (edit.P("tests")[1].D("price"), edit.P("tests")[1].D("discount"), edit.D("total")));
+        Assert.Equal(335.5m, (await Put("UpdateWorkOrder", edit)).D("total"));
 
         Assert.Equal(Conflict, await Code("POST", "Create", Order(1, 0, new { id_exam = 3 })));
         Assert.Equal(2, (await Get($"SearchWorkOrderFromNim/{Nim}")).GetArrayLength());
@@ -101,6 +105,7 @@ public class WorkOrdersTests : IDisposable
 
         var cut = await Get("DetailAmount/1");
         Assert.Equal((2, 60m, 10m, 70m), (cut.I("work_orders"), cut.D("paid"), cut.D("devolutions"), cut.D("pending")));
+        Assert.Equal(0m, (await Get("DetailAmount/2")).D("devolutions"));
         Assert.Equal(10m, (await Post("DetailCash", new { date_from = Today, date_to = Today }))[0].D("devolutions"));
         var cash = await Get($"DetailCreditCash/1?{Period}");
         Assert.Equal((50m, 70m), (cash.D("cash"), cash.D("credit")));
@@ -161,8 +166,8 @@ public class WorkOrdersTests : IDisposable
         var a = (await Post("Create", Order(1, 140, new { id_exam = 1 }, new { id_exam = 2 }))).I("id_work_order");
         var b = await Create(2, new { id_exam = 2, is_urgent = true });
         await Seed(new WorkOrderExamResult { id_work_order_exam = 1, id_work_order_exam_result = 1 }, new WorkOrderExamResult { id_work_order_exam = 2, id_work_order_exam_result = 2 },
-            new WorkOrderExamAnalyte { id_work_order_exam_result = 1, date_validation = DateTime.Now, id_analyte_number_alert = 3 }, new WorkOrderExamAnalyte { id_work_order_exam_result = 2, date_validation = DateTime.Now },
-            new PbiReports { name = "sales" });
+            new WorkOrderExamAnalyte { id_work_order_exam_result = 1, date_validation = DateTime.Now, id_analyte_number_alert = 3, number = 500 },
+            new WorkOrderExamAnalyte { id_work_order_exam_result = 2, date_validation = DateTime.Now, id_analyte_number_alert = 3, number = 90 }, new AnalyteNumberAlert { id_analyte_number_alert = 3, min = 40, max = 400 }, new PbiReports { name = "sales" });
         var summary = await Get($"DetailUrgentCriticTest/{Days}?id_branch=1");
         Assert.Equal((2, 1, 1), (summary.I("work_orders"), summary.I("urgent_tests"), summary.I("critic_tests")));
         Assert.Equal("[1]", (await Get($"ChartWorkOrderUrgenCritic/{Days}")).P("critic").GetRawText());

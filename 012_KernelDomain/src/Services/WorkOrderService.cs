@@ -15,7 +15,7 @@ namespace Kernel.Domain.Services;
 /// <summary>
 /// Work orders: an order (NIM = yyMMdd, branch, number of the day) of exams and profiles priced in its active
 /// agreement (charged to the agreement's period) or else in the rates of the sale, with discounts, doctors, payments and refunds. Status 1 = captured, 20 = cancelled; an exam is validated
-/// when one of its result analytes is, critical when one has a number alert.
+/// when one of its result analytes is, critical when one's number is outside its number alert's limits.
 /// </summary>
 public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
 {
@@ -24,7 +24,8 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
     public WorkOrderService(DbContextKernel context) : base(context) { }
 
     private IQueryable<int> Validated => from r in _context.WorkOrderExamResult join a in _context.WorkOrderExamAnalyte on r.id_work_order_exam_result equals a.id_work_order_exam_result where a.date_validation != null select r.id_work_order_exam;
-    private IQueryable<int> Critic => from r in _context.WorkOrderExamResult join a in _context.WorkOrderExamAnalyte on r.id_work_order_exam_result equals a.id_work_order_exam_result where a.id_analyte_number_alert > 0 select r.id_work_order_exam;
+    private IQueryable<int> Critic => from r in _context.WorkOrderExamResult join a in _context.WorkOrderExamAnalyte on r.id_work_order_exam_result equals a.id_work_order_exam_result join n in _context.AnalyteNumberAlerts on a.id_analyte_number_alert equals n.id_analyte_number_alert
+        where a.number < (double?)n.min || a.number > (double?)n.max select r.id_work_order_exam;
 
     internal static DateTime Day(string date) => date == null ? DateTime.Today
         : DateTime.TryParse(date, CultureInfo.InvariantCulture, DateTimeStyles.None, out var day) ? day.Date : throw new KernelConflictException($"{date} is not a date");
@@ -112,7 +113,7 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
         _context.RemoveRange(gone);
         _context.RemoveRange(profiles.Where(p => !ids.Contains(p.id_profile)));
         _context.RemoveRange(await _context.WorkOrderDiscount.Where(d => d.id_work_order == w.id_work_order).ToListAsync());
-        _context.RemoveRange(await _context.AgreementTransaction.Where(x => x.id_work_order == w.id_work_order && (x.id_work_order_exam != null || x.id_work_order_profiles != null)).ToListAsync());
+        await Uncharge(w.id_work_order);
         w.subtotal = w.discount = 0;
         var discounts = new List<(object row, ExamProfileViewModel t, decimal price)>();
         foreach (var t in tests.Where(t => t.id_exam == null))
@@ -152,6 +153,10 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
         w.total = w.subtotal - w.discount;
         await _context.SaveChangesAsync();
     }
+
+    /// <summary>Removes the order's charges and discounts from its agreement's period.</summary>
+    private async Task Uncharge(int id_work_order) =>
+        _context.RemoveRange(await _context.AgreementTransaction.Where(x => x.id_work_order == id_work_order && (x.id_work_order_exam != null || x.id_work_order_profiles != null)).ToListAsync());
 
     private async Task<ResultViewModel> Result(int id_work_order) => (await Row(id_work_order)).Copy<ResultViewModel>();
 
@@ -403,12 +408,14 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
 
     public async Task<WorkOrderUpdateModel> DetailWorkOrderById(int id_work_order, int id_commercial_line)
     {
-        var w = await Find(id_work_order);
+        var w = (await Find(id_work_order)).Copy<WorkOrder>();
+        w.id_commercial_line = id_commercial_line;
         var model = w.Copy(new WorkOrderUpdateModel());
-        model.id_commercial_line = id_commercial_line;
+        var discounts = await _context.WorkOrderDiscount.Where(d => d.id_work_order == id_work_order).ToListAsync();
         foreach (var t in (await Tests<ListDetailWorkOrderTest>(id_work_order)).Where(t => t.id_profile != null || t.id_work_order_profile == null))
-            model.tests.Add(new ExamProfileViewModel { id_exam = t.id_exam, id_profile = t.id_profile, is_urgent = t.is_urgent, price = await PriceOf(t.id_exam, t.id_profile, w) ?? t.price });
-        model.total = model.tests.Sum(t => t.price);
+            model.tests.Add(new ExamProfileViewModel { id_exam = t.id_exam, id_profile = t.id_profile, is_urgent = t.is_urgent, price = await PriceOf(t.id_exam, t.id_profile, w) ?? t.price,
+                discount = discounts.FirstOrDefault(d => d.id_work_order_exam == t.id_work_order_exam && d.id_work_order_profile == t.id_work_order_profile)?.percentage ?? 0 });
+        model.total = model.tests.Sum(t => t.price - Math.Round(t.price * (decimal)t.discount / 100, 2));
         return model;
     }
 
@@ -446,7 +453,8 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
                           from m in ms.DefaultIfEmpty()
                           where p.id_user == id_user && p.created_at >= start && p.created_at < end && (id_branch == null || w.id_branch == id_branch)
                           select new { p.id_pay_method, m.name, p.amount }).ToListAsync();
-        var back = await _context.WorkOrderDevolutions.Where(d => d.id_user == id_user && d.created_at >= start && d.created_at < end).Select(d => d.amount).ToListAsync();
+        var back = await _context.WorkOrderDevolutions.Where(d => d.id_user == id_user && d.created_at >= start && d.created_at < end
+            && (id_branch == null || _context.WorkOrder.Any(w => w.id_work_order == d.id_work_order && w.id_branch == id_branch))).Select(d => d.amount).ToListAsync();
         var orders = await Rows<ListFilterWorkOrder>(_context.WorkOrder.Where(w => w.id_user == id_user && w.created_at >= start && w.created_at < end && (id_branch == null || w.id_branch == id_branch)));
         return new T
         {
@@ -510,6 +518,7 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
     public async Task CancelWorkOrder(CancelWorkOrderView model)
     {
         (await Open(model.id_work_order)).id_estatus_order = Cancelled;
+        await Uncharge(model.id_work_order);
         Log(model.id_work_order, model.id_user, $"Cancelled: {model.reason}");
         await _context.SaveChangesAsync();
     }
