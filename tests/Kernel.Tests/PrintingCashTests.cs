@@ -2,10 +2,12 @@ using System.Net;
 using System.Net.Http.Json;
 using System.Text;
 using System.Text.Json;
+using System.Text.RegularExpressions;
 using Kernel.Entities.Configuration;
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
+using PdfSharpCore.Pdf;
 using PdfSharpCore.Pdf.IO;
 using static Kernel.Tests.ApiCalls;
 
@@ -21,7 +23,7 @@ public class PrintingCashTests
         var company = new Company { code = "MR1", name = "Minera" };
         var methods = new[] { new PayMethod { name = "Efectivo" }, new PayMethod { name = "Tarjeta" } };
         var exams = new[] { new Exam { name = "Glucosa" }, new Exam { name = "Urea" } };
-        var patients = new[] { new Patient { name = "Ana", email = "ana@lab.mx" }, new Patient { name = "Luis" } };
+        var patients = new[] { new Patient { name = "Ana", paternal_surname = "Lopez", email = "ana@lab.mx" }, new Patient { name = "Luis" } };
         db.AddRange(branch, company, methods[0], methods[1], exams[0], exams[1], patients[0], patients[1]);
         await db.SaveChangesAsync();
         var info = new InfoAnalyte { name = "Glucosa sérica" };
@@ -61,6 +63,15 @@ public class PrintingCashTests
 
     static int Pages(byte[] pdf) => PdfReader.Open(new MemoryStream(pdf), PdfDocumentOpenMode.Import).PageCount;
 
+    /// <summary>The lines a PdfSheet drew, its glyphs read back through the fonts' ToUnicode maps.</summary>
+    static async Task<string> Text(Task<HttpResponseMessage> call)
+    {
+        var streams = PdfReader.Open(await (await call).Content.ReadAsStreamAsync(), PdfDocumentOpenMode.Import).Internals.GetAllObjects().OfType<PdfDictionary>()
+            .Where(d => d.Stream != null).Select(d => Encoding.Latin1.GetString(d.Stream.UnfilteredValue)).ToList();
+        var glyphs = streams.SelectMany(s => Regex.Matches(s, @"<(\w{4})><\w{4}><(\w{4})>")).DistinctBy(m => m.Groups[1].Value).ToDictionary(m => m.Groups[1].Value, m => (char)Convert.ToInt32(m.Groups[2].Value, 16));
+        return string.Join("\n", streams.SelectMany(s => Regex.Matches(s, @"<([\dA-F\s]+)> Tj")).Select(m => string.Concat(Regex.Replace(m.Groups[1].Value, @"\s", "").Chunk(4).Select(c => glyphs[new string(c)]))));
+    }
+
     [Fact]
     public async Task Ticket_and_stickers_of_a_work_order_are_pdfs_and_stickers_print_once()
     {
@@ -74,6 +85,16 @@ public class PrintingCashTests
         Assert.Equal(HttpStatusCode.Conflict, await Status(client, "GET", $"api/PrintTicket/PrintStickers/{ids[0]}"));
         Assert.Equal(HttpStatusCode.NotFound, await Status(client, "POST", "api/PrintTicket/PrintTicket/999"));
         Assert.Equal(4, api.Context().PrintedStickerExam.Count());
+
+        using (var db = api.Context())
+        {
+            db.AddRange(new Rate { id_rate = 1, is_default = true }, new Price { id_rate = 1, id_exam = ids[5], price = 120 }, new Price { id_rate = 1, id_profile = 7, price = 180 }, new Profile { id_profile = 7, name = "Perfil" }, new ProfileExam { id_profile = 7, id_exam = ids[6] });
+            await db.SaveChangesAsync();
+        }
+        var order = (await Send(client, "POST", "api/WorkOrder/Create", new { id_patient = 1, id_branch = ids[2], id_commercial_line = 1, tests = new object[] { new { id_exam = ids[5], discount = 10 }, new { id_profile = 7 } },
+            payments = new[] { new { id_pay_method = ids[3], amount = 100 } } })).GetProperty("id_work_order");
+        Assert.Contains("Paciente: Ana Lopez\nPerfil  $180.00\nGlucosa  $120.00\nDescuento: $12.00\nTotal: $288.00\nEfectivo  $100.00\nSaldo: $188.00", await Text(client.PostAsync($"api/PrintTicket/PrintTicket/{order}", null)));
+        Assert.Contains("Ana Lopez", await Text(client.GetAsync($"api/PrintTicket/PrintStickers/{order}")));
     }
 
     [Fact]
@@ -87,6 +108,17 @@ public class PrintingCashTests
         Assert.Equal("Glucosa", Column(results.GetProperty("exams")));
         Assert.Equal("95", results.GetProperty("exams")[0].GetProperty("analytes")[0].GetProperty("result").GetString());
         Assert.Equal(HttpStatusCode.Forbidden, await Status(client, "GET", "api/PrintResult/GetResultFromNimAndPassword/N001/pw2"));
+        using (var db = api.Context())
+        {
+            var insulin = new Analyte { id_exam = ids[5], name = "Insulina" };
+            db.Add(insulin);
+            db.Analytes.First().print_order = 1;
+            await db.SaveChangesAsync();
+            db.Add(new WorkOrderExamAnalyte { id_work_order_exam_result = 1, id_analyte = insulin.id_analyte, number = 7, date_validation = DateTime.Now });
+            await db.SaveChangesAsync();
+        }
+        var sheet = await Send(client, "GET", "api/PrintResult/GetResultFromNimAndPassword/N001/pw1");
+        Assert.Equal(("Ana Lopez", "Insulina,Glucosa sérica"), (sheet.GetProperty("patient").GetString(), Column(sheet.GetProperty("exams")[0].GetProperty("analytes"))));
 
         Assert.Equal(1, await Pages(client.PostAsJsonAsync("api/PrintResult/DownloadSheetResults?is_printed=true", new { nim = "N002", password = "pw2", type = 0 })));
         Assert.Equal(1, await Pages(client.PostAsJsonAsync("api/PrintResult/DownloadSheetResultsByExam", new { nim = "N001", password = "pw1", lista_exames = new[] { ids[5] }, letter = true })));

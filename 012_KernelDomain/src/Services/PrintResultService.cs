@@ -37,7 +37,7 @@ namespace Kernel.Domain.Services
 
         private async Task<MedicalResultsView> Results(WorkOrder order, List<int> exams, bool validated) => new MedicalResultsView
         {
-            nim = order.nim, created_at = order.created_at, patient = (await _context.Patients.FindAsync(order.id_patient))?.name,
+            nim = order.nim, created_at = order.created_at, patient = WorkOrderService.Name(await _context.Patients.FindAsync(order.id_patient)),
             exams = (await _context.WorkOrderExam.Where(x => x.id_work_order == order.id_work_order && (exams == null || exams.Contains(x.id_exam)))
                 .Select(x => new ExamResultView
                 {
@@ -48,7 +48,8 @@ namespace Kernel.Domain.Services
                                 join i in _context.InfoAnalyte on n.id_info_analyte equals i.id_info_analyte into info
                                 from i in info.DefaultIfEmpty()
                                 where !validated || a.date_validation != null
-                                select new AnalyteResultView { name = i.name, number = a.number, text = a.text, validated = a.date_validation != null }).ToList()
+                                orderby n.print_order
+                                select new AnalyteResultView { name = i.name ?? n.name, number = a.number, text = a.text, validated = a.date_validation != null }).ToList()
                 }).ToListAsync()).Where(x => x.analytes.Count > 0).ToList()
         };
 

@@ -27,21 +27,21 @@ namespace Kernel.Domain.Services
         public async Task<string> makeTicket(int id_work_order)
         {
             var order = await Order(id_work_order);
-            var patient = await _context.Patients.FindAsync(order.id_patient);
+            var work = new WorkOrderService(_context);
+            var row = await work.GetInformationWorkOrder(new DTO.Configuration.WorkOrder.GetInformationWorkOrder { id_work_order = id_work_order });
             var branch = await _context.Branch.IgnoreQueryFilters().FirstOrDefaultAsync(x => x.id_branch == order.id_branch);
-            var exams = await _context.WorkOrderExam.Where(x => x.id_work_order == id_work_order).Select(x => new { x.exam.name, x.price }).ToListAsync();
+            var tests = (await work.ListTestWorkOrder(id_work_order)).Where(x => x.id_profile != null || x.id_work_order_profile == null).ToList();
             var payments = await (from p in _context.WorkOrderPayments.Where(x => x.id_work_order == id_work_order)
                                   join m in _context.PayMethod.IgnoreQueryFilters() on p.id_pay_method equals m.id_pay_method into ms
                                   from m in ms.DefaultIfEmpty()
                                   select new { m.name, p.amount }).ToListAsync();
-            var sheet = new PdfSheet(226, 400 + 14 * (exams.Count + payments.Count), 8)
+            var sheet = new PdfSheet(226, 400 + 14 * (tests.Count + payments.Count), 8)
                 .Line(branch?.name, true).Line(branch?.address).Line(branch?.number_phone)
-                .Line($"NIM: {order.nim}", true).Line($"Fecha: {order.created_at:dd/MM/yyyy HH:mm}").Line($"Paciente: {patient?.name}").Line("");
-            exams.ForEach(x => sheet.Line($"{x.name}  ${x.price:N2}"));
-            var total = exams.Sum(x => x.price);
-            sheet.Line("").Line($"Total: ${total:N2}", true);
+                .Line($"NIM: {order.nim}", true).Line($"Fecha: {order.created_at:dd/MM/yyyy HH:mm}").Line($"Paciente: {row.name_patient}").Line("");
+            tests.ForEach(x => sheet.Line($"{x.name}  ${x.price:N2}"));
+            sheet.Line("").Line($"Descuento: ${row.discount:N2}").Line($"Total: ${row.total:N2}", true);
             payments.ForEach(x => sheet.Line($"{x.name}  ${x.amount:N2}"));
-            sheet.Line($"Saldo: ${total - payments.Sum(x => x.amount):N2}", true).Line("")
+            sheet.Line($"Saldo: ${row.balance:N2}", true).Line("")
                 .Line("Consulte sus resultados con:").Line($"NIM {order.nim}  Contraseña {order.password}", true);
             return Path.GetFileNameWithoutExtension(sheet.Save("Temp", $"ticket-{order.nim}-{Guid.NewGuid():N}.pdf"));
         }
@@ -66,7 +66,7 @@ namespace Kernel.Domain.Services
             var sheet = new PdfSheet(144, 72, 7);
             foreach (var exam in exams)
             {
-                sheet.Page().Line(order.nim, true).Line(patient?.name).Line(exam.name).Line($"{sticker.created_at:dd/MM/yyyy HH:mm}");
+                sheet.Page().Line(order.nim, true).Line(WorkOrderService.Name(patient)).Line(exam.name).Line($"{sticker.created_at:dd/MM/yyyy HH:mm}");
                 _context.WorkOrderStickerExam.Add(new WorkOrderStickerExam { id_work_order_sticker = sticker.id_work_order_sticker, id_work_order_exam = exam.id_work_order_exam });
                 _context.PrintedStickerExam.Add(new PrintedStickerExam { id_work_order_exam = exam.id_work_order_exam, created_at = sticker.created_at });
             }
