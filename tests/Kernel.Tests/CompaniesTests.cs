@@ -103,12 +103,14 @@ public class CompaniesTests
         Assert.Equal("90", Num(await Get(c, price), "price_agreement"));
 
         var range = Id((await Get(c, $"{url}GetAgreementId/{id}")).GetProperty("tests")[0].GetProperty("ranges")[0], "id_agreement_test_ranges");
-        await Put(c, url + "Update", new { id_agreement = id, id_company = company, id_financing_methods = 1, tests = new[] { Test(7, 200, (1, 1, 25)), Test(8, 40) } });
+        Rows(api, new Profile { id_profile = 3, name = "Lipids" });
+        await Put(c, url + "Update", new { id_agreement = id, id_company = company, id_financing_methods = 1, tests = new[] { Test(7, 200, (1, 1, 25)), Test(8, 40), new { id_profile = 3, price = 60m } } });
         await Send(c, "DELETE", $"{url}DeleteTestRange/{range}");
         var page = await Get(c, $"{url}GetAgreementTestId/{id}/1/1?page_size=1&search=e");
         var ranges = page.GetProperty("data")[0].GetProperty("ranges");
         Assert.Equal(("2", "Glucose", "3,1", "9,1"), (Text(page, "total"), Column(page.GetProperty("data")), Numbers(ranges, "min"), Numbers(ranges, "max")));
         Assert.Equal("150", Num(await Get(c, price), "price_agreement"));
+        Assert.Equal("Lipids", Column((await Get(c, $"{url}GetAgreementTestId/{id}/1/1?search=Lip")).GetProperty("data")));
         await Send(c, "DELETE", $"{url}DeleteTest/{Id(page.GetProperty("data")[0], "id_agreement_test")}");
         await Fails(NotFound, c, "GET", price);
 
@@ -171,19 +173,19 @@ public class CompaniesTests
     {
         using var api = new KernelApi();
         var c = await api.SignedIn(admin: true);
-        Rows(api, new Exam { id_exam = 7, name = "Glucose", id_section = 1 }, new Exam { id_exam = 8, name = "Urea", id_section = 1 }, new Exam { id_exam = 9, name = "Iron", id_section = 2 });
+        Rows(api, new Exam { id_exam = 7, name = "Glucose", id_section = 1 }, new Exam { id_exam = 8, name = "Urea", id_section = 1 }, new Exam { id_exam = 9, name = "Iron", id_section = 2 }, new Profile { id_profile = 4, name = "Lipids" });
         var adult = Id(await Post(c, "api/Patient", new { name = "Ana", birthday = Today.AddYears(-30) }), "id_patient");
         var child = Id(await Post(c, "api/Patient", new { name = "Leo", birthday = Today.AddYears(-5) }), "id_patient");
         var (url, by) = ("api/CommonDiscount/", "api/CommonDiscount/SearchCommonDiscountByPatient/");
         var adults = Id(await Post(c, url + "Create", new { name = "Adults", percentage = 10, membership_percentage = 15, date_from = Today, date_to = Today,
-            branches = new[] { 1 }, sections = new[] { 1 }, exams_exclude = new[] { 8 }, conditions = new[] { new { min_age = 18 } }, tests = new[] { new { id_exam = 9, percentage = 30 } } }), "id_common_discount");
+            branches = new[] { 1 }, sections = new[] { 1 }, exams_exclude = new[] { 8 }, conditions = new[] { new { min_age = 18 } }, tests = new object[] { new { id_exam = 9, percentage = 30 }, new { id_profile = 4 } } }), "id_common_discount");
         var all = Id(await Post(c, url + "Create", new { name = "All", percentage = 5, date_from = Today, date_to = Today }), "id_common_discount");
         await Conflicts(c, url + "Create", new { date_from = Today, date_to = Today.AddDays(-1) });
         foreach (var d in new[] { adults, all }) await Get(c, $"{url}AuthorizedCommonDiscount/{d}/false");
         Assert.Equal("Adults,All", await Names(c, url + "SearchCommonDiscount?query=A"));
         Assert.Equal(("Adults,All", "All", "All"), (await Names(c, $"{by}{adult}/1/1"), await Names(c, $"{by}{child}/1/1"), await Names(c, $"{by}{adult}/1/2")));
-        var covered = (await Get(c, $"{url}GetExamsProfilesInCommonDiscount/{adults}/{adult}/1/1/true")).GetProperty("exams");
-        Assert.Equal(("Iron,Glucose", "30,15"), (Column(covered), Numbers(covered, "percentage")));
+        var covered = await Get(c, $"{url}GetExamsProfilesInCommonDiscount/{adults}/{adult}/1/1/true");
+        Assert.Equal(("Iron,Glucose", "30,15", "Lipids"), (Column(covered.GetProperty("exams")), Numbers(covered.GetProperty("exams"), "percentage"), Column(covered.GetProperty("profiles"))));
 
         await Get(c, $"{url}AuthorizedCommonDiscount/{adults}/true");
         await Send(c, "DELETE", url + all);

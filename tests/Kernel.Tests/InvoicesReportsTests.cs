@@ -61,7 +61,7 @@ public class InvoicesReportsTests
 
     static WorkOrderExam Test(int order, int exam, decimal price) => new() { id_work_order = order, id_exam = exam, price = price };
 
-    /// <summary>Series A; N1 (Ana's: 100 + 50, paid cash), N2 (company 1's: 100), N3 (its: 50 + profile 200).</summary>
+    /// <summary>Series A; N1 (Ana's: 100 + 50, paid cash), N2 (company 1's: 100 less 10), N3 (its: 50 + profile 200 less 20).</summary>
     static async Task<(Api api, HttpClient client)> Invoicing(Dictionary<string, string> settings)
     {
         var api = new Api(settings);
@@ -73,6 +73,7 @@ public class InvoicesReportsTests
                 Order(1, 1, null, 5), Order(2, 2, 1, 6), Order(3, 2, 1, 7),
                 Test(1, 1, 100), Test(1, 2, 50), Test(2, 1, 100), Test(3, 2, 50),
                 new WorkOrderProfile { id_work_order = 3, id_profile = 7, price = 200 }, new Profile { id_profile = 7, name = "Lipids" }, new PayMethod { id_pay_method = 1, name = "Cash" }, new WorkOrderPayments { id_work_order = 1, id_pay_method = 1 },
+                new WorkOrderDiscount { id_work_order = 2, id_work_order_exam = 3, amount = 10 }, new WorkOrderDiscount { id_work_order = 3, id_work_order_profile = 1, amount = 20 },
                 new TypeDocument { id_type_document = 1, code = "I", name = "Ingreso" }, new Coins { id_coin = 1, code = "MXN" }, new UseCfdi { id_use_cfdi = 1, code = "G03" },
                 new CfdiPeriodicity { code = "04" }, new CfdiMonths { code = "01" });
             await c.SaveChangesAsync();
@@ -97,16 +98,16 @@ public class InvoicesReportsTests
         var url = "api/Invoice/";
         Task<JsonElement> Read(string path) => Send(client, "GET", url + path);
         Task<JsonElement> Post(string path, object body = null) => Send(client, "POST", url + path, body);
-        Assert.Equal("116.00,290.00", Column(await Read("GetFilterWorkOrdersInvoice?id_company=1"), "total"));
+        Assert.Equal("104.40,266.80", Column(await Read("GetFilterWorkOrdersInvoice?id_company=1"), "total"));
         Assert.Equal("N3,N2", Column(await Read("GetFilterWorkOrders?query=Luis"), "nim"));
         var lines = await Read("GetDetailWorkOrderInvoice/0/C/1/false?dateFrom=2026-01-01&dateTo=2026-01-31&id_company=1");
-        Assert.Equal("Glucose,Cholesterol,Lipids|16.00,8.00,32.00", Column(lines, "description") + "|" + Column(lines, "tax"));
+        Assert.Equal("Glucose,Cholesterol,Lipids|14.40,8.00,28.80", Column(lines, "description") + "|" + Column(lines, "tax"));
         Assert.Equal("N1", Column(await Read("GetDetailWorkOrderGeneralPub/04/01/2026-01-01/2026-01-31?branch=1&id_pay_method=1"), "nim"));
         Assert.Equal(NotFound, await Status(client, "GET", url + "GetDetailWorkOrderGeneralPub/99/01/2026-01-01/2026-01-31"));
 
         Assert.Equal("150.0|24.00|174.00", Get(await Post("Create?is_preview=true", Invoice("P", 1)), "subtotal", "tax", "total"));
         var first = await Post("Create", Invoice("P", 1));
-        Assert.Equal("2|406.00", Get(await Post("Create", Invoice("C", 2, 3)), "folio", "total"));
+        Assert.Equal("2|371.20", Get(await Post("Create", Invoice("C", 2, 3)), "folio", "total"));
         Assert.Equal(Conflict, await Status(client, "POST", url + "Create", Invoice("P", 1)));
         Assert.Empty((await Read("GetFilterWorkOrdersInvoice?id_patient=1")).EnumerateArray());
 
@@ -193,7 +194,7 @@ public class InvoicesReportsTests
                 new ExternalLaboratoryTests { id_external_laboratory = 1, id_exam = 1 }, new ExternalLaboratoryTests { id_external_laboratory = 2, id_exam = 1 },
                 new ExternalLaboratoryTestPrices { id_external_laboratory_test = 1 }, new ExternalLaboratoryTestPrices { id_external_laboratory_test = 2 },
                 new Invoices { id_invoice = 1, serie = "A", folio = "7" }, new InvoiceDetails { id_invoice = 1, id_work_order = 2, id_exam = 1 },
-                new Invoices { id_invoice = 2, cancelled_at = Day(9) }, new InvoiceDetails { id_invoice = 2, id_work_order = 3, id_profile = 7 });
+                new Invoices { id_invoice = 2, cancelled_at = Day(9) }, new InvoiceDetails { id_invoice = 2, id_work_order = 3, id_profile = 7 }, Test(2, 2, 0)); // N2 gains a profile's exam, priced 0
             await c.SaveChangesAsync();
         }
         var url = "api/Reports/";
@@ -206,16 +207,16 @@ public class InvoicesReportsTests
         Assert.Equal("Lab B", Column(await Read("GetPricesReferenceTest/1?id_external_laboratory=2")));
         Assert.Equal(NotFound, await Status(client, "GET", url + "GetExamPricesChart?IdExam=9"));
         var exams = await Read("GetExamsPopularExams/2026-01-01,2026-01-31");
-        Assert.Equal("Cholesterol,Glucose|2,2", Items(exams, "labels") + "|" + Items(exams, "series"));
+        Assert.Equal("Cholesterol,Glucose|3,2", Items(exams, "labels") + "|" + Items(exams, "series"));
         Assert.Equal("Lipids", Items(await Read("GetProfilesPopularProfiles/2026-01-01,2026-01-31"), "labels"));
 
         var share = await Read("GetTestPercentageInvoice/1?from=2026-01-01&to=2026-01-31");
-        Assert.Equal("3|1|33.33|350.0|100.0", Get(share, "total_tests", "invoiced_tests", "percentage", "total_amount", "invoiced_amount"));
-        Assert.Equal("1|200.0", Get(await Read("GetTesSumPrices/1?id_profile=7"), "total_tests", "total_amount"));
+        Assert.Equal("3|1|33.33|320.0|90.0", Get(share, "total_tests", "invoiced_tests", "percentage", "total_amount", "invoiced_amount"));
+        Assert.Equal("1|180.0", Get(await Read("GetTesSumPrices/1?id_profile=7"), "total_tests", "total_amount"));
         Opens(await (await client.PostAsync(url + "DetailStaments", JsonContent.Create(new { id_company = 1, date_from = "2026-01-01" }))).Content.ReadAsByteArrayAsync());
         var mailed = await client.PostAsync(url + "DetailStaments", JsonContent.Create(new { id_company = 1, send_email = true }));
         Assert.Equal("CORREO ENVIADO", await mailed.Content.ReadAsStringAsync());
-        await Mail(sink, "N3   250.00   not invoiced");
+        await Mail(sink, "N2   90.00   A-7=0A2026-01-07   N3   230.00");
     }
 
     [Fact]

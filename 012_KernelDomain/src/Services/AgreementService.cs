@@ -85,11 +85,13 @@ namespace Kernel.Domain.Services
             from t in _context.AgreementTests
             join e in _context.Exams on t.id_exam equals (int?)e.id_exam into es
             from e in es.DefaultIfEmpty()
-            where applies && t.id_agreement == id_agreement && (search == null || e.name.Contains(search))
+            join p in _context.Profiles on t.id_profile equals (int?)p.id_profile into ps
+            from p in ps.DefaultIfEmpty()
+            where applies && t.id_agreement == id_agreement && (search == null || (e.name ?? p.name).Contains(search))
             orderby t.id_agreement_test
             select new ListAgreementTest
             {
-                id_agreement_test = t.id_agreement_test, id_exam = t.id_exam, id_profile = t.id_profile, name = e.name, price = t.price,
+                id_agreement_test = t.id_agreement_test, id_exam = t.id_exam, id_profile = t.id_profile, name = e.name ?? p.name, price = t.price,
                 ranges = t.AgreementTestRanges.Select(r => new AgreementTestRangeModel { id_agreement_test_ranges = r.id_agreement_test_ranges, min = r.min, max = r.max, percentage = r.percentage }).ToList()
             };
 

@@ -101,9 +101,10 @@ namespace Kernel.Domain.Services
             var exams = tests.Where(t => t.id_exam != null && names.ContainsKey(t.id_exam.Value)).Select(t => new CommonDiscountTestModel { id_exam = t.id_exam, percentage = t.percentage > 0 ? t.percentage : percentage }).ToList();
             exams.AddRange(names.Keys.Where(id => !exams.Any(t => t.id_exam == id)).Select(id => new CommonDiscountTestModel { id_exam = id, percentage = percentage }));
             exams.ForEach(t => t.name = names[t.id_exam.Value]);
+            var profileNames = await _context.Profiles.Where(p => tests.Select(t => t.id_profile).Contains((int?)p.id_profile)).ToDictionaryAsync(p => p.id_profile, p => p.name);
             return new ListFilterExamsProfilesCommonDiscount
             {
-                exams = exams, profiles = tests.Where(t => t.id_profile != null).Select(t => new CommonDiscountTestModel { id_profile = t.id_profile, percentage = t.percentage > 0 ? t.percentage : percentage }).ToList()
+                exams = exams, profiles = tests.Where(t => t.id_profile != null).Select(t => new CommonDiscountTestModel { id_profile = t.id_profile, name = profileNames.GetValueOrDefault(t.id_profile.Value), percentage = t.percentage > 0 ? t.percentage : percentage }).ToList()
             };
         }
     }

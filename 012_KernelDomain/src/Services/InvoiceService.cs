@@ -16,8 +16,8 @@ using Microsoft.Extensions.Configuration;
 namespace Kernel.Domain.Services
 {
     /// <summary>
-    /// CFDIs made from work orders: a line for each priced exam and profile, taxed at Billing:TaxRate. The billing
-    /// service at Billing:Url stamps and cancels them; the stamped XML and the PDFs are kept in Storage/Invoices.
+    /// CFDIs made from work orders: a line for each priced exam and profile at its price less the order's discount on it,
+    /// taxed at Billing:TaxRate. The billing service at Billing:Url stamps and cancels them; the stamped XML and the PDFs are kept in Storage/Invoices.
     /// A work order is invoiced while it has a line on an invoice that is not cancelled.
     /// </summary>
     public class InvoiceService : IInvoicesService
@@ -46,9 +46,11 @@ namespace Kernel.Domain.Services
         {
             var rate = decimal.Parse(_config["Billing:TaxRate"], CultureInfo.InvariantCulture);
             var exams = await (from w in orders join e in _context.WorkOrderExam on w.id_work_order equals e.id_work_order join x in _context.Exams on e.id_exam equals x.id_exam
-                               select new ListDetailWorkOrder { id_work_order = w.id_work_order, nim = w.nim, id_exam = e.id_exam, description = x.name, price = e.price }).ToListAsync();
+                               select new ListDetailWorkOrder { id_work_order = w.id_work_order, nim = w.nim, id_exam = e.id_exam, description = x.name,
+                                   price = e.price - _context.WorkOrderDiscount.Where(d => d.id_work_order_exam == e.id_work_order_exam).Sum(d => d.amount) }).ToListAsync();
             var profiles = await (from w in orders join p in _context.WorkOrderProfile on w.id_work_order equals p.id_work_order
-                                  select new ListDetailWorkOrder { id_work_order = w.id_work_order, nim = w.nim, id_profile = p.id_profile, description = _context.Profiles.IgnoreQueryFilters().Where(x => x.id_profile == p.id_profile).Select(x => x.name).FirstOrDefault(), price = p.price }).ToListAsync();
+                                  select new ListDetailWorkOrder { id_work_order = w.id_work_order, nim = w.nim, id_profile = p.id_profile, description = _context.Profiles.IgnoreQueryFilters().Where(x => x.id_profile == p.id_profile).Select(x => x.name).FirstOrDefault(),
+                                      price = p.price - _context.WorkOrderDiscount.Where(d => d.id_work_order_profile == p.id_work_order_profile).Sum(d => d.amount) }).ToListAsync();
             var lines = exams.Concat(profiles).Where(l => l.price > 0).OrderBy(l => l.id_work_order).ToList();
             lines.ForEach(l => (l.tax, l.coin) = (Math.Round(l.price * rate, 2), coin));
             return lines;

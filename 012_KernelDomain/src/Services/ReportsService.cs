@@ -11,7 +11,7 @@ namespace Kernel.Domain.Services
 {
     /// <summary>
     /// Price histories, the most requested tests, and a company's tests (exams and profiles of its work orders,
-    /// at their prices) with the invoice in force each is on, as figures and as an account statement.
+    /// at their prices less the order's discounts) with the invoice in force each is on, as figures and as an account statement.
     /// </summary>
     public class ReportsService : IReportsService
     {
@@ -84,7 +84,8 @@ namespace Kernel.Domain.Services
             return Popular(top.Select(x => (x.name, x.n)));
         }
 
-        // Exams (unless a profile is asked for) and profiles (unless an exam is) of the company's work orders.
+        // Exams (unless a profile is asked for) and profiles (unless an exam is) of the company's work orders, at what they cost;
+        // as on an invoice, what costs nothing (a profile's exams) is no test of its own.
         private async Task<List<Test>> Tests(int id_company, int? id_agreement, string from, string to, int? id_exam, int? id_profile)
         {
             var (f, t) = DatePeriod.Of(from, to);
@@ -92,13 +93,13 @@ namespace Kernel.Domain.Services
             var invoiced = from d in _context.InvoiceDetails join i in _context.Invoices on d.id_invoice equals i.id_invoice where i.cancelled_at == null select new { d.id_work_order, d.id_exam, d.id_profile, folio = i.serie + "-" + i.folio };
             var exams = await (from w in orders join e in _context.WorkOrderExam on w.id_work_order equals e.id_work_order
                                where id_profile == null && (id_exam == null || e.id_exam == id_exam)
-                               select new Test { id_work_order = w.id_work_order, nim = w.nim, created_at = w.created_at, price = e.price,
+                               select new Test { id_work_order = w.id_work_order, nim = w.nim, created_at = w.created_at, price = e.price - _context.WorkOrderDiscount.Where(d => d.id_work_order_exam == e.id_work_order_exam).Sum(d => d.amount),
                                    invoice = invoiced.Where(d => d.id_work_order == w.id_work_order && d.id_exam == e.id_exam).Select(d => d.folio).FirstOrDefault() }).ToListAsync();
             var profiles = await (from w in orders join p in _context.WorkOrderProfile on w.id_work_order equals p.id_work_order
                                   where id_exam == null && (id_profile == null || p.id_profile == id_profile)
-                                  select new Test { id_work_order = w.id_work_order, nim = w.nim, created_at = w.created_at, price = p.price,
+                                  select new Test { id_work_order = w.id_work_order, nim = w.nim, created_at = w.created_at, price = p.price - _context.WorkOrderDiscount.Where(d => d.id_work_order_profile == p.id_work_order_profile).Sum(d => d.amount),
                                       invoice = invoiced.Where(d => d.id_work_order == w.id_work_order && d.id_profile == p.id_profile).Select(d => d.folio).FirstOrDefault() }).ToListAsync();
-            return exams.Concat(profiles).OrderBy(x => x.created_at).ThenBy(x => x.id_work_order).ToList();
+            return exams.Concat(profiles).Where(x => x.price > 0).OrderBy(x => x.created_at).ThenBy(x => x.id_work_order).ToList();
         }
 
         // Writes the statement to Storage/Temp (and mails it to the company when asked); returns the file name.
