@@ -114,43 +114,49 @@ public class MicroTests
     }
 
     [Fact]
-    public async Task Bacterium_results_are_validated_by_the_user_and_removed_from_the_capture()
+    public async Task Bacterium_results_are_captured_validated_by_the_user_and_removed_from_the_capture()
     {
         using var api = new KernelApi();
         var client = await api.SignedIn(admin: false);
         await Send(client, "POST", "api/Bacterium", new { name = "E. coli" });
         await Send(client, "POST", "api/Bacterium", new { name = "S. aureus" });
         var bacteria = await Ids(client, "api/Bacterium/List", "id_mic_bacterium");
-        int woe;
+        int[] woe;
+        int growth;
         using (var db = api.Context())
         {
-            var exam = new Exam();
-            db.Add(exam);
-            await db.SaveChangesAsync();
-            var order = new WorkOrderExam { id_work_order = 1, id_exam = exam.id_exam };
-            db.Add(order);
-            await db.SaveChangesAsync();
-            woe = order.id_work_order_exam;
-            foreach (var id in bacteria.Append(0))
-            {
-                var result = new WorkOrderExamResult { id_exam = exam.id_exam, id_work_order_exam = woe, id_mic_bacterium = id == 0 ? null : id };
-                db.Add(result);
-                await db.SaveChangesAsync();
-                db.Add(new WorkOrderExamAnalyte { id_work_order_exam_result = result.id_work_order_exam_result, text = "R" });
-            }
-            await db.SaveChangesAsync();
+            var exam = db.Add(new Exam()).Entity;
+            db.AddRange(new Patient { id_patient = 1 }, new WorkOrder { id_work_order = 1, id_patient = 1, nim = "M1" });
+            db.SaveChanges();
+            var analyte = db.Add(new Analyte { id_exam = exam.id_exam }).Entity;
+            var rows = new[] { new WorkOrderExam { id_work_order = 1, id_exam = exam.id_exam }, new WorkOrderExam { id_work_order = 1, id_exam = exam.id_exam } };
+            db.AddRange(rows);
+            db.SaveChanges();
+            (woe, growth) = (rows.Select(r => r.id_work_order_exam).ToArray(), analyte.id_analyte);
         }
-        await Send(client, "POST", "api/Bacterium/ValidateBacterium", new { id_work_order_exam = woe });
-        await Send(client, "GET", $"api/Bacterium/DeleteBacteriumInCapture/{woe}/{bacteria[1]}");
+        Task Capture(int exam, int? id_mic_bacterium, string text) => Send(client, "POST", "api/Exam/SaveCaptureResults", new { id_work_order_exam = exam, id_mic_bacterium, analytes = new[] { new { id_analyte = growth, text } } });
+        await Capture(woe[0], bacteria[0], "R");
+        await Capture(woe[0], bacteria[1], "S");
+        await Capture(woe[0], null, "G");
+        await Capture(woe[1], bacteria[0], "I");
+        var exams = (await Send(client, "POST", "api/Exam/GetCaptureResults", new { nim = "M1" })).GetProperty("exams");
+        Assert.Equal($",{bacteria[0]},{bacteria[1]},,{bacteria[0]}|G,R,S,,I", Column(exams, "id_mic_bacterium") + "|" + string.Join(",", exams.EnumerateArray().Select(e => Column(e.GetProperty("analytes"), "text"))));
+
+        await Send(client, "POST", "api/Bacterium/ValidateBacterium", new { id_work_order_exam = woe[1] });
+        Assert.Equal($"[{woe[1]}]", (await Send(client, "POST", "api/Exam/ReleaseAll", new { id_work_order = 1 })).GetProperty("released").ToString());
+        Assert.Equal(HttpStatusCode.Conflict, await Status(client, "POST", "api/Bacterium/ValidateBacterium", new { id_work_order_exam = woe[1] }));
+        Assert.Equal(HttpStatusCode.Conflict, await Status(client, "GET", $"api/Bacterium/DeleteBacteriumInCapture/{woe[1]}/{bacteria[0]}"));
+        await Send(client, "POST", "api/Bacterium/ValidateBacterium", new { id_work_order_exam = woe[0] });
+        await Send(client, "GET", $"api/Bacterium/DeleteBacteriumInCapture/{woe[0]}/{bacteria[1]}");
 
         using (var db = api.Context())
         {
             var user = db.Users.Single().id_user;
-            Assert.Equal(new int?[] { user, null }, db.WorkOrderExamAnalyte.OrderBy(x => x.id_work_order_exam_analyte).Select(x => x.id_user_validation).ToArray());
-            Assert.Equal(new int?[] { bacteria[0], null }, db.WorkOrderExamResult.OrderBy(x => x.id_work_order_exam_result).Select(x => x.id_mic_bacterium).ToArray());
+            Assert.Equal(new int?[] { user, null, user }, db.WorkOrderExamAnalyte.OrderBy(x => x.id_work_order_exam_analyte).Select(x => x.id_user_validation).ToArray());
+            Assert.Equal(new int?[] { bacteria[0], null, bacteria[0] }, db.WorkOrderExamResult.OrderBy(x => x.id_work_order_exam_result).Select(x => x.id_mic_bacterium).ToArray());
         }
-        Assert.Equal(HttpStatusCode.NotFound, await Status(client, "GET", $"api/Bacterium/DeleteBacteriumInCapture/{woe}/{bacteria[1]}"));
-        Assert.Equal(HttpStatusCode.NotFound, await Status(client, "POST", "api/Bacterium/ValidateBacterium", new { id_work_order_exam = woe + 1 }));
+        Assert.Equal(HttpStatusCode.NotFound, await Status(client, "GET", $"api/Bacterium/DeleteBacteriumInCapture/{woe[0]}/{bacteria[1]}"));
+        Assert.Equal(HttpStatusCode.NotFound, await Status(client, "POST", "api/Bacterium/ValidateBacterium", new { id_work_order_exam = woe[1] + 1 }));
     }
 
     private static async Task<(int water, int soil)> Quotes(HttpClient client)

@@ -302,7 +302,8 @@ namespace Kernel.Domain.Services
             var exams = new List<ExamCapture>();
             foreach (var woe in await _context.WorkOrderExam.Include(x => x.exam).Where(x => x.id_work_order == order.id_work_order
                 && (model.id_section == null || x.exam.id_section == model.id_section)).OrderBy(x => x.id_work_order_exam).ToListAsync())
-                exams.Add(new ExamCapture { id_work_order_exam = woe.id_work_order_exam, id_exam = woe.id_exam, name = woe.exam.name, id_estatus_exam = woe.id_estatus_exam, analytes = await Items(woe) });
+                foreach (var id_mic_bacterium in (await _context.WorkOrderExamResult.Where(r => r.id_work_order_exam == woe.id_work_order_exam && r.id_mic_bacterium != null).Select(r => r.id_mic_bacterium).Distinct().OrderBy(b => b).ToListAsync()).Prepend(null))
+                    exams.Add(new ExamCapture { id_work_order_exam = woe.id_work_order_exam, id_exam = woe.id_exam, name = woe.exam.name, id_estatus_exam = woe.id_estatus_exam, id_mic_bacterium = id_mic_bacterium, analytes = await Items(woe, id_mic_bacterium) });
             return new CaptureResultViewModel { id_work_order = order.id_work_order, nim = order.nim, id_patient = order.id_patient, exams = exams };
         }
 
@@ -317,7 +318,7 @@ namespace Kernel.Domain.Services
             var patient = await Get<Patient>((await Get<WorkOrder>(woe.id_work_order)).id_patient);
             var days = (DateTime.Now - patient.birthday).Days;
             var age = days < 365 ? days : days / 365 * 365;
-            var result = await Result(woe);
+            var result = await Result(woe, saveCapture.id_mic_bacterium);
             var analytes = await _context.Analytes.Where(a => a.id_exam == woe.id_exam).ToDictionaryAsync(a => a.id_analyte);
             var ids = analytes.Keys.ToList();
             var ranges = await _context.AnalyteAgeGenderRanges.Where(r => ids.Contains(r.id_analyte) && r.is_active).ToListAsync();
@@ -357,7 +358,7 @@ namespace Kernel.Domain.Services
             }
             await _context.SaveChangesAsync();
             await Log(woe, Captured, id_user, string.Join(", ", rows.Select(r => $"{r.id_analyte}: {r.number?.ToString() ?? r.text}")));
-            return await Items(woe);
+            return await Items(woe, saveCapture.id_mic_bacterium);
         }
 
         public async Task SaveCaptureResultsImagenology(saveCaptureImagenology model, int id_user)
@@ -570,18 +571,19 @@ namespace Kernel.Domain.Services
             .OrderBy(p => p.order).Select(p => new PrecodedTextCapture { id_precoded_text = p.id_precoded_text, text = p.text }).ToListAsync();
 
         // A work order exam whose results may still change.
-        private async Task<WorkOrderExam> Open(int id_work_order_exam)
+        internal async Task<WorkOrderExam> Open(int id_work_order_exam)
         {
             var woe = await Get<WorkOrderExam>(id_work_order_exam);
             if (woe.id_estatus_exam == Released) throw new KernelConflictException("The exam is released");
             return woe;
         }
 
-        private async Task<WorkOrderExamResult> Result(WorkOrderExam woe)
+        // The exam's general result, or the result of the bacterium found in it.
+        private async Task<WorkOrderExamResult> Result(WorkOrderExam woe, int? id_mic_bacterium)
         {
-            var result = await _context.WorkOrderExamResult.Where(r => r.id_work_order_exam == woe.id_work_order_exam).OrderByDescending(r => r.id_work_order_exam_result).FirstOrDefaultAsync();
+            var result = await _context.WorkOrderExamResult.Where(r => r.id_work_order_exam == woe.id_work_order_exam && r.id_mic_bacterium == id_mic_bacterium).OrderByDescending(r => r.id_work_order_exam_result).FirstOrDefaultAsync();
             if (result != null) return result;
-            _context.Add(result = new WorkOrderExamResult { id_exam = woe.id_exam, id_exam_method = woe.id_exam_method ?? 0, id_work_order_exam = woe.id_work_order_exam });
+            _context.Add(result = new WorkOrderExamResult { id_exam = woe.id_exam, id_exam_method = woe.id_exam_method ?? 0, id_work_order_exam = woe.id_work_order_exam, id_mic_bacterium = id_mic_bacterium });
             await _context.SaveChangesAsync();
             return result;
         }
@@ -590,7 +592,7 @@ namespace Kernel.Domain.Services
             .Where(v => _context.WorkOrderExamResult.Any(r => r.id_work_order_exam_result == v.id_work_order_exam_result && r.id_work_order_exam == id_work_order_exam));
 
         // The exam is validated once each of its captured values is.
-        private async Task Validate(WorkOrderExam woe, List<WorkOrderExamAnalyte> rows, int id_user)
+        internal async Task Validate(WorkOrderExam woe, List<WorkOrderExamAnalyte> rows, int id_user)
         {
             if (rows.Count == 0 || rows.Any(r => r.number == null && r.text == null)) throw new KernelConflictException("There is no captured value to validate");
             rows.ForEach(r => new { id_user_validation = (int?)id_user, date_validation = (DateTime?)DateTime.Now }.Copy(r));
@@ -610,9 +612,9 @@ namespace Kernel.Domain.Services
             await _context.SaveChangesAsync();
         }
 
-        private async Task<List<ItemAnalyteCapture>> Items(WorkOrderExam woe)
+        private async Task<List<ItemAnalyteCapture>> Items(WorkOrderExam woe, int? id_mic_bacterium)
         {
-            var values = await Values(woe.id_work_order_exam).ToListAsync();
+            var values = await Values(woe.id_work_order_exam).Where(v => _context.WorkOrderExamResult.Any(r => r.id_work_order_exam_result == v.id_work_order_exam_result && r.id_mic_bacterium == id_mic_bacterium)).ToListAsync();
             var rangeIds = values.Select(v => v.id_analyte_age_gender_range).ToList();
             var alertIds = values.Select(v => v.id_analyte_number_alert).ToList();
             var ranges = await _context.AnalyteAgeGenderRanges.Where(r => rangeIds.Contains(r.id_analyte_age_gender_range)).ToDictionaryAsync(r => r.id_analyte_age_gender_range);

@@ -46,23 +46,20 @@ public class BacteriumService : CatalogueService<Bacterium>, IBacteriumService
         await _context.SaveChangesAsync();
     }
 
-    // Marks the readings of every bacterium captured in the exam as validated by the user.
+    // Marks the readings of every bacterium captured in the exam as validated by the user; the exam is validated once none of its values is left.
     public async Task ValidateBacterium(ReleaseExam releaseExam, int id_usuario)
     {
         var ids = (await Captured(new WorkOrderExamBacterium { id_work_order_exam = releaseExam.id_work_order_exam })).Select(r => r.id_work_order_exam_result).ToList();
-        foreach (var analyte in await _context.WorkOrderExamAnalyte.Where(a => ids.Contains(a.id_work_order_exam_result)).ToListAsync())
-        {
-            analyte.date_validation = DateTime.Now;
-            analyte.id_user_validation = id_usuario;
-        }
-        await _context.SaveChangesAsync();
+        await new ExamService(_context).Validate(await _context.WorkOrderExam.FindAsync(releaseExam.id_work_order_exam), await _context.WorkOrderExamAnalyte.Where(a => ids.Contains(a.id_work_order_exam_result)).ToListAsync(), id_usuario);
     }
 
     private Task Link(int id, List<int> antibiograms) =>
         _context.Relink<BacteriumAntibiogram>(x => x.id_mic_bacterium == id, antibiograms.Select(a => new BacteriumAntibiogram { id_mic_bacterium = id, id_mic_antibiogram = a }));
 
+    // The bacterium results of an exam that is not released.
     private async Task<List<WorkOrderExamResult>> Captured(WorkOrderExamBacterium key)
     {
+        await new ExamService(_context).Open(key.id_work_order_exam);
         var results = await _context.WorkOrderExamResult.Where(r => r.id_work_order_exam == key.id_work_order_exam && r.id_mic_bacterium != null
             && (key.id_mic_bacterium == null || r.id_mic_bacterium == key.id_mic_bacterium)).ToListAsync();
         return results.Count > 0 ? results : throw new KernelNotFoundException("No bacterium is captured in the exam");

@@ -22,6 +22,7 @@ public class ExamCapture
     public int id_exam { get; set; }
     public string name { get; set; }
     public int? id_estatus_exam { get; set; }
+    public int? id_mic_bacterium { get; set; }
     public List<ItemAnalyteCapture> analytes { get; set; }
 }
 
@@ -45,6 +46,7 @@ public class ItemAnalyteCapture
 public class SaveCapture
 {
     public int id_work_order_exam { get; set; }
+    public int? id_mic_bacterium { get; set; }
     public List<ItemAnalyteCapture> analytes { get; set; } = new();
 }
 
