@@ -86,6 +86,7 @@ public class BranchesMachinesTests
         await Form(c, "PUT", $"api/Branch/UpdateAPI?{T}", new { id_helen_branch = 12, code = "12", name = "Y" });
         await Send(c, "DELETE", "api/Branch/11/change-me");
         Assert.Equal("Y", await Get(c, $"api/Branch/ListApi?{T}"));
+        Assert.Equal("12", await Get(c, $"api/Branch/ListApi?{T}", "id_helen_branch"));
         Assert.Equal("A,b,Y", await Get(c, "api/Branch/ListLocalStorage"));
     }
 
@@ -113,6 +114,7 @@ public class BranchesMachinesTests
         await (status == null ? Send(c, "DELETE", url + "/1/change-me") : Send(c, status, url + $"/UpdateStatusAPI?{T}", Item(outside, 1, null)));
         Assert.Equal("A,D", await Get(c, url + list, field));
         Assert.Equal(status == null ? "D" : "c1,D", await Get(c, url + $"/ListAPI?{T}", field));
+        Assert.Equal(status == null ? "2" : "1,2", await Get(c, url + $"/ListAPI?{T}", outside));
     }
 
     [Fact]
@@ -234,6 +236,7 @@ public class BranchesMachinesTests
 
         object Test(int exam, decimal? price, int[] receptions, int id = 0) =>
             new { id_external_laboratory_test = id, id_external_laboratory = lab[0], id_exam = e[exam], code = $"T{price}", price, receptions };
+        await Is(404, c, "POST", url + "CreateExternalTest", new[] { Test(0, 100, [9999]) });
         await Post(c, url + "CreateExternalTest", new[] { Test(0, 100, [b[0]]), Test(1, 50, b) });
         await Is(409, c, "POST", url + "CreateExternalTest", new[] { Test(0, null, null) });
         var ids = await Ids(c, url + $"List/{lab[0]}", "id_external_laboratory_test");

@@ -16,6 +16,7 @@ public class ExternalLaboratoryTestsService : SyncedCatalogueService<Entity.Exte
 
     public async Task CreateExternalLaboratoryTest(List<CreateViewModel> model)
     {
+        await using var transaction = await _context.Database.BeginTransactionAsync();
         foreach (var m in model)
         {
             if (!await _context.ExternalLaboratories.AnyAsync(x => x.id_external_laboratory == m.id_external_laboratory) || !await _context.Exams.AnyAsync(x => x.id_exam == m.id_exam))
@@ -25,6 +26,7 @@ public class ExternalLaboratoryTestsService : SyncedCatalogueService<Entity.Exte
             m.id_external_laboratory_test = (await Add(m)).id_external_laboratory_test;
             await Set(m);
         }
+        await transaction.CommitAsync();
     }
 
     public async Task UpdateExternalLaboratoryTest(List<UpdateExternalLaboratoryTests> model)
