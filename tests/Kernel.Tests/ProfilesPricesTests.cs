@@ -114,6 +114,7 @@ public class ProfilesPricesTests : IDisposable
         foreach (var (id_exam, price) in new[] { (e[0], 100), (e[0], 80), (e[1], 50) })
             await Post("ExamPriceCost/CreateOrUpdate", new { id_rate = rate, id_exam, price });
         Assert.Equal(NotFound, await Code("POST", "ExamPriceCost/CreateOrUpdate", new { id_rate = 999, id_exam = e[1], price = 50 }));
+        Assert.Equal(1, (await Get($"Reports/GetExamPricesChart?IdExam={e[1]}&from={DateTime.Today:yyyy-MM-dd}"))[0].GetProperty("data").GetArrayLength());
         var page = await Get($"ExamPriceCost/List/{rate}?id_section=1&page=1&page_size=10");
         Assert.Equal("cholesterol,glucose", Column(page.GetProperty("data")));
         Assert.Equal(new decimal?[] { 40, 25 }, Decimals(page.GetProperty("data"), "profit"));
@@ -163,13 +164,15 @@ public class ProfilesPricesTests : IDisposable
         Assert.Equal("glucose", (await Get($"Profiles/FindProfileExamFromIdType/{e[0]}/exam")).GetProperty("name").GetString());
 
         Assert.Equal("profile,exam", Column(await Get("Profiles/SearchProfileExam?query=lo"), "tipo"));
-        await Post("Price/Create", new { id_rate = await Rate("public"), id_profile = hem, price = 90 });
+        var rate = await Rate("public");
+        await Post("Price/Create", new { id_rate = rate, id_profile = hem, price = 90 });
         Assert.Equal("blood count", Column(await Get("Profiles/SearchProfileExam?query=lo&isWorkOrder=true")));
         Assert.Equal("HEM,HB", Column(await Get("Profiles/SearchCodeProfileExam?query=H"), "code"));
         Assert.Equal("lipids", Column(await Get("Profiles/SearchProfile?query=lip")));
         Assert.Equal("[\"hemoglobin\"]", (await Get("Profiles/ListProfileSupplies?query=blood"))[0].GetProperty("exams").GetRawText());
         await Delete($"Profiles/{hem}");
         Assert.Equal("lipids", Column(await Get("Profiles")));
+        Assert.Equal(0, (await Get($"Price/List/{rate}")).GetProperty("total").GetInt32());
     }
 
     [Fact]
@@ -179,11 +182,14 @@ public class ProfilesPricesTests : IDisposable
         var lip = Id(await Post("Profiles", new { code = "LIP", name = "lipid panel", exams = new[] { e[0] } }), "id_profile");
         var hem = Id(await Post("Profiles", new { code = "HEM", name = "blood count" }), "id_profile");
         var (general, agreed) = (await Rate("public", true), await Rate("company"));
-        await Post("Price/Create", new { id_rate = general, id_profile = lip, price = 300 });
+        await Post("Price/Create", new { id_rate = general, id_profile = lip, price = 300, membership_price = 240 });
         await Post("Price/Create", new { id_rate = agreed, id_profile = lip, price = 250 });
-        var company = new Company { id_rate = agreed };
-        Seed(company, new Analyte { id_exam = e[0], decimals = 2 });
-        Assert.Equal(250, (await Get($"Profiles/FindProfileId/{lip},1,1,1,{company.id_company},0")).GetProperty("price").GetDecimal());
+        var company = Id(await Post("Company/Create", new { name = "acme", id_rate = agreed }), "id_company");
+        var doctor = Id(await Post("Doctors", new { name = "house", id_rate = agreed }), "id_doctor");
+        Seed(new Analyte { id_exam = e[0], decimals = 2 });
+        Assert.Equal(250, (await Get($"Profiles/FindProfileId/{lip},1,1,1,{company},0")).GetProperty("price").GetDecimal());
+        Assert.Equal(250, (await Get($"Profiles/FindProfileId/{lip},1,1,1,0,{doctor}")).GetProperty("price").GetDecimal());
+        Assert.Equal(240, (await Get($"Profiles/FindProfileIdMicro/{lip},1,1,1,0?is_membership=true")).GetProperty("price").GetDecimal());
         Assert.Equal(300, (await Get($"Profiles/FindProfileIdMicro/{lip},1,1,1,0")).GetProperty("price").GetDecimal());
         Assert.Equal(JsonValueKind.Undefined, (await Get($"Profiles/FindProfileIdMicro/{hem},1,1,1,0")).ValueKind);
         Assert.Equal(NotFound, await Code("GET", $"Profiles/FindProfileIdMicro/{hem},1,1,1,0?validation_strict=true"));
@@ -208,6 +214,7 @@ public class ProfilesPricesTests : IDisposable
         Assert.Equal(Conflict, await Code("POST", "Rate/Create", new { name = "staff" }));
         foreach (var (id_rate, id_exam, price, delivery_time) in new[] { (rate, e[0], 80, 24), (rate, e[1], 50, 48), (other, e[1], 45, 24) })
             await Post("Price/Create", new { id_rate, id_exam, price, delivery_time });
+        Assert.Equal(2, (await Get($"Reports/GetExamPricesChart?IdExam={e[1]}&from={DateTime.Today:yyyy-MM-dd}"))[0].GetProperty("data").GetArrayLength());
         Assert.Equal(Conflict, await Code("POST", "Price/Create", new { id_rate = rate, id_exam = e[0], price = 70 }));
         Assert.Equal(Conflict, await Code("POST", "Price/Create", new { id_rate = rate, price = 70 }));
         var page = await Get($"Price/List/{rate}?page=1&page_size=1");
@@ -238,8 +245,9 @@ public class ProfilesPricesTests : IDisposable
     {
         var e = await Start();
         var north = new Branch { name = "north" };
-        var test = new AgreementTest { id_exam = e[0], AgreementTestRanges = new() { new AgreementTestRange { percentage = 20 } } };
-        Seed(north, new Branch { name = "south" }, new Agreement { status = true, AgreementTests = new() { test } });
+        var test = new AgreementTest { id_exam = e[0], price = 90, AgreementTestRanges = new() { new AgreementTestRange { percentage = 20 } } };
+        var unpriced = new AgreementTest { id_exam = e[2], price = 50, AgreementTestRanges = new() { new AgreementTestRange { percentage = 10 } } };
+        Seed(north, new Branch { name = "south" }, new Agreement { status = true, AgreementTests = new() { test, unpriced } });
         await Post("ProfitPercentage/Create", new { percentage = 30 });
         await Post("ProfitPercentage/Create", new { id_branch = north.id_branch, percentage = 40 });
         var all = await Post("ProfitPercentage/Create", new { id_branch = north.id_branch, percentage = 45 });
@@ -258,9 +266,9 @@ public class ProfilesPricesTests : IDisposable
         }
         var detail = await Get($"ProfitTestPercentage/ListDetailPercentageTest?id_rate={rate}&id_section=1");
         Assert.Equal("cholesterol,glucose", Column(detail));
-        Assert.Equal(new decimal?[] { 50, 60, 30, 50, 26, 60 }, new[] { "profit_percentage", "percentage", "suggested_price" }.SelectMany(x => Decimals(detail, x)));
+        Assert.Equal(new decimal?[] { 50, 60, 30, 50, 28.57m, 80 }, new[] { "profit_percentage", "percentage", "suggested_price" }.SelectMany(x => Decimals(detail, x)));
         var agreements = await Get($"ProfitTestPercentage/ListDetailPercentageAgreement?id_rate={rate}");
-        Assert.Equal((80m, 50m), (agreements[0].GetProperty("agreement_price").GetDecimal(), agreements[0].GetProperty("profit_percentage").GetDecimal()));
+        Assert.Equal(new decimal?[] { 72, 45, 44.44m, 100 }, new[] { "agreement_price", "profit_percentage" }.SelectMany(x => Decimals(agreements, x)));
         Assert.Equal(NotFound, await Code("GET", "ProfitTestPercentage/ListDetailPercentageTest?id_rate=999"));
     }
 }

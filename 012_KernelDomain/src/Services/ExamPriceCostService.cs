@@ -22,7 +22,7 @@ public class ExamPriceCostService : IExamPriceCostService
     {
         if (!await _context.Exams.AnyAsync(x => x.id_exam == model.id_exam)) throw new KernelNotFoundException("Exam not found");
         await PriceService.CheckRate(_context, model.id_rate);
-        model.Copy(await _context.Price.FirstOrDefaultAsync(x => x.id_rate == model.id_rate && x.id_exam == model.id_exam) ?? _context.Price.Add(new Price()).Entity);
+        model.Copy(await _context.Price.FirstOrDefaultAsync(x => x.id_rate == model.id_rate && x.id_exam == model.id_exam) ?? _context.Price.Add(new Price { created_at = DateTime.Now }).Entity);
         await _context.SaveChangesAsync();
     }
 

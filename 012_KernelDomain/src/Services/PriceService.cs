@@ -22,7 +22,7 @@ public class PriceService : CatalogueService<Price>, IPriceService
     public async Task Create(CreateViewModel model)
     {
         await Check(model, 0);
-        await Add(model);
+        await Add(model.Copy(new Price { created_at = DateTime.Now }));
     }
 
     public async Task Update(UpdateViewModel model)
@@ -57,13 +57,13 @@ public class PriceService : CatalogueService<Price>, IPriceService
         if (!await context.Rates.AnyAsync(x => x.id_rate == id_rate)) throw new KernelNotFoundException("Rate not found");
     }
 
-    // The prices of the rate with the code and name of their exam or profile.
+    // The prices of the rate with the code and name of their exam or profile; a deleted test's price is hidden with it.
     internal static IQueryable<PriceViewModel> Priced(DbContextKernel context, int id_rate, string search) =>
         from p in context.Price.Where(x => x.id_rate == id_rate)
         from e in context.Exams.Where(x => x.id_exam == p.id_exam).DefaultIfEmpty()
         from f in context.Profiles.Where(x => x.id_profile == p.id_profile).DefaultIfEmpty()
         let name = e.name ?? f.name
-        where search == null || name.Contains(search)
+        where (e != null || f != null) && (search == null || name.Contains(search))
         orderby name
         select new PriceViewModel { id_price = p.id_price, id_rate = p.id_rate, id_exam = p.id_exam, id_profile = p.id_profile, code = e.code ?? f.code, name = name, price = p.price, delivery_time = p.delivery_time };
 

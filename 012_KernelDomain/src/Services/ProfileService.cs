@@ -69,7 +69,7 @@ public class ProfileService : CatalogueService<Profile>, IProfileService
         var profile = await Find(id_profile);
         var price = await _context.PriceIn(await _context.RatesOf(id_company, id_patient, id_doctor, id_commercial_line, id_branch), null, id_profile);
         if (price == null) return validation_strict ? throw new KernelNotFoundException("The profile has no price") : null;
-        return profile.Copy(new FindProfileViewModel { id_rate = price.id_rate, price = price.price, exams = with_exams ? await ExamsOf(id_profile) : null });
+        return profile.Copy(new FindProfileViewModel { id_rate = price.id_rate, price = is_membership ? price.membership_price ?? price.price : price.price, exams = with_exams ? await ExamsOf(id_profile) : null });
     }
 
     public async Task<ProfileExamViewModel> FindProfileExamFromIdType(int id_profile_exam, string tipo)

@@ -32,7 +32,7 @@ public class ProfitTestPercentageService : IProfitTestPercentageService
         await _context.SaveChangesAsync();
     }
 
-    // Profit is (price - cost) / price; the price suggested is the cost with the percentage asked on top.
+    // Profit is (price - cost) / price; the price suggested gives the percentage asked: cost / (1 - percentage).
     public async Task<List<ListDetailPercentageTest>> ListsDetailPercentageTest(ListDetailPercentageTestSearchViewModel model)
     {
         await PriceService.CheckRate(_context, model.id_rate);
@@ -45,25 +45,25 @@ public class ProfitTestPercentageService : IProfitTestPercentageService
             x.cost = costs.GetValueOrDefault(x.id_exam.Value);
             x.percentage = asked.GetValueOrDefault(x.id_exam.Value, general);
             x.profit_percentage = Profit(x.price, x.cost);
-            x.suggested_price = Math.Round(x.cost * (1 + x.percentage / 100), 2);
+            x.suggested_price = x.percentage < 100 ? Math.Round(x.cost / (1 - x.percentage / 100), 2) : 0;
         }
         return rows;
     }
 
-    // One line per discount range of an agreement on a priced exam.
+    // One line per discount range of an agreement on an exam: the agreed price less the range's percentage, as a work order is charged.
     public async Task<List<ListDetailPercentageAgreementsViewModel>> ListDetailPercentageAgreements(ListDetailPercentageTestSearchViewModel model)
     {
-        var tests = (await ListsDetailPercentageTest(model)).Where(x => x.price != null).ToDictionary(x => x.id_exam.Value);
+        var tests = (await ListsDetailPercentageTest(model)).ToDictionary(x => x.id_exam.Value);
         var ranges = await (from t in _context.AgreementTests
                             join r in _context.AgreementTestRange on t.id_agreement_test equals r.id_agreement_test
                             where t.id_exam != null
-                            select new { t.id_agreement, id_exam = t.id_exam.Value, r.percentage }).ToListAsync();
+                            select new { t.id_agreement, id_exam = t.id_exam.Value, t.price, r.percentage }).ToListAsync();
         return ranges.Where(r => tests.ContainsKey(r.id_exam)).Select(r =>
         {
             var x = tests[r.id_exam].Copy<ListDetailPercentageAgreementsViewModel>();
             x.id_agreement = r.id_agreement;
             x.discount = r.percentage;
-            x.agreement_price = Math.Round(x.price.Value * (1 - r.percentage / 100), 2);
+            x.agreement_price = Math.Round(r.price * (100 - r.percentage) / 100, 2);
             x.profit_percentage = Profit(x.agreement_price, x.cost);
             return x;
         }).ToList();

@@ -15,6 +15,7 @@ public class CreateViewModel
     public string name_responsible { get; set; }
     public string url { get; set; }
     public bool toma { get; set; }
+    public int? id_rate { get; set; }
 }
 
 public class UpdateViewModel : CreateViewModel

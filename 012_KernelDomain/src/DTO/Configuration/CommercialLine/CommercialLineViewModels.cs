@@ -3,6 +3,7 @@ namespace Kernel.Domain.DTO.Configuration.CommercialLine;
 public class CreateViewModel
 {
     public string name { get; set; }
+    public int? id_rate { get; set; }
 }
 
 public class UpdateViewModel : CreateViewModel

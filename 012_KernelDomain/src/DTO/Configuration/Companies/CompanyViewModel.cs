@@ -11,5 +11,6 @@ public class CompanyViewModel
     public string address { get; set; }
     public int type_client { get; set; }
     public int? id_company_turn { get; set; }
+    public int? id_rate { get; set; }
     public string username { get; set; }
 }

@@ -8,6 +8,7 @@ public class CreateViewModel
     public string license { get; set; }
     public int? id_specialty { get; set; }
     public bool is_commercial_partner { get; set; }
+    public int? id_rate { get; set; }
 }
 
 public class UpdateViewModel : CreateViewModel

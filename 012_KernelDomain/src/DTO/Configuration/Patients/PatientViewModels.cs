@@ -13,6 +13,7 @@ public class CreateViewModel
     public string phone { get; set; }
     public string email { get; set; }
     public DateTime? membership_until { get; set; }
+    public int? id_rate { get; set; }
 }
 
 public class UpdateViewModel : CreateViewModel

@@ -7,6 +7,7 @@ public class CreateViewModel
     public int? id_profile { get; set; }
     public decimal price { get; set; }
     public int? delivery_time { get; set; }
+    public decimal? membership_price { get; set; }
 }
 
 public class UpdateViewModel : CreateViewModel
