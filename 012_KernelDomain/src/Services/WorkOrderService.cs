@@ -140,7 +140,7 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
             var agreed = await Agreed(exam?.id_exam, profile?.id_profile, w);
             var percentage = agreed != null ? (float)agreed.percentage : t.discount;
             if (percentage <= 0 && agreed == null) continue;
-            var discount = new WorkOrderDiscount { id_work_order = w.id_work_order, id_work_order_exam = exam?.id_work_order_exam, id_work_order_profile = profile?.id_work_order_profile, amount = Math.Round(price * (decimal)percentage / 100, 2), percentage = percentage };
+            var discount = new WorkOrderDiscount { id_work_order = w.id_work_order, id_work_order_exam = exam?.id_work_order_exam, id_work_order_profile = profile?.id_work_order_profile, amount = DiscountOf(price, percentage), percentage = percentage };
             w.discount += discount.amount;
             _context.Add(discount);
             if (agreed == null) continue;
@@ -153,6 +153,9 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
         w.total = w.subtotal - w.discount;
         await _context.SaveChangesAsync();
     }
+
+    // A test's discount as the order records it: the percentage of its price, to the cent.
+    private static decimal DiscountOf(decimal price, float percentage) => Math.Round(price * (decimal)percentage / 100, 2);
 
     /// <summary>Removes the order's charges and discounts from its agreement's period.</summary>
     private async Task Uncharge(int id_work_order) =>
@@ -415,7 +418,7 @@ public class WorkOrderService : CatalogueService<WorkOrder>, IWorkOrderService
         foreach (var t in (await Tests<ListDetailWorkOrderTest>(id_work_order)).Where(t => t.id_profile != null || t.id_work_order_profile == null))
             model.tests.Add(new ExamProfileViewModel { id_exam = t.id_exam, id_profile = t.id_profile, is_urgent = t.is_urgent, price = await PriceOf(t.id_exam, t.id_profile, w) ?? t.price,
                 discount = discounts.FirstOrDefault(d => d.id_work_order_exam == t.id_work_order_exam && d.id_work_order_profile == t.id_work_order_profile)?.percentage ?? 0 });
-        model.total = model.tests.Sum(t => t.price - Math.Round(t.price * (decimal)t.discount / 100, 2));
+        model.total = model.tests.Sum(t => t.price - DiscountOf(t.price, t.discount));
         return model;
     }
 
