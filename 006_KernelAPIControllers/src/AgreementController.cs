@@ -103,6 +103,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> UpdateCategoryLimitCreditAgreement([FromBody] UpdateCategoryCreditAgreementViewModel model)
         {
             if (!ModelState.IsValid)
@@ -216,6 +217,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpGet("[action]/{id_company}")]
+        [Authorize(Roles = "User")]
         public async Task<ActionResult<GetAllAgreementsCompany>> GetAllAgreementsByClient([FromRoute] int id_company)
         {
             var response = await _agreementService.GetAllAgreementsByCompany(id_company);
@@ -223,6 +225,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpGet("[action]/{id_company}")]
+        [Authorize(Roles = "User")]
         public async Task<ActionResult<List<ReportAgreementStatus>>> GetReportAgreementStatus([FromRoute] int id_company)
         {
             var response = await _agreementService.GetReportAgreementStatus(id_company);

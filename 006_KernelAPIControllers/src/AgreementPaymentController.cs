@@ -40,6 +40,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpDelete("{id_agreement_payment}")]
+        [Authorize(Roles = "Admin")]
         public async Task<IActionResult> Delete([FromRoute] int id_agreement_payment)
         {
             if (!ModelState.IsValid)

@@ -22,6 +22,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] AppCodeView model)
         {
             if (!ModelState.IsValid)
@@ -77,6 +78,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> UpdateAppCode([FromBody] UpdateAppCodeView model)
         {
             if (!ModelState.IsValid)

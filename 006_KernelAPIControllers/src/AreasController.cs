@@ -18,6 +18,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] AreaViewModel model)
         {
             if (!ModelState.IsValid)
@@ -30,6 +31,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] AreaViewModel model)
         {
             if (!ModelState.IsValid)
@@ -49,6 +51,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpDelete("{id_area}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_area)
         {
             if (!ModelState.IsValid)

@@ -97,6 +97,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> UploadBranchCsv(IFormFile file)
         {
             if (!ModelState.IsValid)

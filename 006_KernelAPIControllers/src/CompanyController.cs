@@ -32,6 +32,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] UpdateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -60,6 +61,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> CreateOrUpdateImages([FromForm] CreateOrUpdateImages model)
         {
             if (!ModelState.IsValid)
@@ -158,6 +160,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> LoadCsvClients([FromForm] CsvClients model)
         {
             if (!ModelState.IsValid)

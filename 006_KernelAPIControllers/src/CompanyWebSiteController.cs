@@ -139,7 +139,12 @@ namespace Kernel.API.Controllers{
         [Authorize(Roles = "Company")]
         public async Task<ActionResult<CompanyAgreementViewModel>> UpdateFromPeriod([FromRoute] int id_agreement, int number_period)
         {
+            int idCompany = Domain.Utilities.ITokenUtility.ObtenerUsuario(User);
             var information = await _agreementService.UpdateFromPeriod(id_agreement,number_period, false, true);
+            if (information.id_company != idCompany)
+            {
+                throw new KernelForbiddenException();
+            }
             return Ok(information);
         }
 

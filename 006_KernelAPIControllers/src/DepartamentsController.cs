@@ -21,6 +21,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] DepartamentViewModel model)
         {
             if (!ModelState.IsValid)
@@ -32,6 +33,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] DepartamentViewModel model)
         {
             if (!ModelState.IsValid)
@@ -52,6 +54,7 @@ namespace Kernel.API.Controllers
 
 
         [HttpDelete("{id_departament}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_departament)
         {
             if (!ModelState.IsValid)

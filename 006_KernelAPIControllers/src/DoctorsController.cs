@@ -23,6 +23,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] CreateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -34,6 +35,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] UpdateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -53,6 +55,7 @@ namespace Kernel.API.Controllers
         }      
 
         [HttpDelete("{id_speciality}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_speciality)
         {
             if (!ModelState.IsValid)

@@ -423,6 +423,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<ActionResult<bool>> ReleaseExam([FromBody] ReleaseExam releaseExam)
         {
             var id_user = ITokenUtility.ObtenerUsuario(User);
@@ -435,6 +436,7 @@ namespace Kernel.API.Controllers
         /// </summary>
         /// <param name="releaseWorkOrder"></param>
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<ActionResult<DataReleaseWorkOrder>> ReleaseAll([FromBody] ReleaseWorkOrder releaseWorkOrder)
         {
             var id_user = ITokenUtility.ObtenerUsuario(User);
@@ -452,6 +454,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<ActionResult> ValidateProfile([FromBody] ReleaseExam releaseExam)
         {
             var id_user = ITokenUtility.ObtenerUsuario(User);
@@ -476,6 +479,7 @@ namespace Kernel.API.Controllers
         /// Guardar Exames por CSV
         /// </summary>
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> UploadCsv([FromForm] UploadCsv model)
         {
             if (!ModelState.IsValid)
@@ -499,6 +503,7 @@ namespace Kernel.API.Controllers
         /// Delete an indication from an exam
         /// </summary>
         [HttpGet("[action]/{id_exam},{id_exam_indication}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> DeleteExamIndication([FromRoute] int id_exam, int id_exam_indication)
         {
             await _examService.DeleteIndicationByExam(id_exam, id_exam_indication);
@@ -509,6 +514,7 @@ namespace Kernel.API.Controllers
         /// Creación y actualización de examenes relacionados con indicaciones
         /// </summary>
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> CreateOrUpdateExamIndications([FromBody] CreateIndicationExamViewModel model)
         {
             if (!ModelState.IsValid)
@@ -534,6 +540,7 @@ namespace Kernel.API.Controllers
         /// guardar extension del CSV para que contenga las indicaciones
         /// </summary>
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> UploadCsvExamIndications([FromForm] UploadCsv model)
         {
             if (!ModelState.IsValid)
@@ -546,6 +553,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpGet("[action]/{id_patient}/{id_analyte}")]
+        [Authorize(Roles = "User")]
         public async Task<ActionResult<CharthistoricAnalitValues>> charthistoricAnalitValues([FromRoute] int id_patient, [FromRoute] int id_analyte)
         {
             var result = await _examService.charthistoricAnalitValues(id_patient , id_analyte);
@@ -654,6 +662,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpGet("[action]/{id_exam}/{id_work_order_exam}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> DownloadResultsImagenology([FromRoute] int id_exam, [FromRoute] int id_work_order_exam)
         {
             var nameFile = await _examService.GetResultFileImagenology(id_exam, id_work_order_exam);

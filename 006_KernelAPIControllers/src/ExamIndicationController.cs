@@ -101,6 +101,7 @@ namespace Kernel.API.Controllers
         /// <param name="file"></param>
         /// <returns></returns>
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> MassiveUpdate(IFormFile file)
         {
             await _examIndicationService.MassiveUpdtae(file);

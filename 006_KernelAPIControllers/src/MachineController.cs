@@ -65,6 +65,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> UploadCsvMachine([FromForm] UploadCsvModel model)
         {
             if (!ModelState.IsValid)

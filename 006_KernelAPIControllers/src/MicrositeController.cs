@@ -1,7 +1,9 @@
 using Kernel.Domain.DTO;
 using Kernel.Domain.DTO.Configuration.MicrositeCompanies;
 using Kernel.Domain.Interfaces;
+using Kernel.Domain.Exceptions;
 using Kernel.Domain.Utilities;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System.Threading.Tasks;
 
@@ -30,9 +32,14 @@ namespace Kernel.API.Controllers
         }
 
         [HttpGet("[action]")]
+        [Authorize(Roles = "Company")]
         public async Task<ActionResult<PageResult<MicrositeDetailPatient>>> GetListPatients([FromQuery] IPaginationUtility pagination,
             [FromQuery] int id_company, string? date_from = null, string? date_to = null, string? nim = null)
         {
+            if (id_company != ITokenUtility.ObtenerUsuario(User))
+            {
+                throw new KernelForbiddenException();
+            }
             var result = await _micrositeService.GetListPatients(pagination, id_company, date_from, date_to, nim);
             return Ok(result);
         }

@@ -121,6 +121,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> UpdateTaxInformation([FromBody] UpdateTaxDataModel model)
         {
             if(!ModelState.IsValid)

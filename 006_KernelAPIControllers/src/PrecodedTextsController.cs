@@ -79,6 +79,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost("[action]/{id_type_precoded_text}")]
+        [Authorize(Roles = "Admin")]
         public async Task<ActionResult<List<ChangeOrderPrecodedText>>> UpdateListOrderPrecodedText([FromRoute] int id_type_precoded_text,[FromBody] List<ChangeOrderPrecodedText> model)
         {
             if (!ModelState.IsValid)
@@ -91,6 +92,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "Admin")]
         public async Task<ActionResult> CreateOrUpdateAvailables([FromBody] CreateOrUpdateAvailable model)
         {
             if (!ModelState.IsValid)

@@ -107,6 +107,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpGet("[action]/{id_special_discount}")]
+        [Authorize(Roles = "Admin")]
         public async Task<ActionResult<SpecialDiscount>> GetInformationById([FromRoute] int id_special_discount)
         {
             var result = await _specialDiscountService.GetInformationById(id_special_discount);

@@ -104,12 +104,14 @@ public class UsersController : ControllerBase
     }
 
     [HttpGet]
+    [Authorize(Roles = "User")]
     public async Task<ActionResult<List<UserViewModel>>> List()
     {
         return await _userService.List();
     }
 
     [HttpPut("[action]")]
+    [Authorize(Roles = "Admin")]
     public async Task<IActionResult> Update(UpdateViewModel model)
     {
         if (!ModelState.IsValid)
@@ -121,6 +123,7 @@ public class UsersController : ControllerBase
     }
 
     [HttpDelete("{id_user}")]
+    [Authorize(Roles = "Admin")]
     public async Task<IActionResult> Delete(int id_user)
     {
         if (!ModelState.IsValid)
@@ -140,6 +143,7 @@ public class UsersController : ControllerBase
     }
 
     [HttpGet("[action]")]
+    [Authorize(Roles = "User")]
     public async Task<ActionResult<List<SearchUserViewModel>>> SearchUser([FromQuery] string query)
     {
         return await _userService.SearchUser(query);
@@ -202,6 +206,7 @@ public class UsersController : ControllerBase
 
 
     [HttpPut("[action]")]
+    [Authorize(Roles = "Admin")]
     public async Task<IActionResult> AssingSections(AssingSectionsUserViewModel model)
     {
         await _userService.AssingSections(model);
@@ -209,6 +214,7 @@ public class UsersController : ControllerBase
     }
 
     [HttpPut("[action]")]
+    [Authorize(Roles = "Admin")]
     public async Task<IActionResult> AssingRoles(AssingRolesUserViewModel model)
     {
         await _userService.AssingRoles(model);

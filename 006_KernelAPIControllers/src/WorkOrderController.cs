@@ -353,6 +353,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> UpdateStatusWorkOrder(WorkOrderUpdateStatus model, int id_estatus_order)
         {
             if (!ModelState.IsValid)
@@ -386,6 +387,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> CancelWorkOrder([FromBody] CancelWorkOrderView model)
         {
             if (!ModelState.IsValid)
@@ -399,6 +401,7 @@ namespace Kernel.API.Controllers
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> SaveDevolution([FromBody] WorkOrderSaveDevolution model)
         {
             if (!ModelState.IsValid)

@@ -73,7 +73,7 @@ public class BranchesMachinesTests
     public async Task Branches_come_from_csv_and_the_outside_system()
     {
         using var api = new KernelApi();
-        var c = api.CreateClient();
+        var c = await api.SignedIn(admin: false);
         const string url = "api/Branch/UploadBranchCsv", head = "code,name,address,colony,cp,number_phone,email,name_responsible\n";
         Assert.Equal(200, await Csv(c, url, head + "1,a,a,c,100,1,e,r\r\n2,b,b,c,200,2,e,r\n"));
         Assert.Equal(200, await Csv(c, url, head + "1,A,a,c,100,1,e,r\n"));
@@ -133,8 +133,8 @@ public class BranchesMachinesTests
         await Post(c, "api/Machine", Machine(b[0], "S1"));
         await Is(409, c, "POST", "api/Machine", Machine(b[1], "S1"));
         const string url = "api/Machine/UploadCsvMachine", head = "branch,section,brand,model,serial_number\n";
-        Assert.Equal(200, await Csv(api.CreateClient(), url, head + "Y,HEM,b,m32,S2\nx,hem,b,m31,S1\n"));
-        Assert.Equal(404, await Csv(api.CreateClient(), url, head + "w,hem,b,m32,S3\n"));
+        Assert.Equal(200, await Csv(c, url, head + "Y,HEM,b,m32,S2\nx,hem,b,m31,S1\n"));
+        Assert.Equal(404, await Csv(c, url, head + "w,hem,b,m32,S3\n"));
         Assert.Equal("1,1", await Get(c, "api/MachineModel/ListTable", "machines"));
         Assert.Equal("M32", await Get(c, $"api/MachineModel/ListMachineModelByBranch/{b[1]}", "model"));
         var ids = await Ids(c, "api/Machine/List", "id_machine");

@@ -77,6 +77,7 @@ public class CompaniesTests
         Assert.Equal(("3", "2"), (Text(detail, "work_orders"), Text(detail, "patients")));
         var page = await Get(site, $"api/Microsite/GetListPatients?id_company={a}&date_from=2026-02-01&page_size=1");
         Assert.Equal(("2", "N300"), (Text(page, "total"), Column(page.GetProperty("data"), "nim")));
+        await Fails(Forbidden, site, "GET", $"api/Microsite/GetListPatients?id_company={other}");
     }
     static object Test(int exam, decimal price, params (int min, int max, int pct)[] ranges) =>
         new { id_exam = exam, price, ranges = ranges.Select(r => new { r.min, r.max, percentage = r.pct }) };
@@ -163,6 +164,8 @@ public class CompaniesTests
         Assert.Equal("Alpha", Text(await Get(site, url + "GetInformationCompany"), "name"));
         Assert.Equal("OPEN,OPEN", await Names(site, url + "GetReportAgreementStatus", "status"));
         Assert.Equal("AG1", Column((await Get(site, $"{url}UpdateFromPeriod/{id}/1")).GetProperty("agreements"), "code"));
+        await Post(c, "api/Agreement/Create", new { id_company = await Company(c, "B2"), code = "AG3", tests = new[] { Test(8, 50) } });
+        await Fails(Forbidden, site, "GET", $"{url}UpdateFromPeriod/{id + 2}/1");
         using (var statement = PdfSharpCore.Pdf.IO.PdfReader.Open(await (await site.PostAsJsonAsync(url + "DetailStaments", new { date_from = "2020-01-01" })).Content.ReadAsStreamAsync(), PdfSharpCore.Pdf.IO.PdfDocumentOpenMode.ReadOnly))
             Assert.Equal(1, statement.PageCount);
         await Fails(Forbidden, c, "GET", url + "GetAgreementDetailReportTransaction");
@@ -216,7 +219,7 @@ public class CompaniesTests
     public async Task Doctors_are_managed()
     {
         using var api = new KernelApi();
-        var (c, url) = (api.CreateClient(), "api/Doctors/");
+        var (c, url) = (await api.SignedIn(admin: false), "api/Doctors/");
         var ruiz = Id(await Post(c, url, new { name = "Ruiz", license = "L1", is_commercial_partner = true }), "id_doctor");
         var soto = Id(await Post(c, url, new { name = "Soto", license = "L2" }), "id_doctor");
         await Conflicts(c, url, new { license = "L1" });
@@ -240,7 +243,7 @@ public class CompaniesTests
         Assert.Equal("Leon", Column(await Post(c, url + "FilterPatients", new { max_age = 17, id_gender = 1 })));
 
         await Form(c, "PUT", url + "UpdateShort", ("id_patient", $"{id}", null), ("phone", "555", null), ("file", "scan", "id.pdf"));
-        await Put(site, url + "UpdateTaxInformation", new { id_patient = id, rfc = "DIAA9001" });
+        await Put(c, url + "UpdateTaxInformation", new { id_patient = id, rfc = "DIAA9001" });
         await Fails(NotFound, site, "GET", $"{url}FindPatientId/{id}?unique_uuid=wrong");
         var found = await Get(site, $"{url}FindPatientId/{id}?unique_uuid={uuid}");
         Assert.Equal(("555", "DIAA9001", "scan"), (Text(found, "phone"), Text(found, "rfc"), File.ReadAllText(Text(found, "file"))));

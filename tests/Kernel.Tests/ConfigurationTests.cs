@@ -14,4 +14,14 @@ public class ConfigurationTests
         var log = Assert.Single(context.Logs);
         Assert.Equal(("GET", "/api/Configuration/Logo", 200), (log.method, log.path, log.status_code));
     }
+
+    [Fact]
+    public async Task A_long_request_body_is_logged_whole()
+    {
+        using var api = new KernelApi();
+        var body = $"{{\"username\": \"{new string('a', 100000)}\"}}";
+        await api.CreateClient().PostAsync("/api/Users/Login", new StringContent(body, System.Text.Encoding.UTF8, "application/json"));
+        using var context = api.Context();
+        Assert.Equal(body, context.Logs.Single().body);
+    }
 }

@@ -237,8 +237,10 @@ public class MicroTests
         using var sink = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/usr/bin/python3", $"-u -m aiosmtpd -n -l 127.0.0.1:{port}") { RedirectStandardOutput = true });
         try
         {
-            using var api = new KernelApi().WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, c) => c.AddInMemoryCollection(new Dictionary<string, string> { ["Email:Port"] = $"{port}" })));
+            using var kernel = new KernelApi();
+            using var api = kernel.WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, c) => c.AddInMemoryCollection(new Dictionary<string, string> { ["Email:Port"] = $"{port}" })));
             var client = api.CreateClient();
+            client.DefaultRequestHeaders.Authorization = (await kernel.SignedIn(admin: false)).DefaultRequestHeaders.Authorization;
             await Quotes(client);
             Task<HttpResponseMessage> Document(bool send_email) => client.PostAsync("api/QuoterDeterminations/CreateDocumentQuoter", JsonContent.Create(new { id_quoter = 1, send_email }));
             using (var document = PdfReader.Open(await (await Document(false)).Content.ReadAsStreamAsync(), PdfDocumentOpenMode.ReadOnly))

@@ -34,18 +34,48 @@ public class UsersTests
         Assert.Equal(HttpStatusCode.OK, (await user.GetAsync("api/Logs/List")).StatusCode);
         Assert.Equal(HttpStatusCode.Forbidden, (await user.GetAsync("api/Roles/List")).StatusCode);
         Assert.Equal(HttpStatusCode.Unauthorized, (await api.CreateClient().GetAsync("api/Logs/List")).StatusCode);
+        Assert.Equal(HttpStatusCode.Forbidden, (await user.PutAsJsonAsync("api/Users/AssingRoles", new { })).StatusCode);
+    }
+
+    [Fact]
+    public async Task Endpoints_that_change_or_show_records_refuse_anonymous_callers()
+    {
+        using var api = new KernelApi();
+        var client = api.CreateClient();
+        var open = new List<string>();
+        foreach (var call in new[]
+        {
+            "PUT Agreement/UpdateCategoryLimitCreditAgreement", "GET Agreement/GetAllAgreementsByClient/1", "GET Agreement/GetReportAgreementStatus/1", "DELETE AgreementPayment/1",
+            "POST AppCode", "PUT AppCode/UpdateAppCode", "POST Areas", "PUT Areas/Update", "DELETE Areas/1", "POST Branch/UploadBranchCsv", "PUT Company/Update",
+            "POST Company/CreateOrUpdateImages", "POST Company/LoadCsvClients", "POST Departaments", "PUT Departaments/Update", "DELETE Departaments/1",
+            "POST Doctors", "PUT Doctors/Update", "DELETE Doctors/1", "POST Exam/ReleaseExam", "POST Exam/ReleaseAll", "POST Exam/ValidateProfile", "POST Exam/UploadCsv",
+            "GET Exam/DeleteExamIndication/1,1", "POST Exam/CreateOrUpdateExamIndications", "POST Exam/UploadCsvExamIndications", "GET Exam/charthistoricAnalitValues/1/1",
+            "GET Exam/DownloadResultsImagenology/1/1", "POST ExamIndication/MassiveUpdate", "POST Machine/UploadCsvMachine", "GET Microsite/GetListPatients?id_company=1",
+            "PUT Patient/UpdateTaxInformation", "POST PrecodedTexts/UpdateListOrderPrecodedText/1", "POST PrecodedTexts/CreateOrUpdateAvailables",
+            "GET SpecialDiscount/GetInformationById/1", "GET Users", "GET Users/SearchUser?query=a", "PUT Users/Update", "DELETE Users/1", "PUT Users/AssingSections",
+            "PUT Users/AssingRoles", "PUT WorkOrder/UpdateStatusWorkOrder", "PUT WorkOrder/CancelWorkOrder", "PUT WorkOrder/SaveDevolution",
+            "POST Antibiogram", "PUT Antibiogram/Update", "DELETE Antibiogram/1", "POST Antibiotic", "PUT Antibiotic/Update", "DELETE Antibiotic/1",
+            "POST Bacterium", "PUT Bacterium/Update", "DELETE Bacterium/1", "POST Bacterium/ValidateBacterium", "POST CatNom", "PUT CatNom/Update", "DELETE CatNom/1",
+            "POST Culture", "PUT Culture/Update", "DELETE Culture/1", "POST Morphology", "PUT Morphology/Update", "DELETE Morphology/1",
+            "POST QuoterDeterminations", "PUT QuoterDeterminations/Update", "POST SampleMic", "PUT SampleMic/Update", "DELETE SampleMic/1",
+            "POST Sites/Create", "PUT Sites/Update", "DELETE Sites/1", "POST SitesAreas/Create", "PUT SitesAreas/Update", "DELETE SitesAreas/1",
+            "POST Thermometers", "PUT Thermometers/Update", "DELETE Thermometers/1", "POST TypeSamples/Create", "PUT TypeSamples/Update", "DELETE TypeSamples/1"
+        })
+            if (call.Split(' ') is var c && (await client.SendAsync(new(new HttpMethod(c[0]), "api/" + c[1]) { Content = new MultipartFormDataContent() })).StatusCode != HttpStatusCode.Unauthorized)
+                open.Add(call);
+        Assert.Empty(open);
     }
 
     [Fact]
     public async Task Users_are_updated_searched_and_deleted()
     {
         using var api = new KernelApi();
-        var client = api.CreateClient();
+        var client = await api.SignedIn(true);
         await client.PostAsJsonAsync("api/Users/CreateAPI?token=change-me", new { username = "luis", password = "secret123" });
         var id = (await Json(client.GetAsync("api/Users/SearchUser?query=lu")))[0].GetProperty("id_user").GetInt32();
         await client.PutAsJsonAsync("api/Users/Update", new { id_user = id, name = "Luis Gil", password = "newsecret1" });
 
-        Assert.Equal("Luis Gil", (await Json(client.GetAsync("api/Users")))[0].GetProperty("name").GetString());
+        Assert.Equal(",Luis Gil", ApiCalls.Column(await Json(client.GetAsync("api/Users"))));
         Assert.Equal(HttpStatusCode.Forbidden, (await client.PostAsJsonAsync("api/Users/Login", new { username = "luis", password = "secret123" })).StatusCode);
         Assert.Equal(HttpStatusCode.OK, (await client.PostAsJsonAsync("api/Users/Login", new { username = "luis", password = "newsecret1" })).StatusCode);
         await client.DeleteAsync($"api/Users/{id}");

@@ -27,6 +27,7 @@ namespace Kernel.API.Controllers.Micro
 
         #region Public Methods
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] AntibiogramViewModel model)
         {
             if (!ModelState.IsValid)
@@ -38,6 +39,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] AntibiogramViewModel model)
         {
             if (!ModelState.IsValid)
@@ -56,6 +58,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_antibiogram}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_antibiogram)
         {
             if (!ModelState.IsValid)

@@ -25,6 +25,7 @@ namespace Kernel.API.Controllers.Micro
 
         #region Public Methods
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] AntibioticViewModel model)
         {
             if (!ModelState.IsValid)
@@ -36,6 +37,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] AntibioticViewModel model)
         {
             if (!ModelState.IsValid)
@@ -54,6 +56,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_antibiotic}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_antibiotic)
         {
             if (!ModelState.IsValid)

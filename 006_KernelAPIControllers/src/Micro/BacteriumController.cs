@@ -27,6 +27,7 @@ namespace Kernel.API.Controllers.Micro
         #region Public Methods
 
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] BacteriumViewModel model)
         {
             if (!ModelState.IsValid)
@@ -38,6 +39,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] BacteriumViewModel model)
         {
             if (!ModelState.IsValid)
@@ -56,6 +58,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_mic_bacterium}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_mic_bacterium)
         {
             if (!ModelState.IsValid)
@@ -74,6 +77,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<ActionResult> ValidateBacterium([FromBody] ReleaseExam releaseExam)
         {
             var id_usuario = ITokenUtility.ObtenerUsuario(User);

@@ -23,6 +23,7 @@ namespace Kernel.API.Controllers.Micro
 
         #region Public Methods
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] CreateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -34,6 +35,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] UpdateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -52,6 +54,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_mic_nom}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_mic_nom)
         {
             if (!ModelState.IsValid)

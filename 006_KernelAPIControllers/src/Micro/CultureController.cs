@@ -24,6 +24,7 @@ namespace Kernel.API.Controllers.Micro
         #region Public Methods
         
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] CultureViewModel model)
         {
             if (!ModelState.IsValid)
@@ -35,6 +36,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] CultureViewModel model)
         {
             if (!ModelState.IsValid)
@@ -53,6 +55,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_mic_culture}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_mic_culture)
         {
             if (!ModelState.IsValid)

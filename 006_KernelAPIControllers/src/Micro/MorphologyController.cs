@@ -28,6 +28,7 @@ namespace Kernel.API.Controllers.Micro
         #region Public Methods
 
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] MorphologyViewModel model)
         {
             if (!ModelState.IsValid)
@@ -39,6 +40,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] MorphologyViewModel model)
         {
             if (!ModelState.IsValid)
@@ -57,6 +59,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_morphology}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_morphology)
         {
             if (!ModelState.IsValid)

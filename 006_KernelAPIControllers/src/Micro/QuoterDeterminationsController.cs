@@ -32,6 +32,7 @@ namespace Kernel.API.Controllers.Micro
         #region Public Methods
 
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] CreateQuoterModel model)
         {
             if (!ModelState.IsValid)
@@ -105,6 +106,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] UpdateQuoter model)
         {
             if (!ModelState.IsValid)

@@ -3,6 +3,7 @@ using Kernel.Domain.Interfaces.Micro;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Authorization;
 
 namespace Kernel.API.Controllers.Micro
 {
@@ -18,6 +19,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] CreateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -29,6 +31,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] UpdateMicViewModel model)
         {
             if (!ModelState.IsValid)
@@ -40,6 +43,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_mic_sample}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_mic_sample)
         {
             if (!ModelState.IsValid)

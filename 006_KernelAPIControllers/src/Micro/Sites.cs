@@ -3,6 +3,7 @@ using Kernel.Domain.Interfaces.Micro;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Authorization;
 
 namespace Kernel.API.Controllers.Micro
 {
@@ -25,6 +26,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] CreateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -36,6 +38,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] UpdateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -47,6 +50,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_mic_site}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_mic_site)
         {
             if (!ModelState.IsValid)

@@ -3,6 +3,7 @@ using Kernel.Domain.Interfaces.Micro;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Authorization;
 
 namespace Kernel.API.Controllers.Micro
 {
@@ -33,6 +34,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPost("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] CreateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -44,6 +46,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] UpdateViewModel model)
         {
             if (!ModelState.IsValid)
@@ -55,6 +58,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_mic_site_area}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_mic_site_area)
         {
             if (!ModelState.IsValid)

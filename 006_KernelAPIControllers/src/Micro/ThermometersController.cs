@@ -3,6 +3,7 @@ using Kernel.Domain.Interfaces.Micro;
 using Microsoft.AspNetCore.Mvc;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Authorization;
 
 namespace Kernel.API.Controllers.Micro
 {
@@ -18,6 +19,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPost]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Create([FromBody] CreateThermometerViewModel model)
         {
             if (!ModelState.IsValid)
@@ -29,6 +31,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpPut("[action]")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Update([FromBody] ThermometerViewModel model)
         {
             if (!ModelState.IsValid)
@@ -47,6 +50,7 @@ namespace Kernel.API.Controllers.Micro
         }
 
         [HttpDelete("{id_thermometer}")]
+        [Authorize(Roles = "User")]
         public async Task<IActionResult> Delete([FromRoute] int id_thermometer)
         {
             if (!ModelState.IsValid)

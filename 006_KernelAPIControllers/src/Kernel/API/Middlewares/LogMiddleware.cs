@@ -22,9 +22,8 @@ namespace Kernel.API.Middlewares
                 var request = httpContext.Request;
 
                 request.EnableBuffering();
-                var buffer = new byte[Convert.ToInt32(request.ContentLength)];
-                await request.Body.ReadAsync(buffer, 0, buffer.Length);
-                body = System.Text.Encoding.UTF8.GetString(buffer);
+                using var reader = new StreamReader(request.Body, System.Text.Encoding.UTF8, false, 1024, true);
+                body = await reader.ReadToEndAsync();
                 request.Body.Position = 0;
             }
             catch (Exception)
