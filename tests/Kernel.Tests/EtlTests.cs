@@ -33,4 +33,18 @@ public class EtlTests
         Assert.Equal(["SYSMEX XN S1 NORTE", "ROCHE C311 S2 MATRIZ", "SYSMEX XN N/A MATRIZ"],
             kernel.Machine.Include(m => m.MachineModel).Include(m => m.Branch).OrderBy(m => m.id_machine).Select(m => $"{m.MachineModel.brand} {m.MachineModel.model} {m.serial_number} {m.Branch.name}"));
     }
+
+    [Fact]
+    public void A_branch_refused_on_save_costs_only_its_own_row()
+    {
+        System.Diagnostics.Process.Start("mysql", ["-h127.0.0.1", "-uetl", "-petl", "maintenance", "-e", """
+            DROP TABLE IF EXISTS EquiposMantenimiento; CREATE TABLE EquiposMantenimiento (id INT, marca TEXT, modelo TEXT, area TEXT, nombre TEXT, c5 TEXT, c6 TEXT, serie TEXT, c8 TEXT, c9 TEXT, sucursal TEXT);
+            INSERT INTO EquiposMantenimiento VALUES (1, 'Sysmex', 'xn', 'Hematologia', 'a', '', '', 's1', '', '', 'Norte'), (2, 'Roche', 'c311', 'Quimica', 'b', '', '', 's2', '', '', 'Sur');
+            """]).WaitForExit();
+        var p = new ConsoleProgram();
+        // A constraint of the database refuses the branch NORTE.
+        using (var db = p.Context()) db.Database.ExecuteSqlRaw("CREATE TRIGGER refused BEFORE INSERT ON cat_branches WHEN NEW.name = 'NORTE' BEGIN SELECT RAISE(ABORT, 'refused'); END");
+        Assert.Contains("TOTAL DE ERRORES: 1", p.Run("001_ETLAlvoVo", "", "sync", "updatemachine"));
+        Assert.Equal(["ROCHE C311 S2"], p.Context().Machine.Include(m => m.MachineModel).Select(m => $"{m.MachineModel.brand} {m.MachineModel.model} {m.serial_number}"));
+    }
 }

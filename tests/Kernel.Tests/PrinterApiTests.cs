@@ -36,4 +36,11 @@ public class PrinterApiTests
         Assert.Equal(point.id_printer_point, refresh.id_printer_point);
         Assert.Contains(new JwtSecurityTokenHandler().ReadJwtToken(refresh.token).Claims, c => c.Type == ClaimTypes.NameIdentifier && c.Value == $"{point.id_printer_point}");
     }
+
+    [Fact]
+    public async Task RefreshWithoutATokenIsUnauthorized()
+    {
+        using var printer = new WebApplicationFactory<PrinterAPI.Program>();
+        Assert.Equal(HttpStatusCode.Unauthorized, (await printer.CreateClient().PostAsync("api/Users/Refresh", null)).StatusCode);
+    }
 }

@@ -1,5 +1,6 @@
 using ETL.AlvoVo.DTO.ETLMachine;
 using ETL.AlvoVo.Interfaces;
+using System.Data;
 using MySql.Data.MySqlClient;
 
 namespace ETL.AlvoVo.Services
@@ -43,7 +44,8 @@ namespace ETL.AlvoVo.Services
                 MySqlCommand _comand = new MySqlCommand();
                 _comand.Connection = conn;
                 _comand.CommandText = _query;
-                MySqlDataReader _oData = _comand.ExecuteReader();
+                // Disposing the reader closes the connection, whether rows came back or reading threw.
+                using MySqlDataReader _oData = _comand.ExecuteReader(CommandBehavior.CloseConnection);
                 if (_oData.HasRows)
                 {
                     while (_oData.Read())
@@ -57,7 +59,6 @@ namespace ETL.AlvoVo.Services
                             branch = _oData.GetString(10).ToUpper()
                         });
                     }
-                    // The connection is closed only when rows were returned.
                     conn.Close();
                 }
             }

@@ -88,8 +88,9 @@ namespace ETL.AlvoVo.UseCase
                             }
                             catch (Exception e)
                             {
-                                // A failed insert is counted; IdBranch stays 0, so this row adds
-                                // no machine.
+                                // A failed insert is counted and dropped from the context, so later
+                                // saves do not retry it; IdBranch stays 0, so this row adds no machine.
+                                _context.ChangeTracker.Clear();
                                 estado++;
                             }
                         }
@@ -122,6 +123,7 @@ namespace ETL.AlvoVo.UseCase
                             catch (Exception e)
                             {
                                 e.ToString();
+                                _context.ChangeTracker.Clear();
                                 estado++;
                             }
                         }
@@ -152,6 +154,7 @@ namespace ETL.AlvoVo.UseCase
                             }
                             catch (Exception e)
                             {
+                                _context.ChangeTracker.Clear();
                                 estado++;
                             }
                         }
@@ -188,6 +191,7 @@ namespace ETL.AlvoVo.UseCase
                                 }
                                 catch (Exception e)
                                 {
+                                    _context.ChangeTracker.Clear();
                                     estado++;
                                 }
                             }

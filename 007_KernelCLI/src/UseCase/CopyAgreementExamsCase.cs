@@ -165,14 +165,24 @@ namespace Kernel.CLI.UseCase
         {
             SqlConnection sqlConnection = new SqlConnection(_config.GetConnectionString("KernelDataBase"));
             sqlConnection.Open();
-
-            // Constraint checks are turned off on every table for the delete. They are then turned
-            // back on WITH CHECK, which revalidates existing rows.
-            new SqlCommand("EXEC sp_msforeachtable 'ALTER TABLE ? NOCHECK CONSTRAINT ALL'", sqlConnection).ExecuteNonQuery();
-            new SqlCommand(query, sqlConnection).ExecuteNonQuery();
-            new SqlCommand("EXEC sp_msforeachtable 'ALTER TABLE ? WITH CHECK CHECK CONSTRAINT ALL'", sqlConnection).ExecuteNonQuery();
-
-            sqlConnection.Close();
+            try
+            {
+                // Constraint checks are turned off on every table for the delete. They are then turned
+                // back on WITH CHECK, which revalidates existing rows, even when the delete fails.
+                try
+                {
+                    new SqlCommand("EXEC sp_msforeachtable 'ALTER TABLE ? NOCHECK CONSTRAINT ALL'", sqlConnection).ExecuteNonQuery();
+                    new SqlCommand(query, sqlConnection).ExecuteNonQuery();
+                }
+                finally
+                {
+                    new SqlCommand("EXEC sp_msforeachtable 'ALTER TABLE ? WITH CHECK CHECK CONSTRAINT ALL'", sqlConnection).ExecuteNonQuery();
+                }
+            }
+            finally
+            {
+                sqlConnection.Close();
+            }
         }
     }
 }

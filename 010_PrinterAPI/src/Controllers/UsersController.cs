@@ -64,7 +64,10 @@ namespace PrinterAPI.Controllers
         {
             var authorization_header = "";
             //Tomamos el token que recibimos en el request. 
-            HttpContext.Request.Headers.TryGetValue("Authorization", out var authorization_headers);
+            if (!HttpContext.Request.Headers.TryGetValue("Authorization", out var authorization_headers))
+            {
+                return Unauthorized();
+            }
             var authorization_headers_first = authorization_headers.ElementAt(0);
             authorization_header = authorization_headers_first.StartsWith("Bearer ") ? authorization_headers_first.Substring(7) : authorization_headers_first;
 
