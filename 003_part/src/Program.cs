@@ -26,14 +26,17 @@ class Program
         // UpdateLookup makes update events carry the whole current document, so an update can be
         // cached just like an insert.
         var options = new ChangeStreamOptions { FullDocument = ChangeStreamFullDocumentOption.UpdateLookup };
-        // The loop blocks on this single change-stream cursor. Any exception, including a failed
-        // wait or a null FullDocument, ends the loop and the program.
+        // The loop blocks on this single change-stream cursor. A failed wait ends the program with
+        // its exception, and the end of the stream ends the loop. A change that cannot be cached
+        // (e.g. a failed cache write or a null FullDocument) is skipped; the checker caches its
+        // result again later.
         using var cursor = mongoDatabase.GetCollection<ResultViewModel>(configuration["MongoDB:Collection"]).Watch(pipeline, options).ToEnumerable().GetEnumerator();
         while (true)
         {
+            if (!cursor.MoveNext())
+                break;
             try
             {
-                cursor.MoveNext();
                 string nim = cursor.Current.FullDocument.nim;
                 // Only student numbers made entirely of digits are cached. The value is the full
                 // record as JSON, keyed by its Id.
@@ -42,7 +45,6 @@ class Program
             }
             catch (Exception)
             {
-                break;
             }
 
         }

@@ -39,7 +39,7 @@ public class ExamsSyncTests : IDisposable
             MongoDB = new { Database = "laboratory", Collection = "results" },
             Config = new { TimeoutChecking = 1, SleepTime = 1, ids_status_liberados = "4,5" }
         };
-        cache = ConnectionMultiplexer.Connect($"127.0.0.1:{redis}").GetDatabase();
+        cache = ConnectionMultiplexer.Connect($"127.0.0.1:{redis},allowAdmin=true").GetDatabase();
         results = new MongoClient($"mongodb://127.0.0.1:{mongo}").GetDatabase("laboratory").GetCollection<ResultViewModel>("results");
     }
 
@@ -51,6 +51,19 @@ public class ExamsSyncTests : IDisposable
         // Results inserted before the program opens its change stream are not seen: insert until one is cached.
         Assert.True(Until(() => { results.InsertOne(result = new ResultViewModel { nim = "1001" }); return Until(() => cache.KeyExists(result.Id), 1); }), $"{output}");
         Assert.Equal("1001", JsonConvert.DeserializeObject<ResultViewModel>(cache.StringGet(result.Id)).nim);
+    }
+
+    [Fact]
+    public void Listener_goes_on_caching_after_a_failed_cache_write()
+    {
+        Listener_caches_an_inserted_result_with_a_numeric_nim();
+        cache.Execute("CONFIG", "SET", "maxmemory", "1");
+        results.InsertOne(new ResultViewModel { nim = "1002" });
+        Assert.True(Until(() => cache.Execute("INFO", "errorstats").ToString().Contains("OOM")), $"{output}");
+        cache.Execute("CONFIG", "SET", "maxmemory", "0");
+        var next = new ResultViewModel { nim = "1003" };
+        results.InsertOne(next);
+        Assert.True(Until(() => cache.KeyExists(next.Id), 10), $"{output}");
     }
 
     [Fact]
@@ -107,6 +120,32 @@ public class ExamsSyncTests : IDisposable
         Assert.Equal([3, 3], context.WorkOrderExam.OrderBy(x => x.id_work_order_exam).Select(x => x.id_estatus_exam ?? 0));
         var logs = context.WorkOrderExamLog.OrderBy(x => x.id_work_order_exam).ToList().Select(x => JArray.Parse(x.logs).Select(l => $"{l["id_estatus"]}:{l["capture"]}"));
         Assert.Equal([["3:5.5", "3:5.5"], ["3:30", "3:AMARILLO", "3:30", "3:AMARILLO"]], logs);
+    }
+
+    [Fact]
+    public void Writer_saves_values_without_unit_or_method_ids_once_per_exam()
+    {
+        using (var c = Context())
+        {
+            c.AddRange(new Machine { MachineModel = new() { id_machine_model = 1, model = "XN-1000" }, Branch = new() },
+                new Patient { id_patient = 1, birthday = DateTime.Now.AddYears(-40) }, new WorkOrder { id_work_order = 1, id_patient = 1, nim = "1001" },
+                // A simple exam whose app code has no method, and a non-simple one whose exam method names none.
+                new WorkOrderExam { id_work_order_exam = 1, id_work_order = 1, exam = new() { id_exam = 1, is_simple = true } },
+                new WorkOrderExam { id_work_order_exam = 2, id_work_order = 1, exam = new() { id_exam = 2 } },
+                new ExamMethod { id_exam_method = 5, id_exam = 2, is_active = true }, new AppCodeMethod { id_app_code_method = 2, id_app_code = 2, id_method = 7, is_active = true });
+            for (var i = 1; i <= 2; i++)
+                c.AddRange(new Analyte { id_analyte = i, id_exam = i, id_info_analyte = i, id_type_analyte = 1 }, new AppCode { id_app_code = i, id_machine_model = 1, id_info_analyte = i, code = i == 1 ? "GLU" : "UREA" });
+            c.SaveChanges();
+        }
+        var sent = new[] { "1001", "1001" }.Select(nim => new ResultViewModel { nim = nim, analyzer = "XN-1000", resultados = Items(("GLU", "5.5"), ("UREA", "30")) }).ToList();
+        sent.ForEach(r => r.resultados[0].unidad = null);
+        results.InsertMany(sent);
+        sent.ForEach(r => cache.StringSet(r.Id, JsonConvert.SerializeObject(r)));
+        Run("005_ExamsSync", "ExamsSync.Writer");
+        Assert.True(Until(() => sent.All(Flagged)), $"{output}");
+        using var context = Context();
+        Assert.Equal([1, 2], context.WorkOrderExamResult.OrderBy(x => x.id_work_order_exam).Select(x => x.id_work_order_exam));
+        Assert.Equal([(1, 0), (2, 7)], context.WorkOrderExamAnalyte.OrderBy(x => x.id_analyte).Select(x => new { x.id_analyte, x.id_method }).AsEnumerable().Select(x => (x.id_analyte, x.id_method)));
     }
 
     static List<AnalyteViewModel> Items(params (string code, string value)[] items) => items.Select(x => new AnalyteViewModel { app_code = x.code, resultado = x.value, unidad = "" }).ToList();

@@ -228,7 +228,7 @@ class Program
                         // A unit shaped like ESPECIMEN-X changes the app code to appcode-X before
                         // matching. This lets one analyzer code map to a separate app code for
                         // each specimen type.
-                        if (item.unidad.ToString().Length > 0 && item.unidad.ToString() != null)
+                        if (item.unidad?.ToString().Length > 0 && item.unidad.ToString() != null)
                         {
                             var unidad = Convert.ToString(item.unidad).Split("-");
                             if (unidad.Length > 1 && unidad[0].ToString() == "ESPECIMEN")
@@ -262,8 +262,9 @@ class Program
                                 // For a simple exam, the method comes from an active exam method
                                 // tied to this app code method. When none exists, it comes from
                                 // the app code method itself. id_metodo falls back to the raw id
-                                // when the Methods row is not found.
-                                if (objeto.workOrderExam.exam.is_simple)
+                                // when the Methods row is not found. Without an active app code
+                                // method the value is saved with no method.
+                                if (objeto.workOrderExam.exam.is_simple && app_code_method != null)
                                 {
                                     var nuevo_valro = _context.ExamMethods.Where(x => x.id_app_code_method == app_code_method.id_app_code_method && x.is_active == true).FirstOrDefault();
 
@@ -311,18 +312,19 @@ class Program
                                 else if (app_code_method != null)
                                 {
                                     // For a non-simple exam, the first active method of the exam
-                                    // is preferred. Otherwise the exam's own method on the work
-                                    // order and the app code's method are used.
+                                    // is preferred, its method id falling back to the app code's.
+                                    // Otherwise the exam's own method on the work order and the
+                                    // app code's method are used.
                                     var exam_method = _context.ExamMethods.Where(x => x.id_exam == objeto.workOrderExam.id_exam && x.is_active == true).FirstOrDefault();
 
                                     if (exam_method != null)
                                     {
                                         app_code_or_method_exam = exam_method.id_exam_method;
-                                        id_metodo = exam_method.id_method.Value;
+                                        id_metodo = exam_method.id_method ?? app_code_method.id_method;
                                     }
                                     else
                                     {
-                                        app_code_or_method_exam = id_exam_method.Value;
+                                        app_code_or_method_exam = id_exam_method ?? 0;
                                         id_metodo = app_code_method.id_method;
                                     }
                                 }
@@ -334,7 +336,7 @@ class Program
                                 // is reused, so repeated analyzer results attach to the same row.
                                 WorkOrderExamResult work_order_exam_result =
                                 _context.WorkOrderExamResult.Where(x => x.id_exam == objeto.workOrderExam.id_exam)
-                               .Where(x => x.id_app_code_method == id_exam_method)
+                               .Where(x => x.id_app_code_method == (id_exam_method ?? 0))
                                .Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam)
                                .OrderByDescending(x => x.id_work_order_exam_result).FirstOrDefault();
 
