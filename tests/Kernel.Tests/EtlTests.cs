@@ -35,7 +35,7 @@ public class EtlTests
     }
 
     [Fact]
-    public void A_branch_refused_on_save_costs_only_its_own_row()
+    public void ABranchRefusedOnSaveCostsOnlyItsOwnRow()
     {
         System.Diagnostics.Process.Start("mysql", ["-h127.0.0.1", "-uetl", "-petl", "maintenance", "-e", """
             DROP TABLE IF EXISTS EquiposMantenimiento; CREATE TABLE EquiposMantenimiento (id INT, marca TEXT, modelo TEXT, area TEXT, nombre TEXT, c5 TEXT, c6 TEXT, serie TEXT, c8 TEXT, c9 TEXT, sucursal TEXT);
