@@ -5,7 +5,6 @@ using Kernel.Domain.Exceptions;
 using Kernel.Domain.Services;
 using Kernel.Entities.Configuration;
 using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.Configuration;
 
 namespace Kernel.Tests;
 
@@ -17,7 +16,7 @@ public class CliTests
         var cli = new ConsoleProgram();
         Assert.Contains("The User has been created successfully", cli.Run("007_KernelCLI", "1\nAna\nsecret12\nana@lab.mx\n\n4\n"));
 
-        using var api = new KernelApi().WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, c) => c.AddInMemoryCollection(new Dictionary<string, string> { ["ConnectionStrings:KernelDataBase"] = cli.Database })));
+        using var api = new KernelApi(new() { ["ConnectionStrings:KernelDataBase"] = cli.Database });
         var login = await (await api.CreateClient().PostAsJsonAsync("api/Users/Login", new { username = "ana", password = "secret12" })).Content.ReadFromJsonAsync<JsonElement>();
         Assert.True(login.GetProperty("is_admin").GetBoolean());
     }

@@ -6,8 +6,6 @@ using System.Text.Json;
 using System.Xml.Linq;
 using Kernel.Entities.Configuration;
 using Kernel.Entities.Configuration.CfdiCatalogs;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.Extensions.Configuration;
 using PdfSharpCore.Pdf.IO;
 using static Kernel.Tests.ApiCalls;
 using static System.Net.HttpStatusCode;
@@ -16,13 +14,6 @@ namespace Kernel.Tests;
 
 public class InvoicesReportsTests
 {
-    class Api : KernelApi
-    {
-        private readonly Dictionary<string, string> _settings;
-        public Api(Dictionary<string, string> settings) { _settings = settings; }
-        protected override void ConfigureWebHost(IWebHostBuilder builder) { base.ConfigureWebHost(builder); builder.ConfigureAppConfiguration(c => c.AddInMemoryCollection(_settings)); }
-    }
-
     /// <summary>A server, once it listens, until disposed.</summary>
     class StandIn : IDisposable
     {
@@ -62,9 +53,9 @@ public class InvoicesReportsTests
     static WorkOrderExam Test(int order, int exam, decimal price) => new() { id_work_order = order, id_exam = exam, price = price };
 
     /// <summary>Series A; N1 (Ana's: 100 + 50, paid cash), N2 (company 1's: 100 less 10), N3 (its: 50 + profile 200 less 20).</summary>
-    static async Task<(Api api, HttpClient client)> Invoicing(Dictionary<string, string> settings)
+    static async Task<(KernelApi api, HttpClient client)> Invoicing(Dictionary<string, string> settings)
     {
-        var api = new Api(settings);
+        var api = new KernelApi(settings);
         var client = await api.SignedIn(admin: true);
         using (var c = api.Context())
         {
@@ -230,7 +221,7 @@ public class InvoicesReportsTests
             """);
         using var source = Program("stubs/OutsideSystem", port, file, port.ToString(), "secret");
         var settings = new Dictionary<string, string> { ["Metadata:Url"] = $"http://127.0.0.1:{port}/metadata", ["Metadata:Token"] = "secret" };
-        using var api = new Api(settings);
+        using var api = new KernelApi(settings);
         var client = api.CreateClient();
         var period = new { date_from = "2026-01-01", date_to = "2026-01-31" };
         Assert.Equal("2|0", Get(await Send(client, "POST", "api/Metadata/Create", period), "added", "updated"));
@@ -241,7 +232,7 @@ public class InvoicesReportsTests
         Assert.Equal("2|1|100.0|50.0", Get(await Send(client, "GET", "api/Metadata/GetIndicators"), "total", "cancelled", "amount_active", "amount_cancelled"));
 
         settings["Metadata:Token"] = "wrong";
-        using var wrong = new Api(settings);
+        using var wrong = new KernelApi(settings);
         Assert.Equal(Conflict, await Status(wrong.CreateClient(), "POST", "api/Metadata/Create", period));
     }
 

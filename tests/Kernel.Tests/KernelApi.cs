@@ -14,14 +14,20 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Kernel.Tests;
 
 /// <summary>
-/// Kernel.API hosted in memory on a fresh database file of its own.
+/// Kernel.API hosted in memory on a fresh database file of its own, with the settings given over its appsettings.json.
 /// </summary>
 public class KernelApi : WebApplicationFactory<Startup>
 {
     public readonly string Database = $"Data Source={Path.Combine(Path.GetTempPath(), $"kernel-{Guid.NewGuid():N}.db")}";
+    private readonly Dictionary<string, string> _settings;
+
+    public KernelApi(Dictionary<string, string> settings = null)
+    {
+        _settings = settings ?? new();
+    }
 
     protected override void ConfigureWebHost(IWebHostBuilder builder) =>
-        builder.ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string> { ["ConnectionStrings:KernelDataBase"] = Database }));
+        builder.ConfigureAppConfiguration(c => c.AddInMemoryCollection(new Dictionary<string, string> { ["ConnectionStrings:KernelDataBase"] = Database }).AddInMemoryCollection(_settings));
 
     public DbContextKernel Context() => new((DbContextOptions<DbContextKernel>)new DbContextOptionsBuilder<DbContextKernel>().UseSqlServer(Database).Options);
 

@@ -2,8 +2,6 @@ using System.Net;
 using System.Net.Http.Json;
 using Kernel.Entities.Configuration;
 using Kernel.Entities.Configuration.Micro;
-using Microsoft.AspNetCore.Hosting;
-using Microsoft.Extensions.Configuration;
 using PdfSharpCore.Pdf.IO;
 using static Kernel.Tests.ApiCalls;
 
@@ -237,10 +235,8 @@ public class MicroTests
         using var sink = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/usr/bin/python3", $"-u -m aiosmtpd -n -l 127.0.0.1:{port}") { RedirectStandardOutput = true });
         try
         {
-            using var kernel = new KernelApi();
-            using var api = kernel.WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, c) => c.AddInMemoryCollection(new Dictionary<string, string> { ["Email:Port"] = $"{port}" })));
-            var client = api.CreateClient();
-            client.DefaultRequestHeaders.Authorization = (await kernel.SignedIn(admin: false)).DefaultRequestHeaders.Authorization;
+            using var api = new KernelApi(new() { ["Email:Port"] = $"{port}" });
+            var client = await api.SignedIn(admin: false);
             await Quotes(client);
             Task<HttpResponseMessage> Document(bool send_email) => client.PostAsync("api/QuoterDeterminations/CreateDocumentQuoter", JsonContent.Create(new { id_quoter = 1, send_email }));
             using (var document = PdfReader.Open(await (await Document(false)).Content.ReadAsStreamAsync(), PdfDocumentOpenMode.ReadOnly))

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using Kernel.Entities.Configuration;
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.SignalR.Client;
-using Microsoft.Extensions.Configuration;
 using PdfSharpCore.Pdf;
 using PdfSharpCore.Pdf.IO;
 using static Kernel.Tests.ApiCalls;
@@ -141,11 +140,9 @@ public class PrintingCashTests
         using var sink = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("/usr/bin/python3", $"-u -m aiosmtpd -n -l 127.0.0.1:{port}") { RedirectStandardOutput = true });
         try
         {
-            using var kernel = new KernelApi();
-            using var api = kernel.WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, c) => c.AddInMemoryCollection(new Dictionary<string, string> { ["Email:Port"] = $"{port}" })));
-            var client = api.CreateClient();
-            client.DefaultRequestHeaders.Authorization = (await kernel.SignedIn(admin: true)).DefaultRequestHeaders.Authorization;
-            var ids = await Seed(kernel);
+            using var api = new KernelApi(new() { ["Email:Port"] = $"{port}" });
+            var client = await api.SignedIn(admin: true);
+            var ids = await Seed(api);
             async Task<string> Mail()
             {
                 var text = new StringBuilder();

@@ -4,7 +4,6 @@ using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Kernel.Entities.Security;
-using Microsoft.Extensions.Configuration;
 
 namespace Kernel.Tests;
 
@@ -172,7 +171,7 @@ public class UsersTests
         using var sink = Process.Start(new ProcessStartInfo("/usr/bin/python3", $"-u -m aiosmtpd -n -l 127.0.0.1:{port}") { RedirectStandardOutput = true });
         try
         {
-            using var api = new KernelApi().WithWebHostBuilder(b => b.ConfigureAppConfiguration((_, c) => c.AddInMemoryCollection(new Dictionary<string, string> { ["Email:Port"] = $"{port}" })));
+            using var api = new KernelApi(new() { ["Email:Port"] = $"{port}" });
             var client = api.CreateClient();
             await client.PostAsJsonAsync("api/Users/CreateAPI?token=change-me", new { username = "tom", password = "secret123", email = "tom@lab.mx", two_factor = true });
             var login = await Json(client.PostAsJsonAsync("api/Users/Login", new { username = "tom", password = "secret123" }));
