@@ -8,7 +8,7 @@ public class EtlTests
     [Fact]
     public void SyncUpdateMachineCopiesMissingMachines()
     {
-        // The source table in the database that 001_ETLAlvoVo/appsettings.json names; columns 1, 2, 3, 7 and 10 are read.
+        // The source table in the database that ETL.AlvoVo/appsettings.json names; columns 1, 2, 3, 7 and 10 are read.
         System.Diagnostics.Process.Start("mysql", ["-h127.0.0.1", "-uetl", "-petl", "-e", """
             CREATE DATABASE IF NOT EXISTS maintenance; USE maintenance; DROP TABLE IF EXISTS EquiposMantenimiento;
             CREATE TABLE EquiposMantenimiento (id INT, marca TEXT, modelo TEXT, area TEXT, nombre TEXT, c5 TEXT, c6 TEXT, serie TEXT, c8 TEXT, c9 TEXT, sucursal TEXT);
@@ -23,9 +23,9 @@ public class EtlTests
             db.MachineModel.Add(new MachineModel { brand = "SYSMEX", model = "XN" });
             db.SaveChanges();
         }
-        Assert.Contains("No Arguments", p.Run("001_ETLAlvoVo", ""));
+        Assert.Contains("No Arguments", p.Run("ETL.AlvoVo", ""));
         for (var i = 0; i < 2; i++)
-            Assert.Contains("TOTAL DE ERRORES: 0", p.Run("001_ETLAlvoVo", "", "sync", "updatemachine"));
+            Assert.Contains("TOTAL DE ERRORES: 0", p.Run("ETL.AlvoVo", "", "sync", "updatemachine"));
         using var kernel = p.Context();
         Assert.Equal("0102", kernel.Branch.Single(b => b.name == "NORTE").code);
         Assert.Equal("QUI", kernel.Sections.Single(s => s.name == "QUIMICA").abbreviation);
@@ -44,7 +44,7 @@ public class EtlTests
         var p = new ConsoleProgram();
         // A constraint of the database refuses the branch NORTE.
         using (var db = p.Context()) db.Database.ExecuteSqlRaw("CREATE TRIGGER refused BEFORE INSERT ON cat_branches WHEN NEW.name = 'NORTE' BEGIN SELECT RAISE(ABORT, 'refused'); END");
-        Assert.Contains("TOTAL DE ERRORES: 1", p.Run("001_ETLAlvoVo", "", "sync", "updatemachine"));
+        Assert.Contains("TOTAL DE ERRORES: 1", p.Run("ETL.AlvoVo", "", "sync", "updatemachine"));
         Assert.Equal(["ROCHE C311 S2"], p.Context().Machine.Include(m => m.MachineModel).Select(m => $"{m.MachineModel.brand} {m.MachineModel.model} {m.serial_number}"));
     }
 }
