@@ -46,7 +46,7 @@ public class ExamsSyncTests : IDisposable
     [Fact]
     public void Listener_caches_an_inserted_result_with_a_numeric_nim()
     {
-        Run("003_part", "ExamsSync.Listener");
+        Run("ExamsSync.Listener", "ExamsSync.Listener");
         var result = new ResultViewModel();
         // Results inserted before the program opens its change stream are not seen: insert until one is cached.
         Assert.True(Until(() => { results.InsertOne(result = new ResultViewModel { nim = "1001" }); return Until(() => cache.KeyExists(result.Id), 1); }), $"{output}");
