@@ -71,7 +71,7 @@ public class ExamsSyncTests : IDisposable
     {
         ResultViewModel good = new() { nim = "1001" }, bad = new() { nim = "A1001" };
         results.InsertMany([good, bad]);
-        Run("004_part", "ExamsSync.Checker");
+        Run("ExamsSync.Checker", "ExamsSync.Checker");
         Assert.True(Until(() => Flagged(bad)), $"{output}");
         Assert.True(cache.KeyExists(good.Id));
         Assert.False(cache.KeyExists(bad.Id));
