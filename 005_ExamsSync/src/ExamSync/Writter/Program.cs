@@ -11,7 +11,7 @@ using MongoDB.Driver;
 using Newtonsoft.Json;
 using StackExchange.Redis;
 
-namespace ExamSync.Writter;
+namespace ExamsSync.Writer;
 
 class Program
 {
