@@ -107,7 +107,7 @@ public class ExamsSyncTests : IDisposable
         var sent = new[] { "1001", "1001", "999" }.Select(nim => new ResultViewModel { nim = nim, analyzer = "XN-1000", resultados = Items(("GLU", "5.5"), ("UREA", "30"), ("COLOR", "AMA")) }).ToList();
         results.InsertMany(sent);
         sent.ForEach(r => cache.StringSet(r.Id, JsonConvert.SerializeObject(r)));
-        Run("005_ExamsSync", "ExamsSync.Writer");
+        Run("ExamsSync.Writer", "ExamsSync.Writer");
         Assert.True(Until(() => sent.All(Flagged)), $"{output}");
 
         using var context = Context();
@@ -141,7 +141,7 @@ public class ExamsSyncTests : IDisposable
         sent.ForEach(r => r.resultados[0].unidad = null);
         results.InsertMany(sent);
         sent.ForEach(r => cache.StringSet(r.Id, JsonConvert.SerializeObject(r)));
-        Run("005_ExamsSync", "ExamsSync.Writer");
+        Run("ExamsSync.Writer", "ExamsSync.Writer");
         Assert.True(Until(() => sent.All(Flagged)), $"{output}");
         using var context = Context();
         Assert.Equal([1, 2], context.WorkOrderExamResult.OrderBy(x => x.id_work_order_exam).Select(x => x.id_work_order_exam));
