@@ -14,7 +14,7 @@ public class CliTests
     public async Task Option_1_creates_an_admin_who_signs_in_to_the_api()
     {
         var cli = new ConsoleProgram();
-        Assert.Contains("The User has been created successfully", cli.Run("007_KernelCLI", "1\nAna\nsecret12\nana@lab.mx\n\n4\n"));
+        Assert.Contains("The User has been created successfully", cli.Run("Kernel.CLI", "1\nAna\nsecret12\nana@lab.mx\n\n4\n"));
 
         using var api = new KernelApi(new() { ["ConnectionStrings:KernelDataBase"] = cli.Database });
         var login = await (await api.CreateClient().PostAsJsonAsync("api/Users/Login", new { username = "ana", password = "secret12" })).Content.ReadFromJsonAsync<JsonElement>();
@@ -25,7 +25,7 @@ public class CliTests
     public async Task Option_2_changes_the_password_so_only_the_new_one_signs_in()
     {
         var cli = new ConsoleProgram();
-        var output = cli.Run("007_KernelCLI", "1\nana\nsecret12\n\n\n2\nana\nabcdefg\nnewpass12\n\n4\n");
+        var output = cli.Run("Kernel.CLI", "1\nana\nsecret12\n\n\n2\nana\nabcdefg\nnewpass12\n\n4\n");
         Assert.Equal(2, output.Split("must be have a least 8 Characters").Length);
         Assert.Contains("The Password has been changed successfully", output);
 
@@ -47,7 +47,7 @@ public class CliTests
         }
         // The program waits for a key at the end, which needs a terminal.
         var info = new ProcessStartInfo("script") { WorkingDirectory = cli.WorkingFolder, RedirectStandardInput = true, RedirectStandardOutput = true };
-        foreach (var a in new[] { "-qfec", $"dotnet run --no-build --project {Path.Combine(ConsoleProgram.Root, "007_KernelCLI")}", "/dev/null" }) info.ArgumentList.Add(a);
+        foreach (var a in new[] { "-qfec", $"dotnet run --no-build --project {Path.Combine(ConsoleProgram.Root, "Kernel.CLI")}", "/dev/null" }) info.ArgumentList.Add(a);
         using var process = System.Diagnostics.Process.Start(info);
         process.StandardInput.Write("3\n1\n2\nyes\nx4\n");
         process.StandardInput.Close();
