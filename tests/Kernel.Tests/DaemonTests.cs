@@ -26,7 +26,7 @@ public class DaemonTests
             c.SaveChanges();
         }
 
-        p.Run("008_KernelDaemon", "", "3");
+        p.Run("Kernel.Daemon", "", "3");
 
         using var db = p.Context();
         Assert.All(db.WorkOrderDiscount, d => Assert.Equal((-20m, 10f), (d.amount, d.percentage)));
@@ -48,7 +48,7 @@ public class DaemonTests
     public void Sync_job_creates_the_outside_records_then_updates_a_changed_one(string job, string system, string catalogue, string id, string field)
     {
         var p = new ConsoleProgram();
-        var outside = new ConfigurationBuilder().AddJsonFile(Path.Combine(ConsoleProgram.Root, "008_KernelDaemon", "appsettings.json")).Build().GetSection(system);
+        var outside = new ConfigurationBuilder().AddJsonFile(Path.Combine(ConsoleProgram.Root, "Kernel.Daemon", "appsettings.json")).Build().GetSection(system);
         var file = Path.Combine(p.WorkingFolder, "records.json");
         void Hold(string first) => File.WriteAllText(file, $$"""{"{{catalogue}}": [{"{{id}}": 1, "{{field}}": "{{first}}"}, {"{{id}}": 2, "{{field}}": "B"}]}""");
         Hold("A");
@@ -57,9 +57,9 @@ public class DaemonTests
         {
             using var http = new HttpClient();
             SpinWait.SpinUntil(() => { try { http.GetAsync(outside["Url"]).Wait(); return true; } catch { return false; } }, 60_000);
-            p.Run("008_KernelDaemon", "", job);
+            p.Run("Kernel.Daemon", "", job);
             Hold("A2");
-            p.Run("008_KernelDaemon", "", job);
+            p.Run("Kernel.Daemon", "", job);
         }
         finally { standIn.Kill(true); }
 
