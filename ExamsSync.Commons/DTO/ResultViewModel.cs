@@ -7,13 +7,11 @@ public class ResultViewModel
 {
     /// <summary>
     /// Stored as an ObjectId in the document, exposed as a string.
+    /// Null Id lets the store assign one on insert.
     /// </summary>
     [BsonId]
     [BsonRepresentation(BsonType.ObjectId)]
     public string? Id { get; set; }
-    /// <summary>
-    /// Null Id lets the store assign one on insert.
-    /// </summary>
     public string nim { get; set; }
     public List<AnalyteViewModel> resultados { get; set; }
     public string cadena { get; set; }
