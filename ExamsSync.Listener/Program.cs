@@ -41,7 +41,7 @@ class Program
                 // Only student numbers made entirely of digits are cached. The value is the full
                 // record as JSON, keyed by its Id.
                 if (!string.IsNullOrEmpty(nim) && !string.IsNullOrWhiteSpace(nim) && rg.IsMatch(nim))
-                database.StringSet(cursor.Current.FullDocument.Id, JsonConvert.SerializeObject((object)cursor.Current.FullDocument));
+                database.StringSet(cursor.Current.FullDocument.Id, JsonConvert.SerializeObject(cursor.Current.FullDocument));
             }
             catch (Exception)
             {
