@@ -18,7 +18,7 @@ class Program
         IDatabase database = RedisDB.GetConnection(configuration.GetConnectionString("RedisConnection")).GetDatabase();
 
         // This pattern matches one or more digits and nothing else. An empty string never matches.
-        Regex rg = new Regex("^\\d+$");
+        Regex nimPattern = new Regex("^\\d+$");
 
         IMongoDatabase mongoDatabase = new MongoClient(configuration.GetConnectionString("MongoConnection")).GetDatabase(configuration["MongoDB:Database"]);
         var pipeline = new EmptyPipelineDefinition<ChangeStreamDocument<ResultViewModel>>().Match(change =>
@@ -38,9 +38,9 @@ class Program
             try
             {
                 string nim = cursor.Current.FullDocument.nim;
-                // Only student numbers made entirely of digits are cached. The value is the full
+                // Only NIMs made entirely of digits are cached. The value is the full
                 // record as JSON, keyed by its Id.
-                if (!string.IsNullOrEmpty(nim) && !string.IsNullOrWhiteSpace(nim) && rg.IsMatch(nim))
+                if (!string.IsNullOrEmpty(nim) && !string.IsNullOrWhiteSpace(nim) && nimPattern.IsMatch(nim))
                 database.StringSet(cursor.Current.FullDocument.Id, JsonConvert.SerializeObject(cursor.Current.FullDocument));
             }
             catch (Exception)
