@@ -167,13 +167,13 @@ class Program
                     {
                         #region DESCARTAR PRUEBAS PROCESADAS,CANCELADAS Y RECHAZADAS
                         var exam = _context.Exams.Where(x => x.id_exam == work_order_exam.id_exam).FirstOrDefault();
-                        var resultados_old = pruebasPorProcesar.Where(x => x.workOrderExam.id_work_order_exam == work_order_exam.id_work_order_exam).FirstOrDefault();
+                        var prueba = pruebasPorProcesar.Where(x => x.workOrderExam.id_work_order_exam == work_order_exam.id_work_order_exam).FirstOrDefault();
                         // Exams whose status is in the released list are skipped. A null status
                         // counts as 0.
                         if (!status_liberados.Contains(work_order_exam.id_estatus_exam ?? 0))
                         {
                             // Each work-order exam is added once, keyed by id_work_order_exam.
-                            if (resultados_old == null)
+                            if (prueba == null)
                             {
                                 var prueba_nueva = new PruebaModel
                                 {
@@ -182,7 +182,7 @@ class Program
                                 };
 
                                 pruebasPorProcesar.Add(prueba_nueva);
-                                resultados_old = prueba_nueva;
+                                prueba = prueba_nueva;
                             }
                             if (exam != null)
                             {
@@ -204,7 +204,7 @@ class Program
                                             analyte = analito
                                         };
 
-                                        resultados_old.appCodeAnalitos.Add(anali_resultado);
+                                        prueba.appCodeAnalitos.Add(anali_resultado);
                                     }
                                 }
 
@@ -242,12 +242,12 @@ class Program
                         // Otherwise the item is logged as not processed after every exam has been
                         // tried.
                         var existe = false;
-                        foreach (var objeto in pruebasPorProcesar)
+                        foreach (var prueba in pruebasPorProcesar)
                         {
 
                             // One result item may match analytes in several exams of the same
                             // order. A value is then saved for each match.
-                            var analito_procesar = objeto.appCodeAnalitos.Where(x => x.appCode.code == Convert.ToString(item.app_code)).FirstOrDefault();
+                            var analito_procesar = prueba.appCodeAnalitos.Where(x => x.appCode.code == Convert.ToString(item.app_code)).FirstOrDefault();
 
                             var id_metodo = 0;
                             int app_code_or_method_exam = 0;
@@ -257,14 +257,14 @@ class Program
 
                                 var app_code_method = _context.AppCodeMethods.Where(x => x.id_app_code == analito_procesar.appCode.id_app_code && x.is_active == true).FirstOrDefault();
 
-                                var id_exam_method = objeto.workOrderExam.id_exam_method;
+                                var id_exam_method = prueba.workOrderExam.id_exam_method;
 
                                 // For a simple exam, the method comes from an active exam method
                                 // tied to this app code method. When none exists, it comes from
                                 // the app code method itself. id_metodo falls back to the raw id
                                 // when the Methods row is not found. Without an active app code
                                 // method the value is saved with no method.
-                                if (objeto.workOrderExam.exam.is_simple && app_code_method != null)
+                                if (prueba.workOrderExam.exam.is_simple && app_code_method != null)
                                 {
                                     var nuevo_valro = _context.ExamMethods.Where(x => x.id_app_code_method == app_code_method.id_app_code_method && x.is_active == true).FirstOrDefault();
 
@@ -315,7 +315,7 @@ class Program
                                     // is preferred, its method id falling back to the app code's.
                                     // Otherwise the exam's own method on the work order and the
                                     // app code's method are used.
-                                    var exam_method = _context.ExamMethods.Where(x => x.id_exam == objeto.workOrderExam.id_exam && x.is_active == true).FirstOrDefault();
+                                    var exam_method = _context.ExamMethods.Where(x => x.id_exam == prueba.workOrderExam.id_exam && x.is_active == true).FirstOrDefault();
 
                                     if (exam_method != null)
                                     {
@@ -335,9 +335,9 @@ class Program
                                 // The newest result row for this exam, method and work-order exam
                                 // is reused, so repeated analyzer results attach to the same row.
                                 WorkOrderExamResult work_order_exam_result =
-                                _context.WorkOrderExamResult.Where(x => x.id_exam == objeto.workOrderExam.id_exam)
+                                _context.WorkOrderExamResult.Where(x => x.id_exam == prueba.workOrderExam.id_exam)
                                .Where(x => x.id_app_code_method == (id_exam_method ?? 0))
-                               .Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam)
+                               .Where(x => x.id_work_order_exam == prueba.workOrderExam.id_work_order_exam)
                                .OrderByDescending(x => x.id_work_order_exam_result).FirstOrDefault();
 
 
@@ -349,10 +349,10 @@ class Program
                                     _context.WorkOrderExamResult.Add(
                                          work_order_exam_result = new WorkOrderExamResult()
                                          {
-                                             id_exam = objeto.workOrderExam.id_exam,
-                                             id_exam_method = objeto.workOrderExam.id_exam_method ?? 0,
+                                             id_exam = prueba.workOrderExam.id_exam,
+                                             id_exam_method = prueba.workOrderExam.id_exam_method ?? 0,
                                              id_app_code_method = id_exam_method ?? 0,
-                                             id_work_order_exam = objeto.workOrderExam.id_work_order_exam
+                                             id_work_order_exam = prueba.workOrderExam.id_work_order_exam
                                          }
                                      );
                                     // The save is needed here so the generated
@@ -561,7 +561,7 @@ class Program
 
                                         // There is one log row per work-order exam, and it holds
                                         // the whole status history as a JSON array of ExamLog.
-                                        var workOrderLogs = _context.WorkOrderExamLog.Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam).FirstOrDefault();
+                                        var workOrderLogs = _context.WorkOrderExamLog.Where(x => x.id_work_order_exam == prueba.workOrderExam.id_work_order_exam).FirstOrDefault();
 
                                         if (workOrderLogs != null)
                                         {
@@ -572,7 +572,7 @@ class Program
                                                     created_at = DateTime.Now.ToString("dd/MM/yyyy hh:mm tt"),
                                                     id_user = null,
                                                     id_estatus = id_estatus,
-                                                    id_exam = objeto.workOrderExam.id_exam,
+                                                    id_exam = prueba.workOrderExam.id_exam,
                                                     capture = analito_procesar.analyte.id_type_analyte == 6 ? resultado_string : valor_float.ToString(),
                                                     id_exam_method = id_exam_method,
                                                     id_type_analyte = analito_procesar.analyte.id_type_analyte,
@@ -584,8 +584,8 @@ class Program
 
                                                 work_order_exam_logs = new WorkOrderExamLogs()
                                                 {
-                                                    id_work_order = objeto.workOrderExam.id_work_order,
-                                                    id_work_order_exam = objeto.workOrderExam.id_work_order_exam,
+                                                    id_work_order = prueba.workOrderExam.id_work_order,
+                                                    id_work_order_exam = prueba.workOrderExam.id_work_order_exam,
                                                     logs = logs_serialize
                                                 };
 
@@ -594,7 +594,7 @@ class Program
 
                                                 // Every saved value also rewrites the exam status,
                                                 // so it tracks the status of the latest log entry.
-                                                _context.WorkOrderExam.Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam)
+                                                _context.WorkOrderExam.Where(x => x.id_work_order_exam == prueba.workOrderExam.id_work_order_exam)
                                                 .FirstOrDefault().id_estatus_exam = id_estatus;
                                                 _context.SaveChanges();
                                             }
@@ -672,7 +672,7 @@ class Program
                                                     created_at = DateTime.Now.ToString("dd/MM/yyyy hh:mm tt"),
                                                     id_user = null,
                                                     id_estatus = id_estatus,
-                                                    id_exam = objeto.workOrderExam.id_exam,
+                                                    id_exam = prueba.workOrderExam.id_exam,
                                                     capture = analito_procesar.analyte.id_type_analyte == 6 ? resultado_string : valor_float.ToString(),
                                                     id_exam_method = id_exam_method,
                                                     id_type_analyte = analito_procesar.analyte.id_type_analyte,
@@ -682,12 +682,12 @@ class Program
 
                                                 var logs_serialize = JsonConvert.SerializeObject(logs);
 
-                                                workOrderLogs.id_work_order = objeto.workOrderExam.id_work_order;
-                                                workOrderLogs.id_work_order_exam = objeto.workOrderExam.id_work_order_exam;
+                                                workOrderLogs.id_work_order = prueba.workOrderExam.id_work_order;
+                                                workOrderLogs.id_work_order_exam = prueba.workOrderExam.id_work_order_exam;
                                                 workOrderLogs.logs = logs_serialize;
                                                 _context.SaveChanges();
 
-                                                _context.WorkOrderExam.Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam)
+                                                _context.WorkOrderExam.Where(x => x.id_work_order_exam == prueba.workOrderExam.id_work_order_exam)
                                                 .FirstOrDefault().id_estatus_exam = id_estatus;
                                                 _context.SaveChanges();
 
@@ -701,7 +701,7 @@ class Program
                                                 created_at = DateTime.Now.ToString("dd/MM/yyyy hh:mm tt"),
                                                 id_user = null,
                                                 id_estatus = id_estatus,
-                                                id_exam = objeto.workOrderExam.id_exam,
+                                                id_exam = prueba.workOrderExam.id_exam,
                                                 capture = analito_procesar.analyte.id_type_analyte == 6 ? resultado_string : valor_float.ToString(),
                                                 id_exam_method = id_exam_method,
                                                 id_type_analyte = analito_procesar.analyte.id_type_analyte,
@@ -713,15 +713,15 @@ class Program
 
                                             work_order_exam_logs = new WorkOrderExamLogs()
                                             {
-                                                id_work_order = objeto.workOrderExam.id_work_order,
-                                                id_work_order_exam = objeto.workOrderExam.id_work_order_exam,
+                                                id_work_order = prueba.workOrderExam.id_work_order,
+                                                id_work_order_exam = prueba.workOrderExam.id_work_order_exam,
                                                 logs = logs_serialize
                                             };
 
                                             _context.WorkOrderExamLog.Add(work_order_exam_logs);
                                             _context.SaveChanges();
 
-                                            _context.WorkOrderExam.Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam)
+                                            _context.WorkOrderExam.Where(x => x.id_work_order_exam == prueba.workOrderExam.id_work_order_exam)
                                             .FirstOrDefault().id_estatus_exam = id_estatus;
                                             _context.SaveChanges();
 
@@ -882,7 +882,7 @@ class Program
                                         int id_estatus_aux = 3;
                                         var logs = new List<ExamLog>();
 
-                                        var workOrderLogs = _context.WorkOrderExamLog.Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam).FirstOrDefault();
+                                        var workOrderLogs = _context.WorkOrderExamLog.Where(x => x.id_work_order_exam == prueba.workOrderExam.id_work_order_exam).FirstOrDefault();
 
                                         if (workOrderLogs != null)
                                         {
@@ -893,7 +893,7 @@ class Program
                                                     created_at = DateTime.Now.ToString("dd/MM/yyyy hh:mm tt"),
                                                     id_user = null,
                                                     id_estatus = id_estatus,
-                                                    id_exam = objeto.workOrderExam.id_exam,
+                                                    id_exam = prueba.workOrderExam.id_exam,
                                                     capture = analito_procesar.analyte.id_type_analyte == 6 ? resultado_string : NumberCapture.ToString(),
                                                     id_exam_method = id_exam_method,
                                                     id_type_analyte = analito_procesar.analyte.id_type_analyte,
@@ -905,15 +905,15 @@ class Program
 
                                                 work_order_exam_logs = new WorkOrderExamLogs()
                                                 {
-                                                    id_work_order = objeto.workOrderExam.id_work_order,
-                                                    id_work_order_exam = objeto.workOrderExam.id_work_order_exam,
+                                                    id_work_order = prueba.workOrderExam.id_work_order,
+                                                    id_work_order_exam = prueba.workOrderExam.id_work_order_exam,
                                                     logs = logs_serialize
                                                 };
 
                                                 _context.WorkOrderExamLog.Add(work_order_exam_logs);
                                                 _context.SaveChanges();
 
-                                                _context.WorkOrderExam.Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam)
+                                                _context.WorkOrderExam.Where(x => x.id_work_order_exam == prueba.workOrderExam.id_work_order_exam)
                                                 .FirstOrDefault().id_estatus_exam = id_estatus;
                                                 _context.SaveChanges();
                                             }
@@ -987,7 +987,7 @@ class Program
                                                     created_at = DateTime.Now.ToString("dd/MM/yyyy hh:mm tt"),
                                                     id_user = null,
                                                     id_estatus = id_estatus,
-                                                    id_exam = objeto.workOrderExam.id_exam,
+                                                    id_exam = prueba.workOrderExam.id_exam,
                                                     capture = analito_procesar.analyte.id_type_analyte == 6 ? resultado_string : NumberCapture.ToString(),
                                                     id_exam_method = id_exam_method,
                                                     id_type_analyte = analito_procesar.analyte.id_type_analyte,
@@ -997,12 +997,12 @@ class Program
 
                                                 var logs_serialize = JsonConvert.SerializeObject(logs);
 
-                                                workOrderLogs.id_work_order = objeto.workOrderExam.id_work_order;
-                                                workOrderLogs.id_work_order_exam = objeto.workOrderExam.id_work_order_exam;
+                                                workOrderLogs.id_work_order = prueba.workOrderExam.id_work_order;
+                                                workOrderLogs.id_work_order_exam = prueba.workOrderExam.id_work_order_exam;
                                                 workOrderLogs.logs = logs_serialize;
                                                 _context.SaveChanges();
 
-                                                _context.WorkOrderExam.Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam)
+                                                _context.WorkOrderExam.Where(x => x.id_work_order_exam == prueba.workOrderExam.id_work_order_exam)
                                                 .FirstOrDefault().id_estatus_exam = id_estatus;
                                                 _context.SaveChanges();
 
@@ -1016,7 +1016,7 @@ class Program
                                                 created_at = DateTime.Now.ToString("dd/MM/yyyy hh:mm tt"),
                                                 id_user = null,
                                                 id_estatus = id_estatus,
-                                                id_exam = objeto.workOrderExam.id_exam,
+                                                id_exam = prueba.workOrderExam.id_exam,
                                                 capture = analito_procesar.analyte.id_type_analyte == 6 ? resultado_string : NumberCapture.ToString(),
                                                 id_exam_method = id_exam_method,
                                                 id_type_analyte = analito_procesar.analyte.id_type_analyte,
@@ -1028,15 +1028,15 @@ class Program
 
                                             work_order_exam_logs = new WorkOrderExamLogs()
                                             {
-                                                id_work_order = objeto.workOrderExam.id_work_order,
-                                                id_work_order_exam = objeto.workOrderExam.id_work_order_exam,
+                                                id_work_order = prueba.workOrderExam.id_work_order,
+                                                id_work_order_exam = prueba.workOrderExam.id_work_order_exam,
                                                 logs = logs_serialize
                                             };
 
                                             _context.WorkOrderExamLog.Add(work_order_exam_logs);
                                             _context.SaveChanges();
 
-                                            _context.WorkOrderExam.Where(x => x.id_work_order_exam == objeto.workOrderExam.id_work_order_exam)
+                                            _context.WorkOrderExam.Where(x => x.id_work_order_exam == prueba.workOrderExam.id_work_order_exam)
                                             .FirstOrDefault().id_estatus_exam = id_estatus;
                                             _context.SaveChanges();
 
