@@ -198,13 +198,13 @@ class Program
 
                                     if (app_code != null)
                                     {
-                                        var anali_resultado = new AppCodeAnalito
+                                        var app_code_analito = new AppCodeAnalito
                                         {
                                             appCode = app_code,
                                             analyte = analito
                                         };
 
-                                        prueba.appCodeAnalitos.Add(anali_resultado);
+                                        prueba.appCodeAnalitos.Add(app_code_analito);
                                     }
                                 }
 
@@ -266,9 +266,9 @@ class Program
                                 // method the value is saved with no method.
                                 if (prueba.workOrderExam.exam.is_simple && app_code_method != null)
                                 {
-                                    var nuevo_valro = _context.ExamMethods.Where(x => x.id_app_code_method == app_code_method.id_app_code_method && x.is_active == true).FirstOrDefault();
+                                    var exam_method = _context.ExamMethods.Where(x => x.id_app_code_method == app_code_method.id_app_code_method && x.is_active == true).FirstOrDefault();
 
-                                    if (nuevo_valro == null)
+                                    if (exam_method == null)
                                     {
                                         id_exam_method = app_code_method.id_app_code_method;
 
@@ -284,26 +284,26 @@ class Program
                                     }
                                     else
                                     {
-                                        id_exam_method = nuevo_valro.id_app_code_method;
+                                        id_exam_method = exam_method.id_app_code_method;
 
-                                        if (!nuevo_valro.id_method.HasValue)
+                                        if (!exam_method.id_method.HasValue)
                                         {
                                             // This fills the method id from the active app code
                                             // method when the exam method has none. It changes the
                                             // tracked entity, so a later SaveChanges writes it
                                             // back.
-                                            var app_code_method_exam = _context.AppCodeMethods.Where(x => x.id_app_code_method == nuevo_valro.id_app_code_method && x.is_active == true).FirstOrDefault();
-                                            nuevo_valro.id_method = app_code_method_exam.id_method;
+                                            var app_code_method_exam = _context.AppCodeMethods.Where(x => x.id_app_code_method == exam_method.id_app_code_method && x.is_active == true).FirstOrDefault();
+                                            exam_method.id_method = app_code_method_exam.id_method;
                                         }
 
-                                        var metodo = _context.Methods.Where(x => x.id_method == nuevo_valro.id_method).FirstOrDefault();
+                                        var metodo = _context.Methods.Where(x => x.id_method == exam_method.id_method).FirstOrDefault();
                                         if (metodo != null)
                                         {
                                             id_metodo = metodo.id_method;
                                         }
                                         else
                                         {
-                                            id_metodo = nuevo_valro.id_method.Value;
+                                            id_metodo = exam_method.id_method.Value;
                                         }
                                     }
 
@@ -381,7 +381,7 @@ class Program
                                     var numero_valido = true;
 
                                     var exam = _context.Exams.Where(x => x.id_exam == work_order_exam_result.id_exam).First();
-                                    var type = exam.is_simple;
+                                    var is_simple = exam.is_simple;
                                     var id_analyte_age_gender = 0;
                                     var id_analyte_number_alert = 0;
                                     var id_analyte_text_alert = "";
@@ -391,7 +391,7 @@ class Program
                                     // The filter reads the matching column, so these two must stay
                                     // in step with how that value was set above.
                                     var rango_equivalente = _context.AnalyteAgeGenderRanges
-                                    .Where(x => type ? x.id_app_code_method == app_code_or_method_exam : x.id_exam_method == app_code_or_method_exam)
+                                    .Where(x => is_simple ? x.id_app_code_method == app_code_or_method_exam : x.id_exam_method == app_code_or_method_exam)
                                     .Where(x => x.id_analyte == analito_procesar.analyte.id_analyte)
                                     .Where(x => x.is_active == true)
                                     .ToList();
@@ -442,7 +442,7 @@ class Program
                                         .Where(x => x.is_active == true)
                                         .FirstOrDefault();
 
-                                        var analyteTextAlertInstance = _context.AnalyteTextAlerts.Where(x => x.id_analyte_age_gender_range == range_selected.id_analyte_age_gender_range)
+                                        var analyteTextAlertIds = _context.AnalyteTextAlerts.Where(x => x.id_analyte_age_gender_range == range_selected.id_analyte_age_gender_range)
                                             .Where(x => x.is_active == true).Select(a => a.id_analyte_text_alert).ToList();
 
                                         if (analyteNumberAlertInstance != null)
@@ -450,12 +450,12 @@ class Program
                                             id_analyte_number_alert = analyteNumberAlertInstance.id_analyte_number_alert;
                                         }
 
-                                        if (analyteTextAlertInstance.Count > 0)
+                                        if (analyteTextAlertIds.Count > 0)
                                         {
                                             // The text-alert ids are stored as a bracketed list,
                                             // for example "[4, 9]". A null is stored when there
                                             // are none.
-                                            string idsString = string.Join(", ", analyteTextAlertInstance);
+                                            string idsString = string.Join(", ", analyteTextAlertIds);
                                             id_analyte_text_alert = "[" + idsString + "]";
 
                                         }
@@ -743,13 +743,13 @@ class Program
                                     // branch, but overwrites the existing row. Any change to one
                                     // branch needs the same change in the other.
                                     var exam = _context.Exams.Where(x => x.id_exam == work_order_exam_result.id_exam).First();
-                                    var type = exam.is_simple;
+                                    var is_simple = exam.is_simple;
                                     var id_analyte_age_gender = 0;
                                     var id_analyte_number_alert = 0;
                                     var id_analyte_text_alert = "";
 
                                     var rango_equivalente = _context.AnalyteAgeGenderRanges
-                                    .Where(x => type ? x.id_app_code_method == app_code_or_method_exam : x.id_exam_method == app_code_or_method_exam)
+                                    .Where(x => is_simple ? x.id_app_code_method == app_code_or_method_exam : x.id_exam_method == app_code_or_method_exam)
                                     .Where(x => x.id_analyte == analito_procesar.analyte.id_analyte)
                                     .Where(x => x.is_active == true)
                                     .ToList();
@@ -791,7 +791,7 @@ class Program
                                         .Where(x => x.is_active == true)
                                         .FirstOrDefault();
 
-                                        var analyteTextAlertInstance = _context.AnalyteTextAlerts.Where(x => x.id_analyte_age_gender_range == range_selected.id_analyte_age_gender_range)
+                                        var analyteTextAlertIds = _context.AnalyteTextAlerts.Where(x => x.id_analyte_age_gender_range == range_selected.id_analyte_age_gender_range)
                                             .Where(x => x.is_active == true).Select(a => a.id_analyte_text_alert).ToList();
 
                                         if (analyteNumberAlertInstance != null)
@@ -799,9 +799,9 @@ class Program
                                             id_analyte_number_alert = analyteNumberAlertInstance.id_analyte_number_alert;
                                         }
 
-                                        if (analyteTextAlertInstance.Count > 0)
+                                        if (analyteTextAlertIds.Count > 0)
                                         {
-                                            string idsString = string.Join(", ", analyteTextAlertInstance);
+                                            string idsString = string.Join(", ", analyteTextAlertIds);
                                             id_analyte_text_alert = "[" + idsString + "]";
 
                                         }
@@ -810,7 +810,7 @@ class Program
                                     float NumberCapture = 0;
 
                                     string resultado_string = "";
-                                    var procesramos = true;
+                                    var numero_valido = true;
                                     if (analito_procesar.analyte.id_type_analyte == 6)
                                     {
                                         resultado_string = Convert.ToString(item.resultado);
@@ -832,7 +832,7 @@ class Program
                                             NumberCapture = float.Parse(Convert.ToString(item.resultado));
                                             if (float.IsInfinity(NumberCapture))
                                             {
-                                                procesramos = false;
+                                                numero_valido = false;
                                             }
                                         }
                                         catch (Exception e1)
@@ -845,19 +845,19 @@ class Program
                                                 NumberCapture = float.Parse(resultado_string_interface);
                                                 if (float.IsInfinity(NumberCapture))
                                                 {
-                                                    procesramos = false;
+                                                    numero_valido = false;
                                                 }
                                             }
                                             catch (Exception e)
                                             {
-                                                procesramos = false;
+                                                numero_valido = false;
                                             }
 
                                         }
                                     }
 
 
-                                    if (procesramos)
+                                    if (numero_valido)
                                     {
                                         /*| Analito | Numero | Texto | rango_equivalecia */
                                         work_order_exam_analyte.number = analito_procesar.analyte.id_type_analyte == 6 ? null : NumberCapture;
