@@ -231,7 +231,7 @@ class Program
                         if (item.unidad?.ToString().Length > 0 && item.unidad.ToString() != null)
                         {
                             var unidad = Convert.ToString(item.unidad).Split("-");
-                            if (unidad.Length > 1 && unidad[0].ToString() == "ESPECIMEN")
+                            if (unidad.Length > 1 && unidad[0] == "ESPECIMEN")
                             {
                                 item.app_code = item.app_code?.ToString() + "-" + unidad[1];
                             }
@@ -473,7 +473,7 @@ class Program
 
                                         if (analyteTextEquivalenceInstance != null)
                                         {
-                                            resultado_string = Convert.ToString(analyteTextEquivalenceInstance.text_to);
+                                            resultado_string = analyteTextEquivalenceInstance.text_to;
                                         }
                                     }
                                     else
@@ -497,7 +497,7 @@ class Program
                                             // fails. It strips single quotes and every lowercase
                                             // 'b', so an input like b'12.5' parses as 12.5. It
                                             // also removes a 'b' anywhere else in the text.
-                                            var resultado_string_interface = Convert.ToString(Convert.ToString(item.resultado).Replace("'", "")).Replace("b", "");
+                                            var resultado_string_interface = Convert.ToString(item.resultado).Replace("'", "").Replace("b", "");
                                             try
                                             {
                                                 valor_float = float.Parse(resultado_string_interface);
@@ -838,7 +838,7 @@ class Program
                                         catch (Exception e1)
                                         {
 
-                                            var resultado_string_interface = Convert.ToString(Convert.ToString(item.resultado).Replace("'", "")).Replace("b", "");
+                                            var resultado_string_interface = Convert.ToString(item.resultado).Replace("'", "").Replace("b", "");
 
                                             try
                                             {
@@ -1088,8 +1088,8 @@ class Program
                 }
                 catch (Exception e1)
                 {
-                    Console.WriteLine(e1.Message.ToString());
-                    Console.WriteLine(analito_res_app_code == null ? "Sin mensaje" : analito_res_app_code.ToString());
+                    Console.WriteLine(e1.Message);
+                    Console.WriteLine(analito_res_app_code == null ? "Sin mensaje" : analito_res_app_code);
                     Console.WriteLine("*********");
                 }
 
@@ -1149,7 +1149,7 @@ class Program
             string integers = "";
             string decimals = "";
 
-            string string_valor_entero = valores_analito.Length == 1 ? valores_analito[0] : valores_analito[0];
+            string string_valor_entero = valores_analito[0];
             // With no decimal point, the decimal part starts as "0", which pads to e.g. "00" for
             // two decimals.
             string string_valor_decimal = valores_analito.Length > 1 ? valores_analito[1] : "0";
@@ -1173,8 +1173,8 @@ class Program
                 decimals = decimals + string_valor_decimal[i];
             }
 
-            integers = integers.ToString().PadLeft(num_integers, '0');
-            decimals = decimals.ToString().PadLeft(num_decimals, '0');
+            integers = integers.PadLeft(num_integers, '0');
+            decimals = decimals.PadLeft(num_decimals, '0');
 
             // When num_integers is 0, the integer part is written as "0" even if the input had
             // digits.
