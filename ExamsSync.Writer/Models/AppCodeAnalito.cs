@@ -8,7 +8,7 @@ namespace ExamsSync.Writer.Models
     /// </summary>
     public class AppCodeAnalito
     {
-        public Kernel.Entities.Configuration.AppCode appCode { get; set; }
-        public Kernel.Entities.Configuration.Analyte analyte { get; set; }
+        public AppCode appCode { get; set; }
+        public Analyte analyte { get; set; }
     }
 }
