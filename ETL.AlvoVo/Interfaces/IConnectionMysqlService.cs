@@ -9,6 +9,6 @@ namespace ETL.AlvoVo.Interfaces
     public interface IConnectionMysqlService
     {
         MySqlConnection? OpenConnection(string stringConnection);
-        List<ETLMachineModel> getDataMachine(MySqlConnection _connection, string _query);
+        List<ETLMachineModel> getDataMachine(MySqlConnection connection, string query);
     }
 }

@@ -15,55 +15,55 @@ namespace ETL.AlvoVo.Services
         /// </summary>
         public MySqlConnection? OpenConnection(string stringConnection)
         {
-            MySqlConnection? _connection = new MySqlConnection();
-            _connection.ConnectionString = stringConnection;
+            MySqlConnection? connection = new MySqlConnection();
+            connection.ConnectionString = stringConnection;
 
             try
             {
-                _connection.Open();
+                connection.Open();
             }
             catch (Exception e)
             {
-                _connection = null;
+                connection = null;
             }
 
-            return _connection;
+            return connection;
         }
 
         /// <summary>
         /// Reads columns by position from the query result, so the source table's column order must
         /// stay fixed.
         /// </summary>
-        public List<ETLMachineModel> getDataMachine(MySqlConnection _connection, string _query)
+        public List<ETLMachineModel> getDataMachine(MySqlConnection connection, string query)
         {
-            List<ETLMachineModel> _lMachine = new List<ETLMachineModel>();
+            List<ETLMachineModel> machines = new List<ETLMachineModel>();
 
             // A null connection yields an empty list.
-            if (_connection is var conn && conn != null)
+            if (connection is var conn && conn != null)
             {
-                MySqlCommand _comand = new MySqlCommand();
-                _comand.Connection = conn;
-                _comand.CommandText = _query;
+                MySqlCommand command = new MySqlCommand();
+                command.Connection = conn;
+                command.CommandText = query;
                 // Disposing the reader closes the connection, whether rows came back or reading threw.
-                using MySqlDataReader _oData = _comand.ExecuteReader(CommandBehavior.CloseConnection);
-                if (_oData.HasRows)
+                using MySqlDataReader reader = command.ExecuteReader(CommandBehavior.CloseConnection);
+                if (reader.HasRows)
                 {
-                    while (_oData.Read())
+                    while (reader.Read())
                     {               
-                        _lMachine.Add(new ETLMachineModel()
+                        machines.Add(new ETLMachineModel()
                         {                           
-                            brand = _oData.GetString(1).ToUpper(),
-                            model = _oData.GetString(2).ToUpper(),
-                            section = _oData.GetString(3).ToUpper(),
-                            serial_number = _oData.GetString(7).ToUpper(),
-                            branch = _oData.GetString(10).ToUpper()
+                            brand = reader.GetString(1).ToUpper(),
+                            model = reader.GetString(2).ToUpper(),
+                            section = reader.GetString(3).ToUpper(),
+                            serial_number = reader.GetString(7).ToUpper(),
+                            branch = reader.GetString(10).ToUpper()
                         });
                     }
                     conn.Close();
                 }
             }
 
-            return _lMachine;
+            return machines;
         }
     }
 }
