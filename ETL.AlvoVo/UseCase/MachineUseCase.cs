@@ -167,8 +167,6 @@ namespace ETL.AlvoVo.UseCase
                         // nonzero ids.
                         if (IdBranch != 0 && IdSection != 0 && IdMachineModel != 0)
                         {
-                            validSerialNumber = "";
-
                             // A blank serial is stored as "N/A", so blank-serial rows with the
                             // same branch, section and model collapse into one machine.
                             validSerialNumber = item.serial_number == "" ? "N/A" : item.serial_number;
