@@ -23,18 +23,18 @@ namespace Kernel.CLI.UseCase
 
         public async Task Execute()
         {
-            string o_a = "";
+            string origin_text = "";
             var id_origin_agreement = -1;
             bool valid_origin_agreement = false;
             do
             {
                 Console.Write($"Origin Agreement: ");
-                o_a = Console.ReadLine().ToLower();
+                origin_text = Console.ReadLine().ToLower();
                 try
                 {
                     // Convert.ToInt32 throws on text such as "abc" or "3000000000". Any exception
                     // just asks again.
-                    id_origin_agreement = Convert.ToInt32(o_a);
+                    id_origin_agreement = Convert.ToInt32(origin_text);
                 }
                 catch (Exception)
                 {
@@ -53,16 +53,16 @@ namespace Kernel.CLI.UseCase
             }
             while (!valid_origin_agreement);
 
-            string t_a = "";
+            string target_text = "";
             var id_target_agreement = -1;
             var valid_target_agreement = false;
             do
             {
                 Console.Write($"Target Agreement: ");
-                t_a = Console.ReadLine().ToLower();
+                target_text = Console.ReadLine().ToLower();
                 try
                 {
-                    id_target_agreement = Convert.ToInt32(t_a);
+                    id_target_agreement = Convert.ToInt32(target_text);
                 }
                 catch (Exception)
                 {
@@ -134,9 +134,9 @@ namespace Kernel.CLI.UseCase
                     // The target's old ranges are marked for removal so the origin ranges replace
                     // them instead of adding to them. The removal is committed by the SaveChanges
                     // below.
-                    foreach (var a in await _context.AgreementTestRange.Where(atr => atr.id_agreement_test == target_test.id_agreement_test).ToListAsync())
+                    foreach (var old_range in await _context.AgreementTestRange.Where(atr => atr.id_agreement_test == target_test.id_agreement_test).ToListAsync())
                     {
-                        _context.Remove(a);
+                        _context.Remove(old_range);
                     }
                 }
 
