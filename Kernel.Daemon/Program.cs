@@ -13,12 +13,12 @@ namespace Kernel.Daemon
             // appsettings.json is read from the working directory, so the scheduler must start the
             // job there.
             IConfigurationRoot _config = new ConfigurationBuilder().AddJsonFile("appsettings.json").Build();
-            ServiceCollection? serviceProvider = new ServiceCollection();
+            ServiceCollection? services = new ServiceCollection();
 
-            serviceProvider.AddDbContext<DbContextKernel>(options => { options.UseSqlServer(_config.GetConnectionString("KernelDataBase")); }, ServiceLifetime.Scoped);
+            services.AddDbContext<DbContextKernel>(options => { options.UseSqlServer(_config.GetConnectionString("KernelDataBase")); }, ServiceLifetime.Scoped);
             // The context is resolved from the root provider, so it lives for the whole run and is
             // never disposed here.
-            DbContextKernel dbContextKernel = serviceProvider.BuildServiceProvider().GetService<DbContextKernel>();
+            DbContextKernel dbContextKernel = services.BuildServiceProvider().GetService<DbContextKernel>();
 
             // args[0] throws IndexOutOfRangeException when the job is started with no argument;
             // any value other than "1" to "7" matches no case, so the process ends without syncing
