@@ -56,7 +56,7 @@ namespace Kernel.Daemon.UseCase
                             var transacciones = await _context.AgreementTransaction.Include(x => x.WorkOrderExam).Where(x => x.WorkOrderExam.id_exam == examProfile.id_exam
                             && x.id_agreement == conv.id_agreement && x.id_agreement_period == periodo.id_agreement_period && x.id_work_order_discount == null).ToListAsync();
 
-                            AgreementTestRange range_with_error_postal_working = new AgreementTestRange();
+                            AgreementTestRange matched_range = new AgreementTestRange();
                             foreach (var range in rangos_porcentajes)
                             {
                                 // Ranges are checked from the highest id down and the first match
@@ -65,14 +65,14 @@ namespace Kernel.Daemon.UseCase
                                 // over a higher one.
                                 if ((transacciones.Count > range.min && transacciones.Count <= range.max) || (transacciones.Count >= range.min && transacciones.Count < range.max) || (transacciones.Count > range.max))
                                 {
-                                    range_with_error_postal_working = range;                                   
+                                    matched_range = range;                                   
                                     
                                     break;
                                 }
                             }
                             // If no range matches, the percentage comes from a newly constructed
                             // AgreementTestRange rather than from configured data.
-                            porcentaje_aplicable = (decimal)range_with_error_postal_working.percentage;
+                            porcentaje_aplicable = (decimal)matched_range.percentage;
 
                             foreach (var trans in transacciones)
                             {
@@ -106,17 +106,17 @@ namespace Kernel.Daemon.UseCase
                             var transacciones = await _context.AgreementTransaction.Include(x => x.WorkOrderProfile).Where(x => x.WorkOrderProfile.id_profile == examProfile.id_profile
                             && x.id_agreement == conv.id_agreement && x.id_agreement_period == periodo.id_agreement_period && x.id_work_order_discount == null).ToListAsync();
 
-                            AgreementTestRange range_with_error_postal_working = new AgreementTestRange();
+                            AgreementTestRange matched_range = new AgreementTestRange();
                             foreach (var range in rangos_porcentajes)
                             {
                                 if ((transacciones.Count > range.min && transacciones.Count <= range.max) || (transacciones.Count >= range.min && transacciones.Count < range.max) || (transacciones.Count > range.max))
                                 {
-                                    range_with_error_postal_working = range;
+                                    matched_range = range;
                                    
                                     break;
                                 }
                             }
-                            porcentaje_aplicable = (decimal)range_with_error_postal_working.percentage;
+                            porcentaje_aplicable = (decimal)matched_range.percentage;
 
                             foreach (var trans in transacciones)
                             {
