@@ -72,7 +72,7 @@ namespace Kernel.Daemon.UseCase
                             }
                             // If no range matches, the percentage comes from a newly constructed
                             // AgreementTestRange rather than from configured data.
-                            porcentaje_aplicable = (decimal)matched_range.percentage;
+                            porcentaje_aplicable = matched_range.percentage;
 
                             foreach (var trans in transacciones)
                             {
@@ -116,7 +116,7 @@ namespace Kernel.Daemon.UseCase
                                     break;
                                 }
                             }
-                            porcentaje_aplicable = (decimal)matched_range.percentage;
+                            porcentaje_aplicable = matched_range.percentage;
 
                             foreach (var trans in transacciones)
                             {
