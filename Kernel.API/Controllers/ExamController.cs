@@ -665,8 +665,7 @@ namespace Kernel.API.Controllers
         [Authorize(Roles = "User")]
         public async Task<IActionResult> DownloadResultsImagenology([FromRoute] int id_exam, [FromRoute] int id_work_order_exam)
         {
-            var nameFile = await _examService.GetResultFileImagenology(id_exam, id_work_order_exam);
-            var fileName = nameFile;
+            var fileName = await _examService.GetResultFileImagenology(id_exam, id_work_order_exam);
             var filePath = Path.Combine("Storage", "ExternalDocuments", fileName);
 
             var type = "application/pdf";

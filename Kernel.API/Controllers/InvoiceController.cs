@@ -123,8 +123,7 @@ namespace Kernel.API.Controllers
         [HttpPost("[action]/{uuid}")]
         public async Task<ActionResult<retornos>> DownloadPdfInvoice([FromRoute] string uuid)
         {
-            var dir = await this._invoicesService.getpdfinvoice(uuid,0);
-            var fileName = dir;
+            var fileName = await this._invoicesService.getpdfinvoice(uuid,0);
             byte[] fileBytes = fromFileUtility.getImage(new string[] { "Storage", "Invoices", fileName });
             
             var file64 = new retornos()
@@ -138,8 +137,7 @@ namespace Kernel.API.Controllers
 
         public async Task<IActionResult> DownloadXml([FromRoute] int id_invoice)
         {
-            var dir = await this._invoicesService.GetXmlByInvoice(id_invoice);
-            var fileName = dir;
+            var fileName = await this._invoicesService.GetXmlByInvoice(id_invoice);
             var filePath = Path.Combine("Storage", "Invoices", fileName);
 
             return fileUtility.DownloadFile(fileName, filePath, "application/xml");
@@ -149,8 +147,7 @@ namespace Kernel.API.Controllers
 
         public async Task<IActionResult> DownloadPreInvoice([FromRoute] int id_invoice)
         {
-            var dir = await this._invoicesService.CreateInvoiceDocument(id_invoice);
-            var fileName = dir;
+            var fileName = await this._invoicesService.CreateInvoiceDocument(id_invoice);
             var filePath = Path.Combine("Storage", "Invoices", fileName);
 
             return fileUtility.DownloadFile(fileName, filePath, "application/pdf");
@@ -160,8 +157,7 @@ namespace Kernel.API.Controllers
 
         public async Task<IActionResult> DownloadInvoiceSupport([FromRoute] int id_invoice)
         {
-            var dir = await this._invoicesService.CreateInvoiceSupport(id_invoice);
-            var fileName = dir;
+            var fileName = await this._invoicesService.CreateInvoiceSupport(id_invoice);
             var filePath = Path.Combine("Storage", "Invoices", fileName);
 
             return fileUtility.DownloadFile(fileName, filePath, "application/pdf");
@@ -171,8 +167,7 @@ namespace Kernel.API.Controllers
 
         public async Task<ActionResult<retornos>> donwloadinvoice([FromBody] InvoicePDFPreview model)
         {
-            var dir = await this._invoicesService.getpdfinvoice(model.UUID, model.id_work_order);
-            var fileName = dir;
+            var fileName = await this._invoicesService.getpdfinvoice(model.UUID, model.id_work_order);
             byte[] fileBytes = fromFileUtility.getImage(new string[] { "Storage", "Invoices", fileName });
 
             var file64 = new retornos()

@@ -72,10 +72,8 @@ public class MineRioController : ControllerBase
         var fileName = await _printResultService.DownloadSheetResults(model.nim, model.password, model.type, 1, model.is_printed, false, null, false);
 
 
-        string fileNameTemp = fileName;
-
         string pathTemp = Path.Combine("Storage", "Temp", fileName);
-        var file = fileUtility.DownloadFile(fileNameTemp, pathTemp, "application/pdf");
+        var file = fileUtility.DownloadFile(fileName, pathTemp, "application/pdf");
         return file;
 
     }

@@ -29,8 +29,7 @@ public class PrintResultController : ControllerBase
     [HttpPost("[action]")]
     public async Task<IActionResult> DownloadSheetResults([FromBody] NimAndPasswordView model, [FromQuery] bool is_printed = false, [FromQuery] bool is_micro_sanitary = false)
     {
-        var result = await _printResultService.DownloadSheetResults(model.nim, model.password, model.type, 1, is_printed, is_micro_sanitary);
-        string ruta = result;
+        string ruta = await _printResultService.DownloadSheetResults(model.nim, model.password, model.type, 1, is_printed, is_micro_sanitary);
 
         if (string.IsNullOrEmpty(ruta))
         {
@@ -45,8 +44,7 @@ public class PrintResultController : ControllerBase
     [HttpPost("[action]")]
     public async Task<ActionResult<retornos>> Preview([FromBody] NimAndPasswordView model, [FromQuery] bool is_micro_sanitary = false)
     {
-        var result = await _printResultService.DownloadSheetResults(model.nim, model.password, model.type, 0, false, is_micro_sanitary);
-        string ruta = result;
+        string ruta = await _printResultService.DownloadSheetResults(model.nim, model.password, model.type, 0, false, is_micro_sanitary);
 
         if (string.IsNullOrEmpty(ruta))
         {
@@ -96,8 +94,7 @@ public class PrintResultController : ControllerBase
     [HttpPost("[action]")]
     public async Task<IActionResult> DownloadSheetResultsByExam([FromBody] NimAndPasswordViewByExam model, [FromQuery] bool is_printed = false)
     {
-        var result = await _printResultService.DownloadSheetResults(model.nim, model.password, model.type, 1, is_printed, false, model.lista_exames, model.letter);
-        string ruta = result;
+        string ruta = await _printResultService.DownloadSheetResults(model.nim, model.password, model.type, 1, is_printed, false, model.lista_exames, model.letter);
 
         if (string.IsNullOrEmpty(ruta))
         {

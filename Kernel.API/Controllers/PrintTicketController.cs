@@ -18,9 +18,7 @@ public class PrintTicketController : ControllerBase
     [HttpPost("[action]/{id_work_order}")]
     public async Task<IActionResult> PrintTicket([FromRoute] int id_work_order)
     {
-        var result = await _printTicket.makeTicket(id_work_order);
-
-        string ruta = result;
+        string ruta = await _printTicket.makeTicket(id_work_order);
         string me = Path.Combine("Storage", "Temp", ruta + ".pdf");
 
         return fileUtility.DownloadFile(ruta, me, "application/pdf");
@@ -29,9 +27,7 @@ public class PrintTicketController : ControllerBase
     [HttpGet("[action]/{id_work_order}")]
     public async Task<IActionResult> PrintStickers([FromRoute] int id_work_order)
     {
-        var result = await _printTicket.printStickers(id_work_order, null, false);
-
-        string ruta = result;
+        string ruta = await _printTicket.printStickers(id_work_order, null, false);
         string me = Path.Combine("Storage", "Stickers", ruta);
 
         return fileUtility.DownloadFile(ruta, me, "application/pdf");
