@@ -83,7 +83,7 @@ namespace Kernel.API.Controllers
         [HttpGet("[action]/{id_patient}")]
         public async Task<ActionResult<FindPatientViewModel>> FindPatientId([FromRoute] int id_patient, [FromQuery] string? unique_uuid=null)
         {
-            var response = await this._patientService.FindPatientId(id_patient, unique_uuid=unique_uuid);
+            var response = await this._patientService.FindPatientId(id_patient, unique_uuid);
             return response;
         }
         
