@@ -18,8 +18,8 @@ namespace Kernel.API.Controllers
         [HttpPost("[action]")]
         public async Task<ActionResult<List<AdditionalViewModel>>> List([FromQuery] int id_additional)
         {
-            var responde = await _additionalService.List(id_additional);
-            return Ok(responde);
+            var response = await _additionalService.List(id_additional);
+            return Ok(response);
         }
 
     }

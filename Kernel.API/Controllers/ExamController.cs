@@ -680,9 +680,9 @@ namespace Kernel.API.Controllers
                 return BadRequest(ModelState.IsValid);
             }
 
-            var ded  = await _examService.UpdateMethodExam(id_work_order_exam);
+            var result = await _examService.UpdateMethodExam(id_work_order_exam);
 
-            return ded;
+            return result;
         }
 
         [HttpGet("[action]/{id_exam},{id_branch},{id_commercial_line},{id_client},{id_company},{id_doctor},{stric_validation}")]

@@ -24,22 +24,22 @@ namespace Kernel.API.Controllers
         [HttpGet("[action]")]
         public async Task<ActionResult<List<ListWorkOrders>>> GetFilterWorkOrdersInvoice([FromQuery] int? id_patient = null, [FromQuery] int? id_company = null)
         {
-            var x = await _invoicesService.FilterWorkOrders(id_patient,id_company);
-            return Ok(x);
+            var workOrders = await _invoicesService.FilterWorkOrders(id_patient,id_company);
+            return Ok(workOrders);
         }
 
         [HttpGet("[action]/{id_work_order}/{type_invoice}/{id_coin}/{type_person}")]
         public async Task<ActionResult<List<ListDetailWorkOrder>>> GetDetailWorkOrderInvoice([FromRoute] int id_work_order,[FromRoute] string type_invoice,[FromRoute] int id_coin,[FromRoute] bool type_person, [FromQuery] string dateFrom, [FromQuery] string dateTo, [FromQuery] int id_company)
         {
-            var x = await _invoicesService.GetDetailWorkOrder(id_work_order,type_invoice,id_coin,type_person, dateFrom, dateTo,id_company);
-            return Ok(x);
+            var details = await _invoicesService.GetDetailWorkOrder(id_work_order,type_invoice,id_coin,type_person, dateFrom, dateTo,id_company);
+            return Ok(details);
         }
 
         [HttpGet("[action]/{codePeriodicity}/{codeMonth}/{dateFrom}/{dateTo}")]
         public async Task<ActionResult<List<WorkOrderGeneralPub>>> GetDetailWorkOrderGeneralPub([FromRoute] string codePeriodicity, [FromRoute] string codeMonth, [FromRoute] string dateFrom, [FromRoute] string dateTo, [FromQuery] int branch = 0, [FromQuery] int? id_pay_method= null)
         {
-            var x = await _invoicesService.GetDetailWorkOrderGeneralPub(codePeriodicity, codeMonth,dateFrom,dateTo,branch, id_pay_method);
-            return Ok(x);
+            var workOrders = await _invoicesService.GetDetailWorkOrderGeneralPub(codePeriodicity, codeMonth,dateFrom,dateTo,branch, id_pay_method);
+            return Ok(workOrders);
         }
 
         [HttpGet("[action]")]
@@ -47,8 +47,8 @@ namespace Kernel.API.Controllers
 
         public async Task<ActionResult<List<ListFilterWorkOrders>>> GetFilterWorkOrders([FromQuery] string query)
         {
-            var x = await _invoicesService.GetFilterWorkOrders(query);
-            return x;
+            var workOrders = await _invoicesService.GetFilterWorkOrders(query);
+            return workOrders;
         }
 
         [HttpGet("[action]/{type_invoice}")]
@@ -56,8 +56,8 @@ namespace Kernel.API.Controllers
 
         public async Task<ActionResult<List<ListInvoices>>> GetFilterInvoices([FromRoute] string type_invoice, [FromQuery] int? id_company = null, [FromQuery] int? id_patient = null, [FromQuery] bool? is_general_pubic = null)
         {
-            var x = await _invoicesService.FilterInvoices(type_invoice, id_company, id_patient, is_general_pubic);
-            return Ok(x);
+            var invoices = await _invoicesService.FilterInvoices(type_invoice, id_company, id_patient, is_general_pubic);
+            return Ok(invoices);
         }
 
         [HttpGet("[action]/{id_invoice}")]
@@ -65,8 +65,8 @@ namespace Kernel.API.Controllers
 
         public async Task<ActionResult<ListFilterInvoices>> GetDetailInvoice([FromRoute] int id_invoice)
         {
-            var x = await _invoicesService.GetDetailInvoice(id_invoice);
-            return Ok(x);
+            var invoice = await _invoicesService.GetDetailInvoice(id_invoice);
+            return Ok(invoice);
         }
 
         [HttpGet("[action]")]

@@ -28,9 +28,9 @@ namespace Kernel.API.Controllers
             {
                 return BadRequest(ModelState);
             }
-            var x = await _downloadMetadataService.Conexion(model);
+            var result = await _downloadMetadataService.Conexion(model);
 
-                return Ok(x);
+                return Ok(result);
                        
         }
 

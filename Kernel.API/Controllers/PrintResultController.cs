@@ -36,9 +36,9 @@ public class PrintResultController : ControllerBase
             return NotFound();
         }
 
-        string me = Path.Combine("Storage", "Temp", ruta);
+        string path = Path.Combine("Storage", "Temp", ruta);
 
-        return fileUtility.DownloadFile(ruta, me, "application/pdf");
+        return fileUtility.DownloadFile(ruta, path, "application/pdf");
     }
 
     [HttpPost("[action]")]
@@ -101,9 +101,9 @@ public class PrintResultController : ControllerBase
             return NotFound();
         }
 
-        string me = Path.Combine("Storage", "Temp", ruta);
+        string path = Path.Combine("Storage", "Temp", ruta);
 
-        return fileUtility.DownloadFile(ruta, me, "application/pdf");
+        return fileUtility.DownloadFile(ruta, path, "application/pdf");
     }
 }
 

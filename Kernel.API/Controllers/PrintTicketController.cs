@@ -19,18 +19,18 @@ public class PrintTicketController : ControllerBase
     public async Task<IActionResult> PrintTicket([FromRoute] int id_work_order)
     {
         string ruta = await _printTicket.makeTicket(id_work_order);
-        string me = Path.Combine("Storage", "Temp", ruta + ".pdf");
+        string path = Path.Combine("Storage", "Temp", ruta + ".pdf");
 
-        return fileUtility.DownloadFile(ruta, me, "application/pdf");
+        return fileUtility.DownloadFile(ruta, path, "application/pdf");
     }
 
     [HttpGet("[action]/{id_work_order}")]
     public async Task<IActionResult> PrintStickers([FromRoute] int id_work_order)
     {
         string ruta = await _printTicket.printStickers(id_work_order, null, false);
-        string me = Path.Combine("Storage", "Stickers", ruta);
+        string path = Path.Combine("Storage", "Stickers", ruta);
 
-        return fileUtility.DownloadFile(ruta, me, "application/pdf");
+        return fileUtility.DownloadFile(ruta, path, "application/pdf");
     }
 
 }
