@@ -51,8 +51,8 @@ namespace Kernel.API.Controllers
                 return BadRequest(ModelState);
             }
 
-            var exam_quotation = await _commonDiscountService.Update(model);
-            return Ok(exam_quotation);
+            var common_discount = await _commonDiscountService.Update(model);
+            return Ok(common_discount);
         }
 
         [HttpDelete("{id_common_discount}")]

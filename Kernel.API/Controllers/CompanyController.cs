@@ -92,16 +92,16 @@ namespace Kernel.API.Controllers
         [HttpGet("[action]")]
         public async Task<ActionResult<List<CompanyViewModel>>> List()
         {
-            var examTypes = await _companyService.List();
-            return examTypes;
+            var companies = await _companyService.List();
+            return companies;
         }  
 
         [HttpGet("[action]/{typeClient}")]
         [Authorize(Roles = "User")]
         public async Task<ActionResult<List<GetCompanyViewModel>>> ListTypeCompanies(int typeClient)
         {
-            var examTypes = await _companyService.ListTypeCompanies(typeClient);
-            return examTypes;
+            var companies = await _companyService.ListTypeCompanies(typeClient);
+            return companies;
         }  
 
         [HttpGet("[action]/{id_company}")]

@@ -25,8 +25,8 @@ namespace Kernel.API.Controllers
         [Authorize(Roles = "User")]
         public async Task<ActionResult<List<CompanyTurnViewModel>>> List()
         {
-            var examTypes = await _companyTurnService.List();
-            return examTypes;
+            var companyTurns = await _companyTurnService.List();
+            return companyTurns;
         }        
         
     }

@@ -48,8 +48,8 @@ namespace Kernel.API.Controllers
         [HttpGet("[action]")]
         public async Task<ActionResult<List<DepartamentViewModel>>> List()
         {
-            var examTypes = await _departamentService.List();
-            return examTypes;
+            var departaments = await _departamentService.List();
+            return departaments;
         }        
 
 

@@ -89,16 +89,16 @@ public class QuoterController : ControllerBase
     [HttpPost("[action]")]
     public async Task<IActionResult> CreateDocumentQuoter([FromBody] GetQuoterModel model)
     {
-        var folderName = await _quoterService.CreatePdfQuoter(model);
+        var fileName = await _quoterService.CreatePdfQuoter(model);
 
-        var filePath = Path.Combine("Storage", "Temp", folderName);
+        var filePath = Path.Combine("Storage", "Temp", fileName);
 
         if (model.send_email)
         {
             return Ok("Correo enviado");
         }
 
-        return fileUtility.DownloadFile(folderName, filePath, "application/pdf");
+        return fileUtility.DownloadFile(fileName, filePath, "application/pdf");
     }
 
     [HttpGet("[action]/{code_quoter},{id_branch},{id_commercial_line},{id_client},{id_company}")]

@@ -112,8 +112,8 @@ namespace Kernel.API.Controllers
         [HttpPost("[action]")]
         public async Task<string> CheckSpecimenFromWorkOrder([FromBody] WorkOrderCheckSpecimenViewModel model)
         {
-            string workSheetDayViewModel = await _workOrderService.CheckSpecimenFromWorkOrder(model);
-            return workSheetDayViewModel;
+            string result = await _workOrderService.CheckSpecimenFromWorkOrder(model);
+            return result;
         }
 
         [HttpPost("[action]")]

@@ -14,9 +14,9 @@ namespace Kernel.API.Utilities
             }
 
             var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 4096, FileOptions.None);
-            string pathProvisional = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond + file;
+            string downloadName = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond + file;
 
-            FileResult fileResult = File(fileStream, mime, pathProvisional);
+            FileResult fileResult = File(fileStream, mime, downloadName);
             return fileResult;
         }
     }

@@ -92,9 +92,9 @@ namespace Kernel.API.Controllers.Micro
         [HttpGet("[action]/{file_name}")]
         public IActionResult GetPictureFirm(string file_name)
         {
-            var fileName = Path.Combine("Storage", "SamplingFirms", Path.GetFileName(file_name));
-            byte[] b = System.IO.File.ReadAllBytes(fileName);
-            return File(b, "image/png");
+            var path = Path.Combine("Storage", "SamplingFirms", Path.GetFileName(file_name));
+            byte[] bytes = System.IO.File.ReadAllBytes(path);
+            return File(bytes, "image/png");
         }
 
         [HttpGet("[action]/{code}")]
