@@ -74,7 +74,7 @@ namespace Kernel.API
                 // serialization instead of throwing. As a result, a returned object can silently
                 // omit a back-reference.
                 opt.SerializerSettings.ReferenceLoopHandling = ReferenceLoopHandling.Ignore;
-            }); ;
+            });
             services.AddSignalR();
 
             // Scoped lifetime gives each request its own context. Every service registered below
