@@ -104,7 +104,7 @@ namespace Kernel.API.Controllers
         [Authorize(Roles = "User")]
         public async Task<IActionResult> MassiveUpdate(IFormFile file)
         {
-            await _examIndicationService.MassiveUpdtae(file);
+            await _examIndicationService.MassiveUpdate(file);
             return Ok();
         }               
     }

@@ -11,5 +11,5 @@ public interface IExamIndicationService
     Task Delete(int id_exam_indication);
     Task<List<SearchIndicationsViewModel>> ListIndications(string query);
     Task<FindById> FindIndication(int id_exam_indication);
-    Task MassiveUpdtae(IFormFile file);
+    Task MassiveUpdate(IFormFile file);
 }

@@ -28,7 +28,7 @@ public class ExamIndicationService : CatalogueService<ExamIndication>, IExamIndi
     public async Task<FindById> FindIndication(int id_exam_indication) => (await Find(id_exam_indication)).Copy<FindById>();
 
     // Each CSV line is "id,name": an existing id is renamed, a blank or 0 id adds the indication; a header line is passed over.
-    public async Task MassiveUpdtae(IFormFile file)
+    public async Task MassiveUpdate(IFormFile file)
     {
         using var reader = new StreamReader(file.OpenReadStream());
         while (await reader.ReadLineAsync() is { } line)
