@@ -60,8 +60,8 @@ namespace Kernel.API.Controllers
         [Authorize(Roles = "User")]
         public async Task<ActionResult<List<MachineViewModel>>> List()
         {
-            var machine = await _machineService.List();
-            return machine;
+            var machines = await _machineService.List();
+            return machines;
         }
 
         [HttpPost("[action]")]

@@ -137,9 +137,9 @@ public class UsersController : ControllerBase
     [HttpPost("[action]")]
     public async Task<IActionResult> ValidateToken(LoginDFAViewModel model)
     {
-        var login_responde = await _userService.ValidateToken(model);
+        var login_result = await _userService.ValidateToken(model);
 
-        return Ok(login_responde);
+        return Ok(login_result);
     }
 
     [HttpGet("[action]")]

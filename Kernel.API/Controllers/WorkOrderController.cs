@@ -153,24 +153,24 @@ namespace Kernel.API.Controllers
         [Authorize(Roles = "User")]
         public async Task<ActionResult<List<ListFilterWorkOrder>>> SearchWorkOrderFromPatient([FromRoute] int id_patient)
         {
-            List<ListFilterWorkOrder> returnnList = await _workOrderService.SearchWorkOrderFromPatient(id_patient);
-            return returnnList;
+            List<ListFilterWorkOrder> returnList = await _workOrderService.SearchWorkOrderFromPatient(id_patient);
+            return returnList;
         }
 
         [HttpPost("[action]")]
         [Authorize (Roles = "User")]
         public async Task <ActionResult<ListFilterWorkOrder>> GetInformationWorkOrder([FromBody] GetInformationWorkOrder model)
         {
-            ListFilterWorkOrder returnnList = await _workOrderService.GetInformationWorkOrder(model);
-            return returnnList;
+            ListFilterWorkOrder returnList = await _workOrderService.GetInformationWorkOrder(model);
+            return returnList;
         }
 
         [HttpGet("[action]/{date_from}/{date_to}/{type_discount}/{nim}")]
         [Authorize(Roles = "User")]
         public async Task<ActionResult<List<DetailDiscount>>> GetWorkOrdersDiscounts([FromRoute] string date_from, [FromRoute] string date_to, [FromRoute] int type_discount, [FromRoute] string nim)
         {
-            List<DetailDiscount> returnnList = await _workOrderService.GetWorkOrdersDiscounts(date_from, date_to, type_discount, nim);
-            return returnnList;
+            List<DetailDiscount> returnList = await _workOrderService.GetWorkOrdersDiscounts(date_from, date_to, type_discount, nim);
+            return returnList;
         }
 
         [HttpGet("[action]/{id_work_order}")]
